@@ -1,0 +1,1094 @@
+using System.Security;
+
+internal partial class Module1
+{
+        internal static unsafe void DeallocateEllipticalArc(std.NativeStructZ* allocator, qmd_elliptical_arc* _Ptr, uint _Count)
+        {
+            // The whole block goes to delete through _Ptr, so the allocator and _Count play no
+            // part here. _Ptr must come from the matching elliptical-arc allocation.
+            delete(_Ptr);
+        }
+        internal static unsafe qmd_sectface* AllocateSectface(std.NativeStructD* allocator, uint _Count)
+        {
+            // The allocator argument is not used, and the request goes straight to the shared
+            // sectface allocator with a second argument of 0. The storage comes back
+            // unconstructed, so elements must be built in place before they are read.
+            qmd_sectface* result = AllocateSectfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint SectfaceMaxSize(std.NativeStructD* allocator)
+        {
+            // This is the largest element count reported for sectface storage. Callers compare
+            // requested sizes against it before allocating.
+            uint num = 29417584u;
+            uint result;
+            // The limit is reinterpreted as a signed int. A value with its top bit set would turn
+            // negative and fall back to 1, so the reported maximum never drops to zero. This
+            // constant is positive, so it is returned unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                // This is the floor, so a container can always report room for at least one
+                // element.
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_segface* AllocateSegface(std.NativeStructE* allocator, uint _Count)
+        {
+            // The allocator is not used here either, and the storage comes back unconstructed.
+            qmd_segface* result = AllocateSegfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint SegfaceMaxSize(std.NativeStructE* allocator)
+        {
+            uint num = 29417584u;
+            uint result;
+            // The same signed check as for sectfaces applies. This constant is positive, so it is
+            // returned as it stands.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_ringsectface* AllocateRingSectface(std.NativeStructF* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_ringsectface* result = AllocateRingSectfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint RingSectfaceMaxSize(std.NativeStructF* allocator)
+        {
+            uint num = 19004280u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_arcface* AllocateArcface(std.NativeStructG* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_arcface* result = AllocateArcfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint ArcfaceMaxSize(std.NativeStructG* allocator)
+        {
+            uint num = 27889398u;
+            uint result;
+            // The signed check leaves this positive constant unchanged. The arcface and paface
+            // limits are the same number.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_circface* AllocateCircface(std.NativeStructH* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_circface* result = AllocateCircfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CircfaceMaxSize(std.NativeStructH* allocator)
+        {
+            uint num = 58040098u;
+            uint result;
+            // The signed check leaves this positive constant unchanged. The circface and torus
+            // limits are the same number.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_polyface* AllocatePolyface(std.NativeStructI* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_polyface* result = AllocatePolyfaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint PolyfaceMaxSize(std.NativeStructI* allocator)
+        {
+            uint num = 15449522u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_cccollar* AllocateCccollar(std.NativeStructJ* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_cccollar* result = AllocateCccollars(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CccollarMaxSize(std.NativeStructJ* allocator)
+        {
+            uint num = 35204649u;
+            uint result;
+            // The signed check leaves this positive constant unchanged. The cccollar and
+            // ball-segment limits match.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe Cylinder* AllocateCyl(std.NativeStructK* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            Cylinder* result = AllocateCyls(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CylMaxSize(std.NativeStructK* allocator)
+        {
+            uint num = 39768215u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_cone* AllocateCone(std.NativeStructL* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_cone* result = AllocateCones(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint ConeMaxSize(std.NativeStructL* allocator)
+        {
+            uint num = 25264513u;
+            uint result;
+            // The signed check leaves this positive constant unchanged. The cone and reduction
+            // limits match.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_Cir_Rect_Reduction* AllocateCirRectReduction(std.NativeStructM* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_Cir_Rect_Reduction* result = AllocateCirRectReductions(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CirRectReductionMaxSize(std.NativeStructM* allocator)
+        {
+            uint num = 25264513u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_box* AllocateBox(std.NativeStructN* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_box* result = AllocateBoxes(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint BoxMaxSize(std.NativeStructN* allocator)
+        {
+            uint num = 20452225u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_paface* AllocatePaface(std.NativeStructO* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_paface* result = AllocatePafaces(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint PafaceMaxSize(std.NativeStructO* allocator)
+        {
+            uint num = 27889398u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_paface_zero_width* AllocatePafaceZeroWidth(std.NativeStructP* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_paface_zero_width* result = AllocatePafacesZeroWidth(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint PafaceZeroWidthMaxSize(std.NativeStructP* allocator)
+        {
+            uint num = 40518559u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_elbow* AllocateElbow(std.NativeStructQ* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_elbow* result = AllocateElbows(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint ElbowMaxSize(std.NativeStructQ* allocator)
+        {
+            uint num = 37675151u;
+            uint result;
+            // The signed check leaves this positive constant unchanged. The elbow and cpcollar
+            // limits match.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe Nut* AllocateNut(std.NativeStructR* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            Nut* result = AllocateNuts(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint NutMaxSize(std.NativeStructR* allocator)
+        {
+            uint num = 42107522u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_ballsegment* AllocateBallsegment(std.NativeStructS* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_ballsegment* result = AllocateBallsegments(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint BallsegmentMaxSize(std.NativeStructS* allocator)
+        {
+            uint num = 35204649u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_ball* AllocateBall(std.NativeStructT* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_ball* result = AllocateBalls(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint BallMaxSize(std.NativeStructT* allocator)
+        {
+            uint num = 102261126u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_cpcollar* AllocateCpcollar(std.NativeStructU* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_cpcollar* result = AllocateCpcollars(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CpcollarMaxSize(std.NativeStructU* allocator)
+        {
+            uint num = 37675151u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_torus* AllocateTorus(std.NativeStructV* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_torus* result = AllocateTori(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint TorusMaxSize(std.NativeStructV* allocator)
+        {
+            uint num = 58040098u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_polyline* AllocatePolyline(std.NativeStructW* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_polyline* result = AllocatePolylines(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint PolylineMaxSize(std.NativeStructW* allocator)
+        {
+            uint num = 143165576u;
+            uint result;
+            // This is the largest limit in the file. It is still below int.MaxValue, so the signed
+            // check keeps it.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_circular_arc* AllocateCircularArc(std.NativeStructX* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_circular_arc* result = AllocateCircularArcs(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CircularArcMaxSize(std.NativeStructX* allocator)
+        {
+            uint num = 22605091u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_circle* AllocateCircle(std.NativeStructY* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_circle* result = AllocateCircles(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint CircleMaxSize(std.NativeStructY* allocator)
+        {
+            uint num = 61356675u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_elliptical_arc* AllocateEllipticalArc(std.NativeStructZ* allocator, uint _Count)
+        {
+            // This forwards the count with 0. The elements are not constructed.
+            qmd_elliptical_arc* result = AllocateEllipticalArcs(_Count, 0);
+            return result;
+        }
+        internal static unsafe uint EllipticalArcMaxSize(std.NativeStructZ* allocator)
+        {
+            uint num = 34087042u;
+            uint result;
+            // The signed check leaves this positive constant unchanged.
+            if (0 < unchecked((int)num))
+            {
+                result = num;
+            }
+            else
+            {
+                result = 1u;
+            }
+            return result;
+        }
+        internal static unsafe qmd_point* PassThroughPoint(qmd_point* _Val)
+        {
+            // This is an identity pass-through that returns the pointer it was given. It keeps the
+            // call shape uniform with the other element types.
+            qmd_point* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructPointCopy(std.PointAllocator* _Alval, qmd_point* _Pdest, qmd_point* _Src)
+        {
+            // This copy-constructs into _Pdest. The destination must be raw storage, because an
+            // existing point there would be overwritten without being destroyed.
+            ConstructPointCopyAt(_Alval, _Pdest, PassPoint(_Src));
+        }
+        internal static unsafe qmd_sectface* PassThroughSectface(qmd_sectface* _Val)
+        {
+            qmd_sectface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructSectfaceCopy(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
+        {
+            // The copy path goes through the first pass helper, which leaves _Src as it was.
+            ConstructSectfaceCopyAt(_Alval, _Pdest, PassSectface1(_Src));
+        }
+        internal static unsafe void ConstructSectfaceMove(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
+        {
+            // The move path goes through the second pass helper. After it, _Src may no longer hold
+            // its resources and should only be destroyed or reassigned.
+            ConstructSectfaceAt(_Alval, _Pdest, PassSectface2(_Src));
+        }
+        internal static unsafe qmd_segface* PassThroughSegface(qmd_segface* _Val)
+        {
+            qmd_segface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructSegfaceCopy(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
+        {
+            // Copy construction is used here, so _Src keeps its contents.
+            ConstructSegfaceCopyAt(_Alval, _Pdest, PassSegface1(_Src));
+        }
+        internal static unsafe void ConstructSegfaceMove(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
+        {
+            // The move form hands over _Src's contents. Only destroy or reassign _Src afterwards.
+            ConstructSegfaceAt(_Alval, _Pdest, PassSegface2(_Src));
+        }
+        internal static unsafe qmd_ringsectface* PassThroughRingSectface(qmd_ringsectface* _Val)
+        {
+            qmd_ringsectface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructRingSectfaceCopy(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
+        {
+            // This copies into raw storage at _Pdest.
+            ConstructRingsectfaceCopyAt(_Alval, _Pdest, PassRingsectface1(_Src));
+        }
+        internal static unsafe void ConstructRingSectfaceMove(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
+        {
+            // This moves from _Src. Only destroy or reassign _Src afterwards.
+            ConstructRingsectfaceAt(_Alval, _Pdest, PassRingsectface2(_Src));
+        }
+        internal static unsafe qmd_arcface* PassThroughArcface(qmd_arcface* _Val)
+        {
+            qmd_arcface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructArcfaceCopy(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
+        {
+            // This copies into raw storage at _Pdest.
+            ConstructArcfaceCopyAt(_Alval, _Pdest, PassArcface1(_Src));
+        }
+        internal static unsafe void ConstructArcfaceMove(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
+        {
+            // This moves from _Src. Only destroy or reassign _Src afterwards.
+            ConstructArcfaceAt(_Alval, _Pdest, PassArcface2(_Src));
+        }
+        internal static unsafe qmd_circface* PassThroughCircface(qmd_circface* _Val)
+        {
+            qmd_circface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCircfaceCopy(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
+        {
+            // This copies into raw storage at _Pdest.
+            ConstructCircfaceCopyAt(_Alval, _Pdest, PassCircface1(_Src));
+        }
+        internal static unsafe void ConstructCircfaceMove(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
+        {
+            // This moves from _Src. Only destroy or reassign _Src afterwards.
+            ConstructCircfaceAt(_Alval, _Pdest, PassCircface2(_Src));
+        }
+        internal static unsafe qmd_polyface* PassThroughPolyface(qmd_polyface* _Val)
+        {
+            qmd_polyface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructPolyfaceCopy(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
+        {
+            // This copies into raw storage at _Pdest.
+            ConstructPolyfaceCopyAt(_Alval, _Pdest, PassPolyface1(_Src));
+        }
+        internal static unsafe void ConstructPolyfaceMove(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
+        {
+            // This moves from _Src. Only destroy or reassign _Src afterwards.
+            ConstructPolyfaceAt(_Alval, _Pdest, PassPolyface2(_Src));
+        }
+        internal static unsafe qmd_cccollar* PassThroughCccollar(qmd_cccollar* _Val)
+        {
+            qmd_cccollar* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCccollarCopy(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
+        {
+            ConstructCccollarCopyAt(_Alval, _Pdest, PassCccollar1(_Src));
+        }
+        internal static unsafe void ConstructCccollarMove(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
+        {
+            ConstructCccollarAt(_Alval, _Pdest, PassCccollar2(_Src));
+        }
+        internal static unsafe Cylinder* PassThroughCyl(Cylinder* _Val)
+        {
+            Cylinder* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCylCopy(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
+        {
+            ConstructCylCopyAt(_Alval, _Pdest, PassCyl1(_Src));
+        }
+        internal static unsafe void ConstructCylMove(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
+        {
+            ConstructCylAt(_Alval, _Pdest, PassCyl2(_Src));
+        }
+        internal static unsafe qmd_cone* PassThroughCone(qmd_cone* _Val)
+        {
+            qmd_cone* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructConeCopy(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
+        {
+            ConstructConeCopyAt(_Alval, _Pdest, PassCone1(_Src));
+        }
+        internal static unsafe void ConstructConeMove(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
+        {
+            ConstructConeAt(_Alval, _Pdest, PassCone2(_Src));
+        }
+        internal static unsafe qmd_Cir_Rect_Reduction* PassThroughCirRectReduction(qmd_Cir_Rect_Reduction* _Val)
+        {
+            qmd_Cir_Rect_Reduction* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCirRectReductionCopy(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
+        {
+            ConstructCirRectReductionCopyAt(_Alval, _Pdest, PassCirRectReduction1(_Src));
+        }
+        internal static unsafe void ConstructCirRectReductionMove(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
+        {
+            ConstructCirRectReductionAt(_Alval, _Pdest, PassCirRectReduction2(_Src));
+        }
+        internal static unsafe qmd_box* PassThroughBox(qmd_box* _Val)
+        {
+            qmd_box* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructBoxCopy(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
+        {
+            ConstructBoxCopyAt(_Alval, _Pdest, PassBox1(_Src));
+        }
+        internal static unsafe void ConstructBoxMove(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
+        {
+            ConstructBoxAt(_Alval, _Pdest, PassBox2(_Src));
+        }
+        internal static unsafe qmd_paface* PassThroughPaface(qmd_paface* _Val)
+        {
+            qmd_paface* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructPafaceCopy(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
+        {
+            ConstructPafaceCopyAt(_Alval, _Pdest, PassPaface1(_Src));
+        }
+        internal static unsafe void ConstructPafaceMove(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
+        {
+            ConstructPafaceAt(_Alval, _Pdest, PassPaface2(_Src));
+        }
+        internal static unsafe qmd_paface_zero_width* PassThroughPafaceZeroWidth(qmd_paface_zero_width* _Val)
+        {
+            qmd_paface_zero_width* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructPafaceZeroWidthCopy(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
+        {
+            ConstructPafaceZeroWidthCopyAt(_Alval, _Pdest, PassPafaceZeroWidth1(_Src));
+        }
+        internal static unsafe void ConstructPafaceZeroWidthMove(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
+        {
+            ConstructPafaceZeroWidthAt(_Alval, _Pdest, PassPafaceZeroWidth2(_Src));
+        }
+        internal static unsafe qmd_elbow* PassThroughElbow(qmd_elbow* _Val)
+        {
+            qmd_elbow* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructElbowCopy(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
+        {
+            ConstructElbowCopyAt(_Alval, _Pdest, PassElbow1(_Src));
+        }
+        internal static unsafe void ConstructElbowMove(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
+        {
+            ConstructElbowAt(_Alval, _Pdest, PassElbow2(_Src));
+        }
+        internal static unsafe Nut* PassThroughNut(Nut* _Val)
+        {
+            Nut* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructNutCopy(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
+        {
+            ConstructNutCopyAt(_Alval, _Pdest, PassNut1(_Src));
+        }
+        internal static unsafe void ConstructNutMove(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
+        {
+            ConstructNutAt(_Alval, _Pdest, PassNut2(_Src));
+        }
+        internal static unsafe qmd_ballsegment* PassThroughBallsegment(qmd_ballsegment* _Val)
+        {
+            qmd_ballsegment* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructBallsegmentCopy(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
+        {
+            ConstructBallsegmentCopyAt(_Alval, _Pdest, PassBallsegment1(_Src));
+        }
+        internal static unsafe void ConstructBallsegmentMove(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
+        {
+            ConstructBallsegmentAt(_Alval, _Pdest, PassBallsegment2(_Src));
+        }
+        internal static unsafe qmd_ball* PassThroughBall(qmd_ball* _Val)
+        {
+            qmd_ball* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructBallCopy(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
+        {
+            ConstructBallCopyAt(_Alval, _Pdest, PassBall1(_Src));
+        }
+        internal static unsafe void ConstructBallMove(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
+        {
+            ConstructBallAt(_Alval, _Pdest, PassBall2(_Src));
+        }
+        internal static unsafe qmd_cpcollar* PassThroughCpcollar(qmd_cpcollar* _Val)
+        {
+            qmd_cpcollar* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCpcollarCopy(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
+        {
+            ConstructCpcollarCopyAt(_Alval, _Pdest, PassCpcollar1(_Src));
+        }
+        internal static unsafe void ConstructCpcollarMove(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
+        {
+            ConstructCpcollarAt(_Alval, _Pdest, PassCpcollar2(_Src));
+        }
+        internal static unsafe qmd_torus* PassThroughTorus(qmd_torus* _Val)
+        {
+            qmd_torus* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructTorusCopy(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
+        {
+            ConstructTorusCopyAt(_Alval, _Pdest, PassTorus1(_Src));
+        }
+        internal static unsafe void ConstructTorusMove(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
+        {
+            ConstructTorusAt(_Alval, _Pdest, PassTorus2(_Src));
+        }
+        internal static unsafe qmd_connectionpoint* PassThroughConnectionPoint(qmd_connectionpoint* _Val)
+        {
+            qmd_connectionpoint* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructConnectionPointCopy(std.NativeStructA* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
+        {
+            // Connection points use the allocator type NativeStructA, which has no allocate or
+            // max-size helper in this file.
+            ConstructConnectionpointCopyAt(_Alval, _Pdest, PassConnectionpoint1(_Src));
+        }
+        internal static unsafe void ConstructConnectionPointMove(std.NativeStructA* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
+        {
+            // This moves from _Src. Only destroy or reassign _Src afterwards.
+            ConstructConnectionpointAt(_Alval, _Pdest, PassConnectionpoint2(_Src));
+        }
+        internal static unsafe qmd_polyline* PassThroughPolyline(qmd_polyline* _Val)
+        {
+            qmd_polyline* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructPolylineCopy(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
+        {
+            ConstructPolylineCopyAt(_Alval, _Pdest, PassPolyline1(_Src));
+        }
+        internal static unsafe void ConstructPolylineMove(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
+        {
+            ConstructPolylineAt(_Alval, _Pdest, PassPolyline2(_Src));
+        }
+        internal static unsafe qmd_circular_arc* PassThroughCircularArc(qmd_circular_arc* _Val)
+        {
+            qmd_circular_arc* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCircularArcCopy(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
+        {
+            ConstructCircularArcCopyAt(_Alval, _Pdest, PassCircularArc1(_Src));
+        }
+        internal static unsafe void ConstructCircularArcMove(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
+        {
+            ConstructCircularArcAt(_Alval, _Pdest, PassCircularArc2(_Src));
+        }
+        internal static unsafe qmd_circle* PassThroughCircle(qmd_circle* _Val)
+        {
+            qmd_circle* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructCircleCopy(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
+        {
+            ConstructCircleCopyAt(_Alval, _Pdest, PassCircle1(_Src));
+        }
+        internal static unsafe void ConstructCircleMove(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
+        {
+            ConstructCircleAt(_Alval, _Pdest, PassCircle2(_Src));
+        }
+        internal static unsafe qmd_elliptical_arc* PassThroughEllipticalArc(qmd_elliptical_arc* _Val)
+        {
+            qmd_elliptical_arc* result = _Val;
+            return result;
+        }
+        internal static unsafe void ConstructEllipticalArcCopy(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
+        {
+            ConstructEllipticalArcCopyAt(_Alval, _Pdest, PassEllipticalArc1(_Src));
+        }
+        internal static unsafe void ConstructEllipticalArcMove(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
+        {
+            ConstructEllipticalArcAt(_Alval, _Pdest, PassEllipticalArc2(_Src));
+        }
+        internal static unsafe qmd_point* ConstructPointRange(std.PointContainer* container, qmd_point* _First, qmd_point* _Last, qmd_point* _Ptr)
+        {
+            // The allocator handed to the copy is not a separate argument. It is read from byte
+            // offset 12 inside the container. This ties the method to the container's memory
+            // layout, so any field added or reordered ahead of that offset makes the cast point at
+            // the wrong data.
+            qmd_point* result = UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe qmd_sectface* ConstructSectfaceRange(std.SectFaceVector* container, qmd_sectface* _First, qmd_sectface* _Last, qmd_sectface* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the sectface vector, so it depends on the
+            // same fixed layout as the point container. Elements are copy-constructed from
+            // [_First, _Last) into raw storage starting at _Ptr.
+            qmd_sectface* result = UninitializedCopySectface(_First, _Last, _Ptr, (std.NativeStructD*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.NativeStructD* _Al)
+        {
+            // The iterator tag chooses which destroy overload runs. The range is [_First, _Last),
+            // and an empty range destroys nothing. Elements must not be used after this call, and
+            // their storage still has to be released separately.
+            std._Nonscalar_ptr_iterator_tag tag = GetSectfaceIteratorTag(_First, _Last);
+            DestroySectfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_segface* ConstructSegfaceRange(std.SegFaceVector* container, qmd_segface* _First, qmd_segface* _Last, qmd_segface* _Ptr)
+        {
+            // The allocator comes from byte offset 12 of the segface vector. The returned pointer
+            // is one past the last element constructed, so callers can use it as the new end.
+            qmd_segface* result = UninitializedCopySegface(_First, _Last, _Ptr, (std.NativeStructE*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.NativeStructE* _Al)
+        {
+            // The tag selects the overload that walks the range element by element. The memory
+            // itself stays allocated.
+            std._Nonscalar_ptr_iterator_tag tag = GetSegfaceIteratorTag(_First, _Last);
+            DestroySegfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_ringsectface* ConstructRingSectfaceRange(std.RingSectFaceList* container, qmd_ringsectface* _First, qmd_ringsectface* _Last, qmd_ringsectface* _Ptr)
+        {
+            // The allocator is taken at byte offset 12 of the ring-sectface list. Storage at _Ptr
+            // must be allocated but not yet constructed, because constructing over live elements
+            // would leak what they already own.
+            qmd_ringsectface* result = UninitializedCopyRingsectface(_First, _Last, _Ptr, (std.NativeStructF*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.NativeStructF* _Al)
+        {
+            // The tag picks the per-element destroy overload for ring-sectfaces. Storage is
+            // released separately.
+            std._Nonscalar_ptr_iterator_tag tag = GetRingsectfaceIteratorTag(_First, _Last);
+            DestroyRingsectfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_arcface* ConstructArcfaceRange(std.ArcFaceList* container, qmd_arcface* _First, qmd_arcface* _Last, qmd_arcface* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the arcface list. If _First equals _Last,
+            // nothing is constructed and the result is the start of the empty range, _Ptr.
+            qmd_arcface* result = UninitializedCopyArcface(_First, _Last, _Ptr, (std.NativeStructG*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.NativeStructG* _Al)
+        {
+            // The tag picks the per-element destroy overload for arcfaces.
+            std._Nonscalar_ptr_iterator_tag tag = GetArcfaceIteratorTag(_First, _Last);
+            DestroyArcfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_circface* ConstructCircfaceRange(std.CircFaceList* container, qmd_circface* _First, qmd_circface* _Last, qmd_circface* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the circface list. The destination must
+            // hold at least _Last - _First elements.
+            qmd_circface* result = UninitializedCopyCircface(_First, _Last, _Ptr, (std.NativeStructH*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.NativeStructH* _Al)
+        {
+            // The tag picks the per-element destroy overload for circfaces.
+            std._Nonscalar_ptr_iterator_tag tag = GetCircfaceIteratorTag(_First, _Last);
+            DestroyCircfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_polyface* ConstructPolyfaceRange(std.PolyFaceList* container, qmd_polyface* _First, qmd_polyface* _Last, qmd_polyface* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the polyface list. The returned end
+            // pointer is _Ptr plus the number of copied elements.
+            qmd_polyface* result = UninitializedCopyPolyface(_First, _Last, _Ptr, (std.NativeStructI*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.NativeStructI* _Al)
+        {
+            // The tag picks the per-element destroy overload for polyfaces.
+            std._Nonscalar_ptr_iterator_tag tag = GetPolyfaceIteratorTag(_First, _Last);
+            DestroyPolyfaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_cccollar* ConstructCccollarRange(std.CcCollarList* container, qmd_cccollar* _First, qmd_cccollar* _Last, qmd_cccollar* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the cccollar list.
+            qmd_cccollar* result = UninitializedCopyCccollar(_First, _Last, _Ptr, (std.NativeStructJ*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.NativeStructJ* _Al)
+        {
+            // The tag picks the per-element destroy overload for cccollars.
+            std._Nonscalar_ptr_iterator_tag tag = GetCccollarIteratorTag(_First, _Last);
+            DestroyCccollarRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe Cylinder* ConstructCylRange(std.CylContainer* container, Cylinder* _First, Cylinder* _Last, Cylinder* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the cylinder container.
+            Cylinder* result = UninitializedCopyCyl(_First, _Last, _Ptr, (std.NativeStructK*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.NativeStructK* _Al)
+        {
+            // The tag picks the per-element destroy overload for cylinders.
+            std._Nonscalar_ptr_iterator_tag tag = GetCylIteratorTag(_First, _Last);
+            DestroyCylRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_cone* ConstructConeRange(std.ConeContainer* container, qmd_cone* _First, qmd_cone* _Last, qmd_cone* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the cone container.
+            qmd_cone* result = UninitializedCopyCone(_First, _Last, _Ptr, (std.NativeStructL*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.NativeStructL* _Al)
+        {
+            // The tag picks the per-element destroy overload for cones.
+            std._Nonscalar_ptr_iterator_tag tag = GetConeIteratorTag(_First, _Last);
+            DestroyConeRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_Cir_Rect_Reduction* ConstructCirRectReductionRange(std.CirRectReductionContainer* container, qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, qmd_Cir_Rect_Reduction* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the circle-to-rectangle reduction
+            // container.
+            qmd_Cir_Rect_Reduction* result = UninitializedCopyCirRectReduction(_First, _Last, _Ptr, (std.NativeStructM*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.NativeStructM* _Al)
+        {
+            // The tag picks the per-element destroy overload for reductions.
+            std._Nonscalar_ptr_iterator_tag tag = GetCirRectReductionIteratorTag(_First, _Last);
+            DestroyCirRectReductionRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_box* ConstructBoxRange(std.BoxContainer* container, qmd_box* _First, qmd_box* _Last, qmd_box* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the box container.
+            qmd_box* result = UninitializedCopyBox(_First, _Last, _Ptr, (std.NativeStructN*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.NativeStructN* _Al)
+        {
+            // The tag picks the per-element destroy overload for boxes.
+            std._Nonscalar_ptr_iterator_tag tag = GetBoxIteratorTag(_First, _Last);
+            DestroyBoxRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_paface* ConstructPafaceRange(std.PaFaceList* container, qmd_paface* _First, qmd_paface* _Last, qmd_paface* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the paface list.
+            qmd_paface* result = UninitializedCopyPaface(_First, _Last, _Ptr, (std.NativeStructO*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.NativeStructO* _Al)
+        {
+            // The tag picks the per-element destroy overload for pafaces.
+            std._Nonscalar_ptr_iterator_tag tag = GetPafaceIteratorTag(_First, _Last);
+            DestroyPafaceRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_paface_zero_width* ConstructPafaceZeroWidthRange(std.PaFaceZeroWidthList* container, qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, qmd_paface_zero_width* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the zero-width paface list.
+            qmd_paface_zero_width* result = UninitializedCopyPafaceZeroWidth(_First, _Last, _Ptr, (std.NativeStructP*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.NativeStructP* _Al)
+        {
+            // The tag picks the per-element destroy overload for zero-width pafaces.
+            std._Nonscalar_ptr_iterator_tag tag = GetPafaceZeroWidthIteratorTag(_First, _Last);
+            DestroyPafaceZeroWidthRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_elbow* ConstructElbowRange(std.ElbowContainer* container, qmd_elbow* _First, qmd_elbow* _Last, qmd_elbow* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the elbow container.
+            qmd_elbow* result = UninitializedCopyElbow(_First, _Last, _Ptr, (std.NativeStructQ*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.NativeStructQ* _Al)
+        {
+            // The tag picks the per-element destroy overload for elbows.
+            std._Nonscalar_ptr_iterator_tag tag = GetElbowIteratorTag(_First, _Last);
+            DestroyElbowRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe Nut* ConstructNutRange(std.NutContainer* container, Nut* _First, Nut* _Last, Nut* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the nut container.
+            Nut* result = UninitializedCopyNut(_First, _Last, _Ptr, (std.NativeStructR*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NativeStructR* _Al)
+        {
+            // The tag picks the per-element destroy overload for nuts.
+            std._Nonscalar_ptr_iterator_tag tag = GetNutIteratorTag(_First, _Last);
+            DestroyNutRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_ballsegment* ConstructBallsegmentRange(std.BallSegmentList* container, qmd_ballsegment* _First, qmd_ballsegment* _Last, qmd_ballsegment* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the ball-segment list.
+            qmd_ballsegment* result = UninitializedCopyBallsegment(_First, _Last, _Ptr, (std.NativeStructS*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.NativeStructS* _Al)
+        {
+            // The tag picks the per-element destroy overload for ball segments.
+            std._Nonscalar_ptr_iterator_tag tag = GetBallsegmentIteratorTag(_First, _Last);
+            DestroyBallsegmentRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_ball* ConstructBallRange(std.BallContainer* container, qmd_ball* _First, qmd_ball* _Last, qmd_ball* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the ball container.
+            qmd_ball* result = UninitializedCopyBall(_First, _Last, _Ptr, (std.NativeStructT*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.NativeStructT* _Al)
+        {
+            // The tag picks the per-element destroy overload for balls.
+            std._Nonscalar_ptr_iterator_tag tag = GetBallIteratorTag(_First, _Last);
+            DestroyBallRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_cpcollar* ConstructCpcollarRange(std.CpCollarList* container, qmd_cpcollar* _First, qmd_cpcollar* _Last, qmd_cpcollar* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the cpcollar list.
+            qmd_cpcollar* result = UninitializedCopyCpcollar(_First, _Last, _Ptr, (std.NativeStructU*)((byte*)container + 12));
+            return result;
+        }
+        internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.NativeStructU* _Al)
+        {
+            // The tag picks the per-element destroy overload for cpcollars.
+            std._Nonscalar_ptr_iterator_tag tag = GetCpcollarIteratorTag(_First, _Last);
+            DestroyCpcollarRange(_First, _Last, _Al, tag);
+        }
+        internal static unsafe qmd_torus* ConstructTorusRange(std.TorusContainer* container, qmd_torus* _First, qmd_torus* _Last, qmd_torus* _Ptr)
+        {
+            // The allocator is read at byte offset 12 of the torus container.
+            qmd_torus* result = UninitializedCopyTorus(_First, _Last, _Ptr, (std.NativeStructV*)((byte*)container + 12));
+            return result;
+        }
+}

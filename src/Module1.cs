@@ -1,0 +1,1214 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Resources;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Forms;
+using Microsoft.VisualC;
+using Autodesk.Revit;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI;
+
+internal sealed partial class Module1
+{
+	[SpecialName]
+	internal static unsafe std._Exception_ptr* AssignExceptionPtr(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
+	{
+		__ExceptionPtrCopy((void*)a, (void*)_Rhs);
+		return a;
+	}
+
+	internal static unsafe char* wmemcpy(char* _S1, char* _S2, uint _N)
+	{
+		// _N counts wide chars, so the byte count is twice that. Use wmemmove when the ranges may
+		// overlap.
+		char* destination = (char*)memcpy((void*)_S1, (void*)_S2, _N * 2u);
+		return destination;
+	}
+
+	internal static unsafe char* wmemmove(char* _S1, char* _S2, uint _N)
+	{
+		char* destination = (char*)memmove((void*)_S1, (void*)_S2, _N * 2u);
+		return destination;
+	}
+
+	internal static unsafe char* CopyWideChars(char* _First1, char* _First2, uint _Count)
+	{
+		char* result = Module1.wmemcpy(_First1, _First2, _Count);
+		return result;
+	}
+
+	internal static unsafe char* MoveWideChars(char* _First1, char* _First2, uint _Count)
+	{
+		char* result = Module1.wmemmove(_First1, _First2, _Count);
+		return result;
+	}
+
+	internal static unsafe void CopyWideChar(char* _Left, char* _Right)
+	{
+		*(ushort*)_Left = *(ushort*)_Right;
+	}
+
+	[SpecialName]
+	internal static unsafe std._Iterator_base12* ResetIterator(std._Iterator_base12* a, std._Iterator_base12* _Right)
+	{
+		*(int*)a = 0;
+		*(int*)((int)a + 4) = 0;
+		// Both link words are cleared before afk runs, so the target never keeps links from an old
+		// container.
+		Module1.afk(a, _Right);
+		return a;
+	}
+
+	internal static unsafe void AttachIteratorToContainer(std._Iterator_base12* a, std._Container_base12* _Parent)
+	{
+		if (_Parent != null)
+		{
+			// The first word of the container holds its proxy. The iterator stores only that
+			// proxy, and nothing happens for a null parent.
+			std._Container_proxy* ptr = (std._Container_proxy*)(*(int*)_Parent);
+			*(int*)a = (int)ptr;
+		}
+	}
+
+	[SpecialName]
+	internal static unsafe std.bw* CopyBwAssign(std.bw* a, std.bw* c)
+	{
+		return a;
+	}
+
+	internal static unsafe void ReleaseRuntimeError(std.runtime_error* a)
+	{
+		Module1.cgf((std.exception*)a);
+	}
+
+	[SpecialName]
+	internal static unsafe std.locale* AssignLocale(std.locale* a, std.locale* _Right)
+	{
+		*(int*)a = *(int*)_Right;
+		// Both locale objects now refer to the same implementation word, and cfu is called on it.
+		Module1.cfu(*(int*)a);
+		return a;
+	}
+
+	internal static unsafe void ReleaseSystemError(std.system_error* a)
+	{
+		Module1.ReleaseRuntimeError((std.runtime_error*)a);
+	}
+
+	internal static unsafe void ReleaseIosFailure(std.ios_base.failure* a)
+	{
+		Module1.ReleaseSystemError((std.system_error*)a);
+	}
+
+	/// <summary>
+	/// cfw always runs. The memory is freed only when bit 0 of c is set, so a caller destroying an
+	/// embedded object passes 0.
+	/// </summary>
+	internal static unsafe void* DestroyModel(CGmModel* a, uint c)
+	{
+		Module1.cfw(a);
+		if ((c & 1u) != 0u)
+		{
+			Module1.delete((void*)a);
+		}
+		void* result = (void*)a;
+		return result;
+	}
+
+	[SpecialName]
+	internal static unsafe std.NativeCopyBlock* AssignDd(std.NativeCopyBlock* a, std.NativeCopyBlock* c)
+	{
+		return a;
+	}
+
+	/// <summary>
+	/// Copies up to _Count wide chars of _Right, starting at _Roff, into a. _Roff beyond the source
+	/// length goes to agl. The copied count is clamped to what remains, so with source length 10,
+	/// _Roff 3 and _Count 4 exactly 4 chars are copied.
+	/// </summary>
+	internal static unsafe std.NativeValueBlock* Assign(std.NativeValueBlock* a, std.NativeValueBlock* _Right, uint _Roff, uint _Count)
+	{
+		if (Module1.GetStringLength(_Right) < _Roff)
+		{
+			Module1.agl(a);
+		}
+		uint num = Module1.GetStringLength(_Right) - _Roff;
+		if (_Count < num)
+		{
+			num = _Count;
+		}
+		// When assigning from itself, the data is trimmed in place and never copied. The tail
+		// after _Roff + num is erased first and then the head before _Roff, so the offsets stay
+		// valid. Reversing this order would shift the tail offsets.
+		if ((int)a == (int)_Right)
+		{
+			Module1.EraseRange(a, _Roff + num, Module1.sn);
+			Module1.EraseRange(a, 0u, _Roff);
+		}
+		else if (Module1.ResizeStorage(a, num, false))
+		{
+			Module1.CopyWideChars(Module1.cvz(a), (char*)((int)Module1.age(_Right) + (int)(_Roff * 2u)), num);
+			Module1.agj(a, num);
+		}
+		std.NativeValueBlock* result = a;
+		return result;
+	}
+
+	internal static unsafe uint GetStringLength(std.NativeValueBlock* a)
+	{
+		uint result = (uint)(*(int*)((int)a + 16));
+		return result;
+	}
+
+	/// <summary>
+	/// In this layout the length is at offset 16 and the capacity at offset 20, and capacity 7
+	/// marks the inline buffer. A capacity of 8 or more means the chars live on the heap. In that
+	/// case the first _Newsize chars are copied back inline and the heap block is freed with
+	/// capacity + 1 for the terminator.
+	/// </summary>
+	internal static unsafe void ResetBuffer(std.NativeValueBlock* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+	{
+		if (_Built && 8u <= (uint)(*(int*)((int)a + 20)))
+		{
+			char* ptr = (char*)(*(int*)a);
+			if (0u < _Newsize)
+			{
+				Module1.CopyWideChars((char*)a, ptr, _Newsize);
+			}
+			Module1.FreeBuffer((std.NativeHandle*)((int)a + 24), ptr, (uint)(*(int*)((int)a + 20) + 1));
+		}
+		*(int*)((int)a + 20) = 7;
+		Module1.agj(a, _Newsize);
+	}
+
+	internal static unsafe std.WideStringHolder* InitAllocatorHolder(std.WideStringHolder* a, std.NativeHandle* _Al)
+	{
+		Module1.CopyAllocator((std.NativeHandle*)((int)a + 24), _Al);
+		return a;
+	}
+
+	internal static unsafe void DisposeAllocatorHolder(std.WideStringHolder* a)
+	{
+	}
+
+	[SpecialName]
+	internal static unsafe std.NativeHandle* CopyAllocator(std.NativeHandle* a, std.NativeHandle* c)
+	{
+		return a;
+	}
+
+	/// <summary>
+	/// Removes up to _Count chars at _Off and moves the tail down over them. _Off beyond the length
+	/// goes to agl. _Count is clamped so it never runs past the end, so erasing 5 at offset 8 of a
+	/// 10-char string removes 2.
+	/// </summary>
+	internal static unsafe std.NativeValueBlock* EraseRange(std.NativeValueBlock* a, uint _Off, uint _Count)
+	{
+		if ((uint)(*(int*)((int)a + 16)) < _Off)
+		{
+			Module1.agl(a);
+		}
+		if ((uint)(*(int*)((int)a + 16) - (int)_Off) < _Count)
+		{
+			_Count = (uint)(*(int*)((int)a + 16)) - _Off;
+		}
+		std.NativeValueBlock* result;
+		if (0u < _Count)
+		{
+			// The source and destination overlap, so a move is required here rather than a copy.
+			Module1.MoveWideChars((char*)((int)Module1.cvz(a) + (int)(_Off * 2u)), (char*)((int)Module1.cvz(a) + (int)(_Off * 2u) + (int)(_Count * 2u)), (uint)(*(int*)((int)a + 16)) - _Off - _Count);
+			uint bzBuffer0 = (uint)(*(int*)((int)a + 16)) - _Count;
+			Module1.agj(a, bzBuffer0);
+		}
+		result = a;
+		return result;
+	}
+
+	/// <summary>
+	/// Makes room for _Newsize chars. It returns true only when _Newsize is non-zero, and callers
+	/// use this to decide whether to write data.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool ResizeStorage(std.NativeValueBlock* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
+	{
+		// Sizes above GetMaxSize go to agp before any allocation.
+		if (Module1.GetMaxSize(a) < _Newsize)
+		{
+			Module1.agp(a);
+		}
+		int num;
+		if ((uint)(*(int*)((int)a + 20)) < _Newsize)
+		{
+			Module1.ago(a, _Newsize, (uint)(*(int*)((int)a + 16)));
+		}
+		else if (_Trim && _Newsize < 8u)
+		{
+			num = ((_Newsize < (uint)(*(int*)((int)a + 16))) ? ((int)_Newsize) : ((int)(*(int*)((int)a + 16))));
+			Module1.ResetBuffer(a, true, (uint)num);
+		}
+		else if (_Newsize == 0u)
+		{
+			Module1.agj(a, 0u);
+		}
+		num = ((_Newsize > 0u) ? 1 : 0);
+		return num != 0;
+	}
+
+	internal static unsafe void FreeBuffer(std.NativeHandle* a, char* _Ptr, uint __unnamed001)
+	{
+		Module1.delete(_Ptr);
+	}
+
+	internal static unsafe uint GetMaxSize(std.NativeValueBlock* a)
+	{
+		uint num = Module1.GetMaxAllocCount((std.NativeHandle*)((int)a + 24));
+		// One slot is held back for the terminator. A maximum of 1 or less still yields 1.
+		uint result = ((num <= 1u) ? 1u : (num - 1u));
+		return result;
+	}
+
+	internal static unsafe char* AllocateChars(std.NativeHandle* a, uint _Count)
+	{
+		char* result = Module1.ags(_Count, 0);
+		return result;
+	}
+
+	internal static unsafe uint GetMaxAllocCount(std.NativeHandle* a)
+	{
+		uint num = 2147483647u;
+		uint result = ((num <= 0u) ? 1u : num);
+		return result;
+	}
+
+	internal static unsafe uint GetWideLength(char* _First)
+	{
+		uint result = (uint)Module1.wcslen(_First);
+		return result;
+	}
+
+	internal static unsafe MTraceInternal.CTraceScope* InitTraceScope(MTraceInternal.CTraceScope* a, char* traceId, uint level, sbyte* name)
+	{
+		*(int*)a = (int)traceId;
+		*(int*)((int)a + 4) = (int)level;
+		*(int*)((int)a + 8) = 0;
+		*(int*)((int)a + 12) = (int)name;
+		Module1.agx(a);
+		return a;
+	}
+
+	internal static unsafe std.NativeValueBlock* AppendOperator(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	{
+		std.NativeValueBlock* result = Module1.Append(a, _Right);
+		return result;
+	}
+
+	internal static unsafe std.NativeValueBlock* AppendOperator(std.NativeValueBlock* a, char* _Ptr)
+	{
+		std.NativeValueBlock* result = Module1.Append(a, _Ptr);
+		return result;
+	}
+
+	internal static unsafe char* GetDataPointer(std.NativeValueBlock* a)
+	{
+		char* result = Module1.age(a);
+		return result;
+	}
+
+	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	{
+		std.NativeValueBlock* result = Module1.Append(a, _Right, 0u, Module1.sn);
+		return result;
+	}
+
+	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, char* _Ptr)
+	{
+		std.NativeValueBlock* result = Module1.aha(a, _Ptr, Module1.GetWideLength(_Ptr));
+		return result;
+	}
+
+	internal static unsafe std.NativeValueBlock* Assign(std.NativeValueBlock* a, char* _Ptr)
+	{
+		std.NativeValueBlock* result = Module1.agb(a, _Ptr, Module1.GetWideLength(_Ptr));
+		return result;
+	}
+
+	internal static unsafe std.NativeHandle* CopyAllocator(std.NativeHandle* a)
+	{
+		return a;
+	}
+
+	internal static unsafe std.NativeValueBlock* AssignStringCopy(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	{
+		std.NativeValueBlock* result = Module1.AssignAll(a, _Right);
+		return result;
+	}
+
+	/// <summary>
+	/// Appends up to _Count chars of _Right starting at _Roff. The count is clamped to the source
+	/// remainder. If the resulting length would reach Module1.sn, the call goes to agp before
+	/// anything is written.
+	/// </summary>
+	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, std.NativeValueBlock* _Right, uint _Roff, uint _Count)
+	{
+		if (Module1.GetStringLength(_Right) < _Roff)
+		{
+			Module1.agl(a);
+		}
+		uint num = Module1.GetStringLength(_Right) - _Roff;
+		if (num < _Count)
+		{
+			_Count = num;
+		}
+		if ((uint)((int)Module1.sn - *(int*)((int)a + 16)) <= _Count)
+		{
+			Module1.agp(a);
+		}
+		if (0u < _Count)
+		{
+			num = (uint)(*(int*)((int)a + 16)) + _Count;
+			if (Module1.ResizeStorage(a, num, false))
+			{
+				// The chars are written right after the current length, and the new length is set
+				// only after the copy.
+				Module1.CopyWideChars((char*)((int)Module1.cvz(a) + *(int*)((int)a + 16) * 2), (char*)((int)Module1.age(_Right) + (int)(_Roff * 2u)), _Count);
+				Module1.agj(a, num);
+			}
+		}
+		std.NativeValueBlock* result = a;
+		return result;
+	}
+
+	internal static unsafe std.NativeHandle* CopyAllocatorOut(std.NativeValueBlock* a, std.NativeHandle* c)
+	{
+		Module1.CopyAllocator(c, (std.NativeHandle*)((int)a + 24));
+		std.NativeHandle* result = c;
+		return result;
+	}
+
+	internal static unsafe std.NativeValueBlock* AssignAll(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	{
+		std.NativeValueBlock* result = Module1.Assign(a, _Right, 0u, Module1.sn);
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool IsPointerInside(std.NativeValueBlock* a, char* _Ptr)
+	{
+		// True when _Ptr lies within the live chars, that is, data <= _Ptr < data + length * 2
+		// bytes. A null pointer is never inside.
+		bool result = (!(_Ptr == null) && (uint)_Ptr >= (uint)Module1.cvz(a) && (uint)_Ptr < (uint)((int)Module1.cvz(a) + *(int*)((int)a + 16) * 2)) ? true : false;
+		return result;
+	}
+
+	internal static unsafe std.NativeHandle* ForwardAllocator(std.NativeHandle* _Arg)
+	{
+		std.NativeHandle* arg = _Arg;
+		return arg;
+	}
+
+	internal static unsafe std.NativeValueBlock* ForwardString(std.NativeValueBlock* _Arg)
+	{
+		std.NativeValueBlock* arg = _Arg;
+		return arg;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool NotEqualAllocator(std.NativeHandle* _Left, std.NativeHandle* _Right)
+	{
+		bool result = (Module1.EqualAllocator(_Left, _Right) ? false : true);
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool EqualAllocator(std.NativeHandle* a, std.NativeHandle* c)
+	{
+		bool result = true;
+		return result;
+	}
+
+	/// <summary>
+	/// Builds an arc concentric with sourceArc whose radius is the source radius plus
+	/// offsetPostvNegtv. A positive offset grows the arc and a negative one shrinks it. Each
+	/// defining point is pushed along its own ray from the centre, so the new arc spans the same
+	/// angle as the source.
+	/// </summary>
+	internal static unsafe Arc OffsetArcOutward(Autodesk.Revit.ApplicationServices.Application m_revit, Arc sourceArc, XYZ pntOnSourceArc, double offsetPostvNegtv, int* iErr)
+	{
+		Arc result;
+		XYZ xYZ = null;
+		double num = 0.0;
+		XYZ xYZ4 = null;
+		XYZ xYZ5 = null;
+		XYZ xYZ6 = null;
+		XYZ xYZ7 = null;
+		XYZ xYZ8 = null;
+		XYZ xYZ9 = null;
+		XYZ xYZ10 = null;
+		Arc arc = null;
+		xYZ = new XYZ();
+		xYZ5 = new XYZ();
+		xYZ6 = new XYZ();
+		xYZ8 = new XYZ();
+		xYZ9 = new XYZ();
+		xYZ10 = new XYZ();
+		xYZ7 = new XYZ();
+		xYZ4 = new XYZ();
+		// Example: radius 5 with offset -2 gives 3. With offset -5 the result is 0, which is
+		// rejected below.
+		num = sourceArc.Radius + offsetPostvNegtv;
+		// A zero or negative radius cannot form an arc, so *iErr is set to -1 and the source arc
+		// is returned unchanged. On success *iErr is not written, so callers must preset it.
+		if (num < 0.0 || num == 0.0)
+		{
+			*iErr = -1;
+			result = sourceArc;
+		}
+		else
+		{
+			xYZ = sourceArc.Center;
+			xYZ5 = ((Curve)sourceArc).get_EndPoint(0);
+			xYZ6 = ((Curve)sourceArc).get_EndPoint(1);
+			xYZ4 = xYZ5.Subtract(xYZ);
+			// The vector is normalised before scaling, so the new point lies exactly num from the
+			// centre whatever the source radius is.
+			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
+			xYZ8 = xYZ.Add(xYZ4.Multiply(num));
+			xYZ4 = xYZ6.Subtract(xYZ);
+			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
+			xYZ10 = xYZ.Add(xYZ4.Multiply(num));
+			xYZ4 = pntOnSourceArc.Subtract(xYZ);
+			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
+			xYZ9 = xYZ.Add(xYZ4.Multiply(num));
+			Arc arc2;
+			// The projected end 1 is passed as the first end and the projected end 0 as the
+			// second. The third point is the projection of pntOnSourceArc, which picks which side
+			// of the chord the arc takes. pntOnSourceArc must not coincide with the centre, or its
+			// normalisation divides by zero.
+			arc = (arc2 = Arc.Create(xYZ10, xYZ8, xYZ9));
+			result = arc2;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns the point where the tangents at the two arc ends meet, not the arc centre. It lies
+	/// on the ray from the centre through the chord midpoint, at distance radius / cos(angle / 2).
+	/// </summary>
+	internal static unsafe XYZ ComputeArcCenter(Autodesk.Revit.ApplicationServices.Application m_revit, Arc sourceArc, int* iErr)
+	{
+		XYZ result;
+		XYZ xYZ = null;
+		XYZ xYZ2 = null;
+		XYZ xYZ3 = null;
+		XYZ xYZ4 = null;
+		XYZ xYZ5 = null;
+		XYZ xYZ6 = null;
+		double radius = sourceArc.Radius;
+		// Gives the swept angle in radians, because arc length equals radius times angle.
+		double num = ((Curve)sourceArc).Length / radius;
+		xYZ = new XYZ();
+		xYZ2 = new XYZ();
+		xYZ3 = new XYZ();
+		xYZ4 = new XYZ();
+		xYZ5 = new XYZ();
+		xYZ6 = new XYZ();
+		xYZ = sourceArc.Center;
+		// Example: a 90 degree arc of radius 2 gives 2 / cos(45 degrees), about 2.83. As the sweep
+		// nears 180 degrees the cosine nears zero, the distance grows without bound and the
+		// tangents become parallel.
+		double num2 = Math.Abs(radius / Math.Cos(num / 2.0));
+		xYZ2 = ((Curve)sourceArc).get_EndPoint(0);
+		xYZ3 = ((Curve)sourceArc).get_EndPoint(1);
+		xYZ6 = xYZ3.Subtract(xYZ2);
+		// Coincident end points leave no chord direction, so *iErr is set to -1 and the centre is
+		// returned.
+		if (xYZ6.GetLength() == 0.0)
+		{
+			*iErr = -1;
+			result = xYZ;
+		}
+		else
+		{
+			xYZ6 = xYZ6.Divide(xYZ6.GetLength());
+			num = xYZ2.DistanceTo(xYZ3);
+			xYZ4 = xYZ2.Add(xYZ6.Multiply(num / 2.0));
+			xYZ6 = xYZ4.Subtract(xYZ);
+			// A chord midpoint that coincides with the centre (a half circle) also leaves no
+			// direction, so the same error is reported.
+			if (xYZ6.GetLength() == 0.0)
+			{
+				*iErr = -1;
+				result = xYZ;
+			}
+			else
+			{
+				xYZ6 = xYZ6.Divide(xYZ6.GetLength());
+				xYZ5 = xYZ.Add(xYZ6.Multiply(num2));
+				*iErr = 0;
+				XYZ xYZ8;
+				xYZ = (xYZ8 = xYZ5);
+				result = xYZ8;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Bounds the ellipse from parameter 0 to the smallest parameter at which the unbound line
+	/// through its centre along _dir crosses it. The ellipse passed in is modified in place and
+	/// also returned.
+	/// </summary>
+	internal static Ellipse TrimEllipseToLine(Ellipse _ellipse, Autodesk.Revit.ApplicationServices.Application _rvtApp, XYZ _dir)
+	{
+		Ellipse result;
+		double num = 0.0;
+		// Starts at a full turn (2 pi). If no intersection is found, the bound stays at the whole
+		// ellipse.
+		double num2 = 6.283185307179586;
+		Line line = Line.CreateUnbound(_ellipse.Center, _dir);
+		IntersectionResultArray intersectionResultArray = null;
+		((Curve)_ellipse).Intersect((Curve)line, out intersectionResultArray);
+		IEnumerator enumerator = intersectionResultArray.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				IntersectionResult intersectionResult = (IntersectionResult)enumerator.Current;
+				double u = intersectionResult.UVPoint.U;
+				// Keeping the minimum U takes the first crossing after parameter 0. A line through
+				// the centre normally crosses twice, about pi apart.
+				if (u < num2)
+				{
+					num2 = u;
+				}
+			}
+		}
+		finally
+		{
+			if (enumerator is IDisposable)
+			{
+				(enumerator as IDisposable).Dispose();
+			}
+		}
+		((Curve)_ellipse).MakeBound(num, num2);
+		result = _ellipse;
+		return result;
+	}
+
+	[SpecialName]
+	internal static unsafe void* @new(uint __unnamed000, void* _Where)
+	{
+		void* result = _Where;
+		return result;
+	}
+
+	internal static unsafe void delete(void* a, void* c)
+	{
+	}
+
+	internal static unsafe void AdoptIterator(std._Iterator_base0* a, void* c)
+	{
+	}
+
+	/// <summary>
+	/// Follows the same flag rule as DestroyModel: arn always runs, and delete only when bit 0 of c
+	/// is set.
+	/// </summary>
+	internal static unsafe void* DestroyReader(CReadQmd* a, uint c)
+	{
+		Module1.arn(a);
+		if ((c & 1u) != 0u)
+		{
+			Module1.delete((void*)a);
+		}
+		void* result = (void*)a;
+		return result;
+	}
+
+	internal static unsafe void ReleasePolyline(qmd_polyline* a)
+	{
+		Module1.ahq((std.PointContainer*)((int)a + 4));
+	}
+
+	internal static unsafe uint GetPolylinePointCount(std.PointContainer* a)
+	{
+		// A container stores begin and end pointers at offsets 0 and 4, so the count is the byte
+		// span divided by the element size. Here the size is 24, so 72 bytes hold 3 points. Every
+		// count and index helper below uses the same rule with its own element size.
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 24);
+		return result;
+	}
+
+	internal static unsafe qmd_point* GetPointAt(std.PointContainer* a, uint _Pos)
+	{
+		// Positions at or past the count go to the bounds handler before any address is formed.
+		// The other indexed accessors follow the same pattern.
+		if (Module1.GetPolylinePointCount(a) <= _Pos)
+		{
+			Module1.aiw(a);
+		}
+		qmd_point* result = (qmd_point*)(*(int*)a + (int)(_Pos * 24u));
+		return result;
+	}
+
+	internal static unsafe qmd_sectface* GetSectFaceAt(std.SectFaceVector* a, uint _Pos)
+	{
+		if (Module1.GetSectFaceCount(a) <= _Pos)
+		{
+			Module1.ajb(a);
+		}
+		qmd_sectface* result = (qmd_sectface*)(*(int*)a + (int)(_Pos * 146u));
+		return result;
+	}
+
+	internal static unsafe qmd_segface* GetSegFaceAt(std.SegFaceVector* a, uint _Pos)
+	{
+		if (Module1.GetSegFaceCount(a) <= _Pos)
+		{
+			Module1.ajd(a);
+		}
+		qmd_segface* result = (qmd_segface*)(*(int*)a + (int)(_Pos * 146u));
+		return result;
+	}
+
+	internal static unsafe qmd_ringsectface* GetRingSectFaceAt(std.RingSectFaceList* a, uint _Pos)
+	{
+		if (Module1.GetRingSectFaceCount(a) <= _Pos)
+		{
+			Module1.ajf(a);
+		}
+		qmd_ringsectface* result = (qmd_ringsectface*)(*(int*)a + (int)(_Pos * 226u));
+		return result;
+	}
+
+	internal static unsafe qmd_arcface* GetArcFaceAt(std.ArcFaceList* a, uint _Pos)
+	{
+		if (Module1.GetArcFaceCount(a) <= _Pos)
+		{
+			Module1.ajh(a);
+		}
+		qmd_arcface* result = (qmd_arcface*)(*(int*)a + (int)(_Pos * 154u));
+		return result;
+	}
+
+	internal static unsafe qmd_circface* GetCircFaceAt(std.CircFaceList* a, uint _Pos)
+	{
+		if (Module1.GetCircFaceCount(a) <= _Pos)
+		{
+			Module1.ajj(a);
+		}
+		qmd_circface* result = (qmd_circface*)(*(int*)a + (int)(_Pos * 74u));
+		return result;
+	}
+
+	internal static unsafe qmd_polyface* GetPolyFaceAt(std.PolyFaceList* a, uint _Pos)
+	{
+		if (Module1.GetPolyFaceCount(a) <= _Pos)
+		{
+			Module1.ajl(a);
+		}
+		qmd_polyface* result = (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
+		return result;
+	}
+
+	/// <summary>
+	/// There is no bounds check here, so _Pos must stay below GetPolyFaceCount.
+	/// </summary>
+	internal static unsafe qmd_polyface* GetPolyFaceAtUnchecked(std.PolyFaceList* a, uint _Pos)
+	{
+		qmd_polyface* result = (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
+		return result;
+	}
+
+	internal static unsafe qmd_cccollar* GetCollarAt(std.CcCollarList* a, uint _Pos)
+	{
+		if (Module1.GetCollarCount(a) <= _Pos)
+		{
+			Module1.ajn(a);
+		}
+		qmd_cccollar* result = (qmd_cccollar*)(*(int*)a + (int)(_Pos * 122u));
+		return result;
+	}
+
+	internal static unsafe Cylinder* GetCylinderAt(std.CylContainer* a, uint _Pos)
+	{
+		if (Module1.GetCylinderCount(a) <= _Pos)
+		{
+			Module1.ajp(a);
+		}
+		Cylinder* result = (Cylinder*)(*(int*)a + (int)(_Pos * 108u));
+		return result;
+	}
+
+	internal static unsafe qmd_cone* GetConeAt(std.ConeContainer* a, uint _Pos)
+	{
+		if (Module1.GetConeCount(a) <= _Pos)
+		{
+			Module1.ajr(a);
+		}
+		qmd_cone* result = (qmd_cone*)(*(int*)a + (int)(_Pos * 170u));
+		return result;
+	}
+
+	internal static unsafe qmd_Cir_Rect_Reduction* GetCirRectReductionAt(std.CirRectReductionContainer* a, uint _Pos)
+	{
+		if (Module1.GetCirRectReductionCount(a) <= _Pos)
+		{
+			Module1.ajt(a);
+		}
+		qmd_Cir_Rect_Reduction* result = (qmd_Cir_Rect_Reduction*)(*(int*)a + (int)(_Pos * 170u));
+		return result;
+	}
+
+	internal static unsafe qmd_box* GetBoxAt(std.BoxContainer* a, uint _Pos)
+	{
+		if (Module1.GetBoxCount(a) <= _Pos)
+		{
+			Module1.ajv(a);
+		}
+		qmd_box* result = (qmd_box*)(*(int*)a + (int)(_Pos * 210u));
+		return result;
+	}
+
+	internal static unsafe qmd_paface* GetPaFaceAt(std.PaFaceList* a, uint _Pos)
+	{
+		if (Module1.GetPaFaceCount(a) <= _Pos)
+		{
+			Module1.ajx(a);
+		}
+		qmd_paface* result = (qmd_paface*)(*(int*)a + (int)(_Pos * 154u));
+		return result;
+	}
+
+	internal static unsafe qmd_paface_zero_width* GetPaFaceZeroWidthAt(std.PaFaceZeroWidthList* a, uint _Pos)
+	{
+		if (Module1.GetPaFaceZeroWidthCount(a) <= _Pos)
+		{
+			Module1.ajz(a);
+		}
+		qmd_paface_zero_width* result = (qmd_paface_zero_width*)(*(int*)a + (int)(_Pos * 106u));
+		return result;
+	}
+
+	internal static unsafe qmd_elbow* GetElbowAt(std.ElbowContainer* a, uint _Pos)
+	{
+		if (Module1.GetElbowCount(a) <= _Pos)
+		{
+			Module1.akb(a);
+		}
+		qmd_elbow* result = (qmd_elbow*)(*(int*)a + (int)(_Pos * 114u));
+		return result;
+	}
+
+	internal static unsafe Nut* GetNutAt(std.NutContainer* a, uint _Pos)
+	{
+		if (Module1.GetNutCount(a) <= _Pos)
+		{
+			Module1.akd(a);
+		}
+		Nut* result = (Nut*)(*(int*)a + (int)(_Pos * 102u));
+		return result;
+	}
+
+	internal static unsafe qmd_ballsegment* GetBallSegmentAt(std.BallSegmentList* a, uint _Pos)
+	{
+		if (Module1.GetBallSegmentCount(a) <= _Pos)
+		{
+			Module1.akf(a);
+		}
+		qmd_ballsegment* result = (qmd_ballsegment*)(*(int*)a + (int)(_Pos * 122u));
+		return result;
+	}
+
+	internal static unsafe qmd_ball* GetBallAt(std.BallContainer* a, uint _Pos)
+	{
+		if (Module1.GetBallCount(a) <= _Pos)
+		{
+			Module1.akh(a);
+		}
+		qmd_ball* result = (qmd_ball*)(*(int*)a + (int)(_Pos * 42u));
+		return result;
+	}
+
+	internal static unsafe qmd_cpcollar* GetCpCollarAt(std.CpCollarList* a, uint _Pos)
+	{
+		if (Module1.GetCpCollarCount(a) <= _Pos)
+		{
+			Module1.akj(a);
+		}
+		qmd_cpcollar* result = (qmd_cpcollar*)(*(int*)a + (int)(_Pos * 114u));
+		return result;
+	}
+
+	internal static unsafe qmd_torus* GetTorusAt(std.TorusContainer* a, uint _Pos)
+	{
+		if (Module1.GetTorusCount(a) <= _Pos)
+		{
+			Module1.akl(a);
+		}
+		qmd_torus* result = (qmd_torus*)(*(int*)a + (int)(_Pos * 74u));
+		return result;
+	}
+
+	internal static unsafe qmd_connectionpoint* GetConnectionPointAt(std.je* a, uint _Pos)
+	{
+		if (Module1.GetConnectionPointCount(a) <= _Pos)
+		{
+			Module1.akn(a);
+		}
+		qmd_connectionpoint* result = (qmd_connectionpoint*)(*(int*)a + (int)(_Pos * 164u));
+		return result;
+	}
+
+	internal static unsafe qmd_polyline* GetPolylineAt(std.jf* a, uint _Pos)
+	{
+		if (Module1.GetPolylineCount(a) <= _Pos)
+		{
+			Module1.akp(a);
+		}
+		qmd_polyline* result = (qmd_polyline*)(*(int*)a + (int)(_Pos * 30u));
+		return result;
+	}
+
+	internal static unsafe qmd_circular_arc* GetCircularArcAt(std.jg* a, uint _Pos)
+	{
+		if (Module1.GetCircularArcCount(a) <= _Pos)
+		{
+			Module1.akr(a);
+		}
+		qmd_circular_arc* result = (qmd_circular_arc*)(*(int*)a + (int)(_Pos * 190u));
+		return result;
+	}
+
+	internal static unsafe qmd_circle* GetCircleAt(std.jh* a, uint _Pos)
+	{
+		if (Module1.GetCircleCount(a) <= _Pos)
+		{
+			Module1.akt(a);
+		}
+		qmd_circle* result = (qmd_circle*)(*(int*)a + (int)(_Pos * 70u));
+		return result;
+	}
+
+	internal static unsafe qmd_elliptical_arc* GetEllipticalArcAt(std.ji* a, uint _Pos)
+	{
+		if (Module1.GetEllipticalArcCount(a) <= _Pos)
+		{
+			Module1.akv(a);
+		}
+		qmd_elliptical_arc* result = (qmd_elliptical_arc*)(*(int*)a + (int)(_Pos * 126u));
+		return result;
+	}
+
+	internal static unsafe std.PointIterator* BeginOf(std.PointContainer* a, std.PointIterator* c)
+	{
+		Module1.InitIteratorAt(c, (qmd_point*)(*(int*)a), (std._Container_base0*)a);
+		std.PointIterator* result = c;
+		return result;
+	}
+
+	internal static unsafe std.PointIterator* EndOf(std.PointContainer* a, std.PointIterator* c)
+	{
+		Module1.InitIteratorAt(c, (qmd_point*)(*(int*)((int)a + 4)), (std._Container_base0*)a);
+		std.PointIterator* result = c;
+		return result;
+	}
+
+	/// <summary>
+	/// Clears begin, end and capacity end before anything else, so the container is empty even when
+	/// it returns false. A capacity of 0 allocates nothing and returns false.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool ReserveStorage(std.PointContainer* a, uint _Capacity)
+	{
+		*(int*)a = 0;
+		*(int*)((int)a + 4) = 0;
+		*(int*)((int)a + 8) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			// Requests above the allocator maximum go to aky. Otherwise begin equals end and the
+			// capacity end sits _Capacity * 24 bytes further on.
+			if (Module1.GetCapacity(a) < _Capacity)
+			{
+				Module1.aky(a);
+			}
+			else
+			{
+				*(int*)a = (int)Module1.AllocatePoints((std.PointAllocator*)((int)a + 12), _Capacity);
+				*(int*)((int)a + 4) = *(int*)a;
+				*(int*)((int)a + 8) = *(int*)a + (int)_Capacity * 24;
+			}
+			result = true;
+		}
+		return result;
+	}
+
+	internal static unsafe void ReleaseStorage(std.PointContainer* a)
+	{
+		// Elements are destroyed and the block is freed only when storage exists. All three
+		// pointers are then cleared, so a second call does nothing.
+		if (*(int*)a != 0)
+		{
+			Module1.cjc((std._Container_base0*)a);
+			Module1.DestroyRange(a, (qmd_point*)(*(int*)a), (qmd_point*)(*(int*)((int)a + 4)));
+			// The capacity passed on is the allocated span divided by 24, not the live count.
+			Module1.FreeStorage((std.PointAllocator*)((int)a + 12), (qmd_point*)(*(int*)a), (uint)((*(int*)((int)a + 8) - *(int*)a) / 24));
+		}
+		*(int*)a = 0;
+		*(int*)((int)a + 4) = 0;
+		*(int*)((int)a + 8) = 0;
+	}
+
+	internal static unsafe std.PointVectorHolder* InitVectorAllocator(std.PointVectorHolder* a, std.PointAllocator* _Al)
+	{
+		Module1.AssignAllocatorRef((std.PointAllocator*)((int)a + 12), _Al);
+		*(int*)a = 0;
+		*(int*)((int)a + 4) = 0;
+		*(int*)((int)a + 8) = 0;
+		return a;
+	}
+
+	internal static unsafe void DisposePointVectorHolder(std.PointVectorHolder* a)
+	{
+	}
+
+	[SpecialName]
+	internal static unsafe std.PointAllocator* AssignAllocatorRef(std.PointAllocator* a, std.PointAllocator* c)
+	{
+		return a;
+	}
+
+	internal static unsafe uint GetSectFaceCount(std.SectFaceVector* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
+		return result;
+	}
+
+	internal static unsafe uint GetSegFaceCount(std.SegFaceVector* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
+		return result;
+	}
+
+	internal static unsafe uint GetRingSectFaceCount(std.RingSectFaceList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 226);
+		return result;
+	}
+
+	internal static unsafe uint GetArcFaceCount(std.ArcFaceList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
+		return result;
+	}
+
+	internal static unsafe uint GetCircFaceCount(std.CircFaceList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
+		return result;
+	}
+
+	internal static unsafe uint GetPolyFaceCount(std.PolyFaceList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 278);
+		return result;
+	}
+
+	internal static unsafe uint GetCollarCount(std.CcCollarList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
+		return result;
+	}
+
+	internal static unsafe uint GetCylinderCount(std.CylContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 108);
+		return result;
+	}
+
+	internal static unsafe uint GetConeCount(std.ConeContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
+		return result;
+	}
+
+	internal static unsafe uint GetCirRectReductionCount(std.CirRectReductionContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
+		return result;
+	}
+
+	internal static unsafe uint GetBoxCount(std.BoxContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 210);
+		return result;
+	}
+
+	internal static unsafe uint GetPaFaceCount(std.PaFaceList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
+		return result;
+	}
+
+	internal static unsafe uint GetPaFaceZeroWidthCount(std.PaFaceZeroWidthList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 106);
+		return result;
+	}
+
+	internal static unsafe uint GetElbowCount(std.ElbowContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
+		return result;
+	}
+
+	internal static unsafe uint GetNutCount(std.NutContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 102);
+		return result;
+	}
+
+	internal static unsafe uint GetBallSegmentCount(std.BallSegmentList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
+		return result;
+	}
+
+	internal static unsafe uint GetBallCount(std.BallContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 42);
+		return result;
+	}
+
+	internal static unsafe uint GetCpCollarCount(std.CpCollarList* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
+		return result;
+	}
+
+	internal static unsafe uint GetTorusCount(std.TorusContainer* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
+		return result;
+	}
+
+	internal static unsafe uint GetConnectionPointCount(std.je* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 164);
+		return result;
+	}
+
+	internal static unsafe uint GetPolylineCount(std.jf* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 30);
+		return result;
+	}
+
+	internal static unsafe uint GetCircularArcCount(std.jg* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 190);
+		return result;
+	}
+
+	internal static unsafe uint GetCircleCount(std.jh* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 70);
+		return result;
+	}
+
+	internal static unsafe uint GetEllipticalArcCount(std.ji* a)
+	{
+		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 126);
+		return result;
+	}
+
+	internal static unsafe uint GetCapacity(std.PointContainer* a)
+	{
+		uint result = Module1.GetMaxAllocatorSize((std.PointAllocator*)((int)a + 12));
+		return result;
+	}
+
+	internal static unsafe void DestroyRange(std.PointContainer* a, qmd_point* _First, qmd_point* _Last)
+	{
+		Module1.DestroyPoints(_First, _Last, (std.PointAllocator*)((int)a + 12));
+	}
+
+	internal static unsafe void FreeStorage(std.PointAllocator* a, qmd_point* _Ptr, uint __unnamed001)
+	{
+		Module1.delete(_Ptr);
+	}
+
+	internal static unsafe qmd_point* AllocatePoints(std.PointAllocator* a, uint _Count)
+	{
+		qmd_point* result = Module1.alf(_Count, 0);
+		return result;
+	}
+
+	internal static unsafe std.PointIterator* InitIteratorAt(std.PointIterator* a, qmd_point* _Parg, std._Container_base0* _Pvector)
+	{
+		*(int*)a = (int)_Parg;
+		Module1.AdoptIterator((std._Iterator_base0*)a, (void*)_Pvector);
+		return a;
+	}
+
+	internal static unsafe uint GetMaxAllocatorSize(std.PointAllocator* a)
+	{
+		// This is the largest count whose 24-byte total fits in 32 bits: 4294967295 / 24 rounds
+		// down to 178956970.
+		uint num = 178956970u;
+		uint result = ((num <= 0u) ? 1u : num);
+		return result;
+	}
+
+	internal static unsafe qmd_point* UninitializedCopyRange(std.PointContainer* a, std.PointIterator _First, std.PointIterator _Last, qmd_point* _Ptr)
+	{
+		qmd_point* result = Module1.alg(_First, _Last, _Ptr, (std.PointAllocator*)((int)a + 12));
+		return result;
+	}
+
+	internal static unsafe void DestroyPoints(qmd_point* _First, qmd_point* _Last, std.PointAllocator* _Al)
+	{
+		std._Nonscalar_ptr_iterator_tag __unnamed1003 = Module1.SelectIteratorTag(_First, _Last);
+		Module1.DestroyPoints(_First, _Last, _Al, __unnamed1003);
+	}
+
+	internal static unsafe std._Nonscalar_ptr_iterator_tag SelectIteratorTag(qmd_point* a, qmd_point* c)
+	{
+		std._Nonscalar_ptr_iterator_tag result = default(std._Nonscalar_ptr_iterator_tag);
+		return result;
+	}
+
+	internal static unsafe void DestroyPoints(qmd_point* _First, qmd_point* _Last, std.PointAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	{
+		// Visits each 24-byte element from _First up to but not including _Last. Equal pointers do
+		// nothing.
+		while (_First != _Last)
+		{
+			Module1.ConstructAt(_Al, _First);
+			_First = (qmd_point*)((int)_First + 24);
+		}
+	}
+
+	internal static unsafe std._Nonscalar_ptr_iterator_tag GetIteratorTag(std.PointIterator* a, qmd_point** c)
+	{
+		std._Nonscalar_ptr_iterator_tag result = default(std._Nonscalar_ptr_iterator_tag);
+		return result;
+	}
+
+	internal static unsafe void ConstructAt(std.PointAllocator* _Alval, qmd_point* _Pdest)
+	{
+		Module1.all(_Alval, _Pdest);
+	}
+}

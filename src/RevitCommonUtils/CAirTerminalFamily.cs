@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+namespace Welvidor.RevitCommonUtils
+{
+	using Autodesk.Revit.DB;
+	using Autodesk.Revit.DB.Mechanical;
+	using System.Runtime.InteropServices;
+	using System.Runtime.ExceptionServices;
+	/// <summary>
+	/// Family builder for air terminals: the system type comes from the part class, and the flow
+	/// parameter name depends on how many duct connectors exist.
+	/// </summary>
+	public class CAirTerminalFamily : CProductFamily
+	{
+		private unsafe CQpdDuctSize* m_ductSize;
+		private unsafe CMcSymbolModel* m_airArrowSymbol;
+		private void destroy()
+		{
+			this.releaseNative();
+		}
+		private unsafe void releaseNative()
+		{
+			if (this.m_ductSize != null)
+			{
+				Module1.delete((void*)this.m_ductSize);
+			}
+			// The arrow symbol is released through Module1.alw with flag 1, not Module1.delete as
+			// the size is.
+			if (this.m_airArrowSymbol != null)
+			{
+				CMcSymbolModel* airArrowSymbol = this.m_airArrowSymbol;
+				void* deleted;
+				if (airArrowSymbol != null)
+				{
+					deleted = Module1.alw(airArrowSymbol, 1u);
+				}
+				else
+				{
+					deleted = null;
+				}
+			}
+		}
+		public unsafe CQpdDuctSize* ductSize
+		{
+			get
+			{
+				CQpdDuctSize* ductSize_ = this.m_ductSize;
+				return ductSize_;
+			}
+		}
+		/// <summary>
+		/// False for air terminals, overriding the base.
+		/// </summary>
+		public override bool hexDataForAllSizes
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return false;
+			}
+		}
+		public unsafe CMcSymbolModel* airArrowSymbol
+		{
+			get
+			{
+				CMcSymbolModel* airArrowSymbol_ = this.m_airArrowSymbol;
+				return airArrowSymbol_;
+			}
+		}
+		public unsafe override void setRfaParams(CQbase* qb)
+		{
+			if (this.m_rfaParams == "")
+			{
+				this.m_rfaParams = this.addMissingRfaParams(qb, this.m_rfaParams, 201, 259, 100.0, 100.0, 100.0);
+			}
+		}
+		public override void setConnectorParams()
+		{
+			CRevFamilyConnector cRevFamilyConnector = null;
+			string text = null;
+			int num;
+			if (this.m_rfaConnectors.Count > 1)
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			// First pass counts the connectors in 201..259 so the second pass can choose between
+			// "Flow" and "Flow_Per_Connector".
+			int num2 = 0;
+			List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				CRevFamilyConnector current = enumerator.Current;
+				if (current.qmdTypeID >= 201 && current.qmdTypeID <= 259)
+				{
+					num2++;
+				}
+			}
+			enumerator = this.m_rfaConnectors.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				cRevFamilyConnector = enumerator.Current;
+				if (num == 0)
+				{
+					text = "";
+				}
+				else
+				{
+					text = Convert.ToString(num);
+				}
+				if (cRevFamilyConnector.qmdTypeID >= 201 && cRevFamilyConnector.qmdTypeID <= 259)
+				{
+					cRevFamilyConnector.creationMethod = CConnectorCreationMethod.PositionDirectionParameterized;
+					cRevFamilyConnector.mepDiscipline = CMepDiscipline.Duct;
+					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(1));
+					// Mapping by part class: 201 supply/1, 207 supply/2, 202 return/2, 208
+					// exhaust/1; other classes leave system type and -1140219 as they were.
+					if (201 == this.m_partClassId)
+					{
+						cRevFamilyConnector.dSystemType = DuctSystemType.SupplyAir;
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(1));
+					}
+					else
+					{
+						if (207 == this.m_partClassId)
+						{
+							cRevFamilyConnector.dSystemType = DuctSystemType.SupplyAir;
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(2));
+						}
+						else
+						{
+							if (202 == this.m_partClassId)
+							{
+								cRevFamilyConnector.dSystemType = DuctSystemType.ReturnAir;
+								cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(2));
+							}
+							else
+							{
+								if (208 == this.m_partClassId)
+								{
+									cRevFamilyConnector.dSystemType = DuctSystemType.ExhaustAir;
+									cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(1));
+								}
+							}
+						}
+					}
+					if (this.m_rfaParams.Contains("MC_R" + text))
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
+						if (!this.isParametric)
+						{
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+						}
+					}
+					if (this.m_rfaParams.Contains("MC_B" + text))
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
+						if (!this.isParametric)
+						{
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+						}
+					}
+					// A single duct connector binds to "Flow"; with several, each binds to
+					// "Flow_Per_Connector", so the family value is per connector, not total.
+					if (num2 == 1)
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "Flow", ParameterType.HVACAirflow, (BuiltInParameterGroup)(-5000127), true);
+					}
+					if (num2 > 1)
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "Flow_Per_Connector", ParameterType.HVACAirflow, (BuiltInParameterGroup)(-5000127), true);
+					}
+					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
+					cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
+				}
+				num++;
+			}
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool skipConnector(int qmdConnectorTypeId)
+		{
+			bool result;
+			// Range matches the one configured in setConnectorParams, so every kept connector gets
+			// duct setup.
+			if (qmdConnectorTypeId < 201 || qmdConnectorTypeId > 259)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+		public override void setBuiltInFamilyParams()
+		{
+			// Always adds built-in parameter -1114399 with value 1, whatever the part class.
+			CBuiltInParam cBuiltInParam = new CBuiltInParam((BuiltInParameter)(-1114399));
+			cBuiltInParam.valueInt = 1;
+			this.m_builtInFamilyParams.Add(cBuiltInParam);
+		}
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.destroy();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				try
+				{
+					this.releaseNative();
+				}
+				finally
+				{
+					base.Dispose(false);
+				}
+			}
+		}
+	}
+}

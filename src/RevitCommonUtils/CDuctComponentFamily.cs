@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+namespace Welvidor.RevitCommonUtils
+{
+	using Autodesk.Revit.DB;
+	using Autodesk.Revit.DB.Mechanical;
+	using System.Runtime.InteropServices;
+	using System.Runtime.ExceptionServices;
+	/// <summary>
+	/// Family builder for duct components: neutral connectors, a part-type value by part class, and
+	/// length, width and height from the native shape size.
+	/// </summary>
+	public class CDuctComponentFamily : CProductFamily
+	{
+		private unsafe CQpdDuctSize* m_ductSize;
+		private unsafe CQpdSize* m_shapeSize;
+		private void destroy()
+		{
+			this.releaseNative();
+		}
+		private unsafe void releaseNative()
+		{
+			if (this.m_ductSize != null)
+			{
+				Module1.delete((void*)this.m_ductSize);
+			}
+			if (this.m_shapeSize != null)
+			{
+				Module1.delete((void*)this.m_shapeSize);
+			}
+		}
+		public unsafe CQpdDuctSize* ductSize
+		{
+			get
+			{
+				CQpdDuctSize* ductSize_ = this.m_ductSize;
+				return ductSize_;
+			}
+		}
+		public unsafe CQpdSize* shapeSize
+		{
+			get
+			{
+				CQpdSize* shapeSize_ = this.m_shapeSize;
+				return shapeSize_;
+			}
+		}
+		public unsafe override int geometryVisibility
+		{
+			get
+			{
+				int result;
+				// Uses 57406 only when there is neither a 2D file nor a 2D symbol; either one
+				// gives 32830.
+				if (string.IsNullOrEmpty(this.m_twoDFilename) && this.m_mcs2Dsymbol == null)
+				{
+					result = 57406;
+				}
+				else
+				{
+					result = 32830;
+				}
+				return result;
+			}
+		}
+		public override void setConnectorParams()
+		{
+			CRevFamilyConnector cRevFamilyConnector = null;
+			string text = null;
+			int num;
+			if (this.m_rfaConnectors.Count > 1)
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				cRevFamilyConnector = enumerator.Current;
+				if (num == 0)
+				{
+					text = "";
+				}
+				else
+				{
+					text = Convert.ToString(num);
+				}
+				if (cRevFamilyConnector.qmdTypeID >= 201 && cRevFamilyConnector.qmdTypeID <= 259)
+				{
+					cRevFamilyConnector.creationMethod = CConnectorCreationMethod.PositionDirectionParameterized;
+					cRevFamilyConnector.mepDiscipline = CMepDiscipline.Duct;
+					// Every duct connector gets the same fixed system type and 0 for -1140219 and
+					// -1140221, unlike the directional builders.
+					cRevFamilyConnector.dSystemType = (DuctSystemType)29;
+					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(0));
+					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
+					if (this.m_rfaParams.Contains("MC_R" + text))
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
+						if (!this.isParametric)
+						{
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+						}
+					}
+					if (this.m_rfaParams.Contains("MC_B" + text))
+					{
+						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
+						if (!this.isParametric)
+						{
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+						}
+					}
+					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
+					cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
+				}
+				num++;
+			}
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool skipConnector(int qmdConnectorTypeId)
+		{
+			bool result;
+			if (qmdConnectorTypeId < 201 || qmdConnectorTypeId > 259)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+		public override void setBuiltInFamilyParams()
+		{
+			CBuiltInParam cBuiltInParam = new CBuiltInParam((BuiltInParameter)(-1114206));
+			// Part classes 203 and 204 get value 23, every other class 4.
+			if (this.m_partClassId == 203 || this.m_partClassId == 204)
+			{
+				cBuiltInParam.valueInt = 23;
+			}
+			else
+			{
+				cBuiltInParam.valueInt = 4;
+			}
+			this.m_builtInFamilyParams.Add(cBuiltInParam);
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe override bool setSymbolParameters(FamilySymbol symbol)
+		{
+			// Reads three consecutive floats in millimetres (offsets 0, 4, 8) and divides by 304.8
+			// to get feet, e.g. 609.6 mm gives 2.0. With no shape size the parameters are left
+			// unchanged and true is still returned.
+			if (this.shapeSize != null)
+			{
+				StaticUtils.setParameter(symbol, *(float*)this.shapeSize / 304.8, "magi_length");
+				StaticUtils.setParameter(symbol, *(float*)((byte*)this.shapeSize + 4) / 304.8, "magi_width");
+				StaticUtils.setParameter(symbol, *(float*)((byte*)this.shapeSize + 8) / 304.8, "magi_height");
+			}
+			return true;
+		}
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.destroy();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				try
+				{
+					this.releaseNative();
+				}
+				finally
+				{
+					base.Dispose(false);
+				}
+			}
+		}
+	}
+}

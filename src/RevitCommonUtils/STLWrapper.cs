@@ -1,0 +1,247 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+
+namespace Welvidor.RevitCommonUtils
+{
+	/// <summary>
+	/// Mesh Triangle
+	/// </summary>
+	public class MrvMeshTriangle
+	{
+		/// <summary>
+		/// Always three vertices, indexed 0 to 2; any other index throws from the array.
+		/// </summary>
+		private XYZ[] m_MeshTriangle;
+
+        /// <summary>
+        /// Vertices start as null until they are set.
+        /// </summary>
+        public MrvMeshTriangle()
+		{
+			m_MeshTriangle = new XYZ[3];
+        }
+
+		public XYZ GetVertex(int index)
+		{
+            XYZ value = null;
+            value = new XYZ();
+
+			// The stored reference is returned; the XYZ made above is discarded.
+			value = (XYZ)m_MeshTriangle.GetValue(index);
+			var vertex = value;
+			return vertex;
+		}   //  EOF ~GetVertex()
+
+		public void SetVertex(int index, XYZ value)
+		{
+			m_MeshTriangle.SetValue(value, index);
+		}   //  EOF ~SetVertex()
+	}
+
+    /// <summary>
+    /// Class for retrieving GM3D analytic model data from Revit Element
+    /// </summary>
+    /// 
+    public class CElementToGmModel
+    {
+        private Autodesk.Revit.ApplicationServices.Application m_application;
+        private Autodesk.Revit.DB.Document m_document;
+        private Autodesk.Revit.DB.FamilyInstance m_familyInstance;
+        private List<Solid> m_allSolids;
+        private List<Face> m_planarFaces;
+        private List<Face> m_curverdFaces;
+        /// <summary>
+        /// Conversion factor from feet, the internal length unit, to millimetres.
+        /// </summary>
+        private double m_FT_TO_MM; // milimeter coefficient
+        private void GeomObjectFromFamilyInstance()
+        {
+            Options geomOptions = null;
+            GeometryElement geomElem = null;
+            geomOptions = m_application.Create.NewGeometryOptions();
+            geomOptions.DetailLevel = ViewDetailLevel.Fine;
+            // if computed reference is not set, we cannot retrieve face center!!
+            geomOptions.ComputeReferences = true;
+            geomElem = ((Element)m_familyInstance).get_Geometry(geomOptions);
+            PrimtivesFromGeomObject(geomElem); // the geometry element is iterable list of the geometry primitives
+        }
+
+        private void PrimtivesFromGeomObject(IEnumerable<GeometryObject> geomObjects)
+        {
+            foreach (GeometryObject obj in geomObjects)  // iterate geometry elements
+            {
+                string geomType = null;
+                geomType = ((object)obj).GetType().Name;
+                // Type-name checks route GeometryInstance into recursion and collect Solid
+                // objects; curves, edges and other primitives are skipped.
+                if (geomType.IndexOf("Instance") > 0)
+                {
+                    GeometryInstance inst = (GeometryInstance)(object)obj;
+                    GeomObjectFromGeomInstance(obj);
+                }
+                // for transform to our canonical solid cube iterate Solid and Face object iterator etc...
+                else if (geomType.IndexOf("Solid") == 0)
+                {
+                    Solid solid = null;
+                    solid = (Solid)(object)obj;
+                    m_allSolids.Add(solid);
+
+                }
+            }
+        }
+        private void GeomObjectFromGeomInstance(GeometryObject geomObject)
+        {
+            // access symbol geometry, from observation: there is only one symdol geometry solid for our elements
+            GeometryElement geomElement = null;
+            geomElement = null;
+            GeometryInstance geomInstance = null;
+            geomInstance = (GeometryInstance)(object)geomObject;
+            geomElement = geomInstance.SymbolGeometry;
+            // Symbol geometry is in the family's own coordinates; the instance transform is not
+            // applied, so the collected solids are not in project coordinates.
+            PrimtivesFromGeomObject(geomElement);
+        }
+        private void FacesFromSolid(Solid solid)
+        {
+            for (int i = 0; i < solid.Faces.Size; ++i)
+            {
+                Face face = null;
+                face = solid.Faces[i];
+                // A face that is periodic in either parameter direction, as a cylinder or torus
+                // is, counts as curved; all others, including non-periodic curved surfaces, go to
+                // the planar list.
+                if (face.get_IsCyclic(0) || face.get_IsCyclic(1))
+                    m_curverdFaces.Add(face);
+                else
+                    m_planarFaces.Add(face);
+            }
+        }
+
+        // Devide one traingle in four new ones 
+        private List<MrvMeshTriangle> TriangleOneToFour(MrvMeshTriangle mrvMeshTriangle)
+        {
+
+            MrvMeshTriangle mrvNewMeshTriangle = null;
+            List<MrvMeshTriangle> trinagles = null;
+            XYZ point1 = null;
+           XYZ point2 = null;
+           XYZ point3 = null;
+           XYZ point12 = null;
+           XYZ point13 = null;
+           XYZ point23 = null;
+
+            trinagles = new List<MrvMeshTriangle>();
+            // Get points of the mesh triangle
+            point1 = new XYZ();
+            point1 =  mrvMeshTriangle.GetVertex(0);
+
+            point2 = new XYZ();
+            point2 = mrvMeshTriangle.GetVertex(1);
+
+            point3 = new XYZ();
+            point3 = mrvMeshTriangle.GetVertex(2);
+
+            // Find middle points
+            point12 = new XYZ();
+            point12 = MidPoint(point1, point2);
+
+            point13 = new XYZ();
+            // Despite its name this is the midpoint of vertices 2 and 3, and point23 is that of 3
+            // and 1; the four triangles below depend on that use.
+            point13 = MidPoint(point2, point3);
+
+            point23 = new XYZ();
+            point23 = MidPoint(point3, point1);
+            // Set triangle 1
+            mrvNewMeshTriangle = new MrvMeshTriangle();
+            mrvNewMeshTriangle.SetVertex(0, point1);
+            mrvNewMeshTriangle.SetVertex(1, point12);
+            mrvNewMeshTriangle.SetVertex(2, point23);
+
+            trinagles.Add(mrvNewMeshTriangle);
+
+            // Set triangle 2
+            mrvNewMeshTriangle = new MrvMeshTriangle();
+            mrvNewMeshTriangle.SetVertex(0, point12);
+            mrvNewMeshTriangle.SetVertex(1, point2);
+            mrvNewMeshTriangle.SetVertex(2, point13);
+            trinagles.Add(mrvNewMeshTriangle);
+
+            // Set triangle 3
+            mrvNewMeshTriangle = new MrvMeshTriangle();
+            mrvNewMeshTriangle.SetVertex(0, point23);
+            mrvNewMeshTriangle.SetVertex(1, point13);
+            mrvNewMeshTriangle.SetVertex(2, point3);
+            trinagles.Add(mrvNewMeshTriangle);
+
+            // Set triangle 4
+            mrvNewMeshTriangle = new MrvMeshTriangle();
+            mrvNewMeshTriangle.SetVertex(0, point12);
+            mrvNewMeshTriangle.SetVertex(1, point13);
+            mrvNewMeshTriangle.SetVertex(2, point23);
+            trinagles.Add(mrvNewMeshTriangle);
+            List<MrvMeshTriangle> result = trinagles;
+            return result;
+        }   // end TriangleOneToFour
+
+        // Find mid point between to points
+        private XYZ MidPoint(XYZ pt0, XYZ pt1)
+        {
+            XYZ dif = null;
+            XYZ midPt = null;
+            dif = new XYZ();
+            dif = pt1.Subtract(pt0);
+            dif = dif.Divide(2.0);
+            midPt = new XYZ();
+            midPt = pt0.Add(dif);
+            var result = midPt;
+            return result;
+        }   // End midpoint
+
+        // Project point to face if the distance is closer than the accepted distance
+        private XYZ ProjectToFace(Face face, XYZ pt)
+        {
+            IntersectionResult intersectRes;
+            XYZ ptin = null;
+            intersectRes = null;
+            ptin = new XYZ(pt.X, pt.Y, pt.Z);
+            try
+            {
+                // project center
+                intersectRes = new IntersectionResult();
+                // Project returns null when the point cannot be projected onto the face, so the
+                // null check below is needed.
+                intersectRes = face.Project(pt);
+                if (intersectRes != null && intersectRes.XYZPoint != null)
+                {
+                    const double acceptedDistance = 0.04;
+                    if (intersectRes.Distance < acceptedDistance)
+                    {
+                        XYZ projectedPoint = intersectRes.XYZPoint;
+                        return projectedPoint;
+                    }
+                    else
+                    {
+                        XYZ originalPoint = ptin;
+                        return originalPoint;
+                    }
+                }
+                else
+                {
+                    XYZ originalPoint = ptin;
+                    return originalPoint;
+                }
+            }
+            catch (System.Exception e)
+            {
+                // Errors are written to the journal and not rethrown, so a single bad face does
+                // not stop mesh processing.
+                m_application.WriteJournalComment("CElementToGmModel::ProjectToFace exception:\n" + e.ToString(), false);
+                XYZ originalPoint = ptin;
+                return originalPoint;
+            }
+
+        }	// end ProjectToFace
+
+    }   //  EOF ~CElementToGmModel
+}   //  EOF namespace CommonUtils
