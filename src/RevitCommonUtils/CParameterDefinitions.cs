@@ -364,6 +364,19 @@ namespace Welvidor.RevitCommonUtils
             readParam(childNav, ref param);
             return newParam;
         }
+        private CSharedParam readSharedParam(XPathNavigator nav)
+        {
+            XPathNavigator childNav;
+            childNav = null;
+
+            CSharedParam newParam = null;
+            newParam = new CSharedParam();
+            childNav = nav.CreateNavigator();
+            if (childNav.MoveToFirstChild() == false) return null;
+            CParameter param = newParam;
+            readParam(childNav, ref param);
+            return newParam;
+        }
 
         /// <summary>
         /// Each child element becomes one category binding whatever its name. Its fields come only
@@ -481,6 +494,14 @@ namespace Welvidor.RevitCommonUtils
         private void writeFamilyParam(CFamilyParameter param, XmlWriter paramXml)
         {
             paramXml.WriteStartElement("FamilyParameter");
+            writeParam(param, paramXml);
+            writeParamValidity(param, paramXml);
+            writeCategories(param, paramXml);
+            paramXml.WriteEndElement();
+        }
+        private void writeSharedParam(CSharedParam param, XmlWriter paramXml)
+        {
+            paramXml.WriteStartElement("SharedParameter");
             writeParam(param, paramXml);
             writeParamValidity(param, paramXml);
             writeCategories(param, paramXml);
