@@ -97,6 +97,18 @@ namespace Autodesk.Revit.DB
 
         public static Transform CreateRotation(XYZ axis, double angle) { return CreateRotationAtPoint(axis, angle, XYZ.Zero); }
 
+        // Mirror in the plane: p - 2 ((p - origin) . n) n
+        public static Transform CreateReflection(Plane plane)
+        {
+            XYZ n = plane.Normal;
+            Func<XYZ, XYZ> mirror = v => v.Subtract(n.Multiply(2 * v.DotProduct(n)));
+            return new Transform
+            {
+                BasisX = mirror(XYZ.BasisX), BasisY = mirror(XYZ.BasisY), BasisZ = mirror(XYZ.BasisZ),
+                Origin = n.Multiply(2 * plane.Origin.DotProduct(n))
+            };
+        }
+
         public XYZ OfVector(XYZ v) { return BasisX.Multiply(v.X).Add(BasisY.Multiply(v.Y)).Add(BasisZ.Multiply(v.Z)); }
         public XYZ OfPoint(XYZ p) { return Origin.Add(OfVector(p)); }
 
