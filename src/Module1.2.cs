@@ -517,7 +517,7 @@ internal partial class Module1
         {
             // This copy-constructs into _Pdest. The destination must be raw storage, because an
             // existing point there would be overwritten without being destroyed.
-            ConstructPointCopyAt(_Alval, _Pdest, PassPoint(_Src));
+            ConstructPointCopyAt(_Alval, _Pdest, PassThroughPoint(_Src));
         }
         internal static unsafe qmd_sectface* PassThroughSectface(qmd_sectface* _Val)
         {
@@ -526,14 +526,14 @@ internal partial class Module1
         }
         internal static unsafe void ConstructSectfaceCopy(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
         {
-            // The copy path goes through the first pass helper, which leaves _Src as it was.
-            ConstructSectfaceCopyAt(_Alval, _Pdest, PassSectface1(_Src));
+            // The copy path goes through the pass-through, which leaves _Src as it was.
+            ConstructSectfaceCopyAt(_Alval, _Pdest, PassThroughSectface(_Src));
         }
         internal static unsafe void ConstructSectfaceMove(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
         {
-            // The move path goes through the second pass helper. After it, _Src may no longer hold
+            // The move path goes through the pass-through too. After it, _Src may no longer hold
             // its resources and should only be destroyed or reassigned.
-            ConstructSectfaceAt(_Alval, _Pdest, PassSectface2(_Src));
+            ConstructSectfaceAt(_Alval, _Pdest, PassThroughSectface(_Src));
         }
         internal static unsafe qmd_segface* PassThroughSegface(qmd_segface* _Val)
         {
@@ -543,12 +543,12 @@ internal partial class Module1
         internal static unsafe void ConstructSegfaceCopy(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
         {
             // Copy construction is used here, so _Src keeps its contents.
-            ConstructSegfaceCopyAt(_Alval, _Pdest, PassSegface1(_Src));
+            ConstructSegfaceCopyAt(_Alval, _Pdest, PassThroughSegface(_Src));
         }
         internal static unsafe void ConstructSegfaceMove(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
         {
             // The move form hands over _Src's contents. Only destroy or reassign _Src afterwards.
-            ConstructSegfaceAt(_Alval, _Pdest, PassSegface2(_Src));
+            ConstructSegfaceAt(_Alval, _Pdest, PassThroughSegface(_Src));
         }
         internal static unsafe qmd_ringsectface* PassThroughRingSectface(qmd_ringsectface* _Val)
         {
@@ -558,12 +558,12 @@ internal partial class Module1
         internal static unsafe void ConstructRingSectfaceCopy(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
         {
             // This copies into raw storage at _Pdest.
-            ConstructRingsectfaceCopyAt(_Alval, _Pdest, PassRingsectface1(_Src));
+            ConstructRingSectfaceCopyAt(_Alval, _Pdest, PassThroughRingSectface(_Src));
         }
         internal static unsafe void ConstructRingSectfaceMove(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
-            ConstructRingsectfaceAt(_Alval, _Pdest, PassRingsectface2(_Src));
+            ConstructRingSectfaceAt(_Alval, _Pdest, PassThroughRingSectface(_Src));
         }
         internal static unsafe qmd_arcface* PassThroughArcface(qmd_arcface* _Val)
         {
@@ -573,12 +573,12 @@ internal partial class Module1
         internal static unsafe void ConstructArcfaceCopy(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
         {
             // This copies into raw storage at _Pdest.
-            ConstructArcfaceCopyAt(_Alval, _Pdest, PassArcface1(_Src));
+            ConstructArcfaceCopyAt(_Alval, _Pdest, PassThroughArcface(_Src));
         }
         internal static unsafe void ConstructArcfaceMove(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
-            ConstructArcfaceAt(_Alval, _Pdest, PassArcface2(_Src));
+            ConstructArcfaceAt(_Alval, _Pdest, PassThroughArcface(_Src));
         }
         internal static unsafe qmd_circface* PassThroughCircface(qmd_circface* _Val)
         {
@@ -588,12 +588,12 @@ internal partial class Module1
         internal static unsafe void ConstructCircfaceCopy(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
         {
             // This copies into raw storage at _Pdest.
-            ConstructCircfaceCopyAt(_Alval, _Pdest, PassCircface1(_Src));
+            ConstructCircfaceCopyAt(_Alval, _Pdest, PassThroughCircface(_Src));
         }
         internal static unsafe void ConstructCircfaceMove(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
-            ConstructCircfaceAt(_Alval, _Pdest, PassCircface2(_Src));
+            ConstructCircfaceAt(_Alval, _Pdest, PassThroughCircface(_Src));
         }
         internal static unsafe qmd_polyface* PassThroughPolyface(qmd_polyface* _Val)
         {
@@ -603,12 +603,12 @@ internal partial class Module1
         internal static unsafe void ConstructPolyfaceCopy(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
         {
             // This copies into raw storage at _Pdest.
-            ConstructPolyfaceCopyAt(_Alval, _Pdest, PassPolyface1(_Src));
+            ConstructPolyfaceCopyAt(_Alval, _Pdest, PassThroughPolyface(_Src));
         }
         internal static unsafe void ConstructPolyfaceMove(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
-            ConstructPolyfaceAt(_Alval, _Pdest, PassPolyface2(_Src));
+            ConstructPolyfaceAt(_Alval, _Pdest, PassThroughPolyface(_Src));
         }
         internal static unsafe qmd_cccollar* PassThroughCccollar(qmd_cccollar* _Val)
         {
@@ -617,11 +617,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCccollarCopy(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
         {
-            ConstructCccollarCopyAt(_Alval, _Pdest, PassCccollar1(_Src));
+            ConstructCccollarCopyAt(_Alval, _Pdest, PassThroughCccollar(_Src));
         }
         internal static unsafe void ConstructCccollarMove(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
         {
-            ConstructCccollarAt(_Alval, _Pdest, PassCccollar2(_Src));
+            ConstructCccollarAt(_Alval, _Pdest, PassThroughCccollar(_Src));
         }
         internal static unsafe Cylinder* PassThroughCyl(Cylinder* _Val)
         {
@@ -630,11 +630,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCylCopy(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
         {
-            ConstructCylCopyAt(_Alval, _Pdest, PassCyl1(_Src));
+            ConstructCylCopyAt(_Alval, _Pdest, PassThroughCyl(_Src));
         }
         internal static unsafe void ConstructCylMove(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
         {
-            ConstructCylAt(_Alval, _Pdest, PassCyl2(_Src));
+            ConstructCylAt(_Alval, _Pdest, PassThroughCyl(_Src));
         }
         internal static unsafe qmd_cone* PassThroughCone(qmd_cone* _Val)
         {
@@ -643,11 +643,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructConeCopy(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
         {
-            ConstructConeCopyAt(_Alval, _Pdest, PassCone1(_Src));
+            ConstructConeCopyAt(_Alval, _Pdest, PassThroughCone(_Src));
         }
         internal static unsafe void ConstructConeMove(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
         {
-            ConstructConeAt(_Alval, _Pdest, PassCone2(_Src));
+            ConstructConeAt(_Alval, _Pdest, PassThroughCone(_Src));
         }
         internal static unsafe qmd_Cir_Rect_Reduction* PassThroughCirRectReduction(qmd_Cir_Rect_Reduction* _Val)
         {
@@ -656,11 +656,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCirRectReductionCopy(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
         {
-            ConstructCirRectReductionCopyAt(_Alval, _Pdest, PassCirRectReduction1(_Src));
+            ConstructCirRectReductionCopyAt(_Alval, _Pdest, PassThroughCirRectReduction(_Src));
         }
         internal static unsafe void ConstructCirRectReductionMove(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
         {
-            ConstructCirRectReductionAt(_Alval, _Pdest, PassCirRectReduction2(_Src));
+            ConstructCirRectReductionAt(_Alval, _Pdest, PassThroughCirRectReduction(_Src));
         }
         internal static unsafe qmd_box* PassThroughBox(qmd_box* _Val)
         {
@@ -669,11 +669,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructBoxCopy(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
         {
-            ConstructBoxCopyAt(_Alval, _Pdest, PassBox1(_Src));
+            ConstructBoxCopyAt(_Alval, _Pdest, PassThroughBox(_Src));
         }
         internal static unsafe void ConstructBoxMove(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
         {
-            ConstructBoxAt(_Alval, _Pdest, PassBox2(_Src));
+            ConstructBoxAt(_Alval, _Pdest, PassThroughBox(_Src));
         }
         internal static unsafe qmd_paface* PassThroughPaface(qmd_paface* _Val)
         {
@@ -682,11 +682,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructPafaceCopy(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
         {
-            ConstructPafaceCopyAt(_Alval, _Pdest, PassPaface1(_Src));
+            ConstructPafaceCopyAt(_Alval, _Pdest, PassThroughPaface(_Src));
         }
         internal static unsafe void ConstructPafaceMove(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
         {
-            ConstructPafaceAt(_Alval, _Pdest, PassPaface2(_Src));
+            ConstructPafaceAt(_Alval, _Pdest, PassThroughPaface(_Src));
         }
         internal static unsafe qmd_paface_zero_width* PassThroughPafaceZeroWidth(qmd_paface_zero_width* _Val)
         {
@@ -695,11 +695,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructPafaceZeroWidthCopy(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
         {
-            ConstructPafaceZeroWidthCopyAt(_Alval, _Pdest, PassPafaceZeroWidth1(_Src));
+            ConstructPafaceZeroWidthCopyAt(_Alval, _Pdest, PassThroughPafaceZeroWidth(_Src));
         }
         internal static unsafe void ConstructPafaceZeroWidthMove(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
         {
-            ConstructPafaceZeroWidthAt(_Alval, _Pdest, PassPafaceZeroWidth2(_Src));
+            ConstructPafaceZeroWidthAt(_Alval, _Pdest, PassThroughPafaceZeroWidth(_Src));
         }
         internal static unsafe qmd_elbow* PassThroughElbow(qmd_elbow* _Val)
         {
@@ -708,11 +708,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructElbowCopy(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
         {
-            ConstructElbowCopyAt(_Alval, _Pdest, PassElbow1(_Src));
+            ConstructElbowCopyAt(_Alval, _Pdest, PassThroughElbow(_Src));
         }
         internal static unsafe void ConstructElbowMove(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
         {
-            ConstructElbowAt(_Alval, _Pdest, PassElbow2(_Src));
+            ConstructElbowAt(_Alval, _Pdest, PassThroughElbow(_Src));
         }
         internal static unsafe Nut* PassThroughNut(Nut* _Val)
         {
@@ -721,11 +721,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructNutCopy(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
         {
-            ConstructNutCopyAt(_Alval, _Pdest, PassNut1(_Src));
+            ConstructNutCopyAt(_Alval, _Pdest, PassThroughNut(_Src));
         }
         internal static unsafe void ConstructNutMove(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
         {
-            ConstructNutAt(_Alval, _Pdest, PassNut2(_Src));
+            ConstructNutAt(_Alval, _Pdest, PassThroughNut(_Src));
         }
         internal static unsafe qmd_ballsegment* PassThroughBallsegment(qmd_ballsegment* _Val)
         {
@@ -734,11 +734,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructBallsegmentCopy(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
         {
-            ConstructBallsegmentCopyAt(_Alval, _Pdest, PassBallsegment1(_Src));
+            ConstructBallsegmentCopyAt(_Alval, _Pdest, PassThroughBallsegment(_Src));
         }
         internal static unsafe void ConstructBallsegmentMove(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
         {
-            ConstructBallsegmentAt(_Alval, _Pdest, PassBallsegment2(_Src));
+            ConstructBallsegmentAt(_Alval, _Pdest, PassThroughBallsegment(_Src));
         }
         internal static unsafe qmd_ball* PassThroughBall(qmd_ball* _Val)
         {
@@ -747,11 +747,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructBallCopy(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
         {
-            ConstructBallCopyAt(_Alval, _Pdest, PassBall1(_Src));
+            ConstructBallCopyAt(_Alval, _Pdest, PassThroughBall(_Src));
         }
         internal static unsafe void ConstructBallMove(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
         {
-            ConstructBallAt(_Alval, _Pdest, PassBall2(_Src));
+            ConstructBallAt(_Alval, _Pdest, PassThroughBall(_Src));
         }
         internal static unsafe qmd_cpcollar* PassThroughCpcollar(qmd_cpcollar* _Val)
         {
@@ -760,11 +760,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCpcollarCopy(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
         {
-            ConstructCpcollarCopyAt(_Alval, _Pdest, PassCpcollar1(_Src));
+            ConstructCpcollarCopyAt(_Alval, _Pdest, PassThroughCpcollar(_Src));
         }
         internal static unsafe void ConstructCpcollarMove(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
         {
-            ConstructCpcollarAt(_Alval, _Pdest, PassCpcollar2(_Src));
+            ConstructCpcollarAt(_Alval, _Pdest, PassThroughCpcollar(_Src));
         }
         internal static unsafe qmd_torus* PassThroughTorus(qmd_torus* _Val)
         {
@@ -773,11 +773,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructTorusCopy(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
         {
-            ConstructTorusCopyAt(_Alval, _Pdest, PassTorus1(_Src));
+            ConstructTorusCopyAt(_Alval, _Pdest, PassThroughTorus(_Src));
         }
         internal static unsafe void ConstructTorusMove(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
         {
-            ConstructTorusAt(_Alval, _Pdest, PassTorus2(_Src));
+            ConstructTorusAt(_Alval, _Pdest, PassThroughTorus(_Src));
         }
         internal static unsafe qmd_connectionpoint* PassThroughConnectionPoint(qmd_connectionpoint* _Val)
         {
@@ -788,12 +788,12 @@ internal partial class Module1
         {
             // Connection points use the allocator type NativeStructA, which has no allocate or
             // max-size helper in this file.
-            ConstructConnectionpointCopyAt(_Alval, _Pdest, PassConnectionpoint1(_Src));
+            ConstructConnectionPointCopyAt(_Alval, _Pdest, PassThroughConnectionPoint(_Src));
         }
         internal static unsafe void ConstructConnectionPointMove(std.NativeStructA* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
-            ConstructConnectionpointAt(_Alval, _Pdest, PassConnectionpoint2(_Src));
+            ConstructConnectionPointAt(_Alval, _Pdest, PassThroughConnectionPoint(_Src));
         }
         internal static unsafe qmd_polyline* PassThroughPolyline(qmd_polyline* _Val)
         {
@@ -802,11 +802,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructPolylineCopy(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
         {
-            ConstructPolylineCopyAt(_Alval, _Pdest, PassPolyline1(_Src));
+            ConstructPolylineCopyAt(_Alval, _Pdest, PassThroughPolyline(_Src));
         }
         internal static unsafe void ConstructPolylineMove(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
         {
-            ConstructPolylineAt(_Alval, _Pdest, PassPolyline2(_Src));
+            ConstructPolylineAt(_Alval, _Pdest, PassThroughPolyline(_Src));
         }
         internal static unsafe qmd_circular_arc* PassThroughCircularArc(qmd_circular_arc* _Val)
         {
@@ -815,11 +815,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCircularArcCopy(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
         {
-            ConstructCircularArcCopyAt(_Alval, _Pdest, PassCircularArc1(_Src));
+            ConstructCircularArcCopyAt(_Alval, _Pdest, PassThroughCircularArc(_Src));
         }
         internal static unsafe void ConstructCircularArcMove(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
         {
-            ConstructCircularArcAt(_Alval, _Pdest, PassCircularArc2(_Src));
+            ConstructCircularArcAt(_Alval, _Pdest, PassThroughCircularArc(_Src));
         }
         internal static unsafe qmd_circle* PassThroughCircle(qmd_circle* _Val)
         {
@@ -828,11 +828,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructCircleCopy(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
         {
-            ConstructCircleCopyAt(_Alval, _Pdest, PassCircle1(_Src));
+            ConstructCircleCopyAt(_Alval, _Pdest, PassThroughCircle(_Src));
         }
         internal static unsafe void ConstructCircleMove(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
         {
-            ConstructCircleAt(_Alval, _Pdest, PassCircle2(_Src));
+            ConstructCircleAt(_Alval, _Pdest, PassThroughCircle(_Src));
         }
         internal static unsafe qmd_elliptical_arc* PassThroughEllipticalArc(qmd_elliptical_arc* _Val)
         {
@@ -841,11 +841,11 @@ internal partial class Module1
         }
         internal static unsafe void ConstructEllipticalArcCopy(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
         {
-            ConstructEllipticalArcCopyAt(_Alval, _Pdest, PassEllipticalArc1(_Src));
+            ConstructEllipticalArcCopyAt(_Alval, _Pdest, PassThroughEllipticalArc(_Src));
         }
         internal static unsafe void ConstructEllipticalArcMove(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
         {
-            ConstructEllipticalArcAt(_Alval, _Pdest, PassEllipticalArc2(_Src));
+            ConstructEllipticalArcAt(_Alval, _Pdest, PassThroughEllipticalArc(_Src));
         }
         internal static unsafe qmd_point* ConstructPointRange(std.PointContainer* container, qmd_point* _First, qmd_point* _Last, qmd_point* _Ptr)
         {
@@ -891,15 +891,15 @@ internal partial class Module1
             // The allocator is taken at byte offset 12 of the ring-sectface list. Storage at _Ptr
             // must be allocated but not yet constructed, because constructing over live elements
             // would leak what they already own.
-            qmd_ringsectface* result = UninitializedCopyRingsectface(_First, _Last, _Ptr, (std.NativeStructF*)((byte*)container + 12));
+            qmd_ringsectface* result = UninitializedCopyRingSectface(_First, _Last, _Ptr, (std.NativeStructF*)((byte*)container + 12));
             return result;
         }
         internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.NativeStructF* _Al)
         {
             // The tag picks the per-element destroy overload for ring-sectfaces. Storage is
             // released separately.
-            std._Nonscalar_ptr_iterator_tag tag = GetRingsectfaceIteratorTag(_First, _Last);
-            DestroyRingsectfaceRange(_First, _Last, _Al, tag);
+            std._Nonscalar_ptr_iterator_tag tag = GetRingSectfaceIteratorTag(_First, _Last);
+            DestroyRingSectfaceRange(_First, _Last, _Al, tag);
         }
         internal static unsafe qmd_arcface* ConstructArcfaceRange(std.ArcFaceList* container, qmd_arcface* _First, qmd_arcface* _Last, qmd_arcface* _Ptr)
         {

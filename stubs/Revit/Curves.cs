@@ -60,6 +60,8 @@ namespace Autodesk.Revit.DB
         private bool m_bound;
         private double m_start, m_end;
 
+        // The model curve element a sketch curve belongs to
+        public Reference Reference { get; internal set; }
         public bool IsBound { get { return m_bound; } }
         public virtual bool IsCyclic { get { return false; } }
         public abstract double Length { get; }
@@ -67,7 +69,7 @@ namespace Autodesk.Revit.DB
         public XYZ GetEndPoint(int index)
         {
             if (!m_bound)
-                throw new InvalidOperationException("An unbound curve has no end points.");
+                throw new Exceptions.InvalidOperationException("An unbound curve has no end points.");
             return PointAt(index == 0 ? m_start : m_end);
         }
 
@@ -154,7 +156,7 @@ namespace Autodesk.Revit.DB
         {
             double length = endpoint1.DistanceTo(endpoint2);
             if (length <= Tolerance)
-                throw new ArgumentException("The end points of the line are too close.");
+                throw new Exceptions.ArgumentException("The end points of the line are too close.");
             Line line = new Line(endpoint1, endpoint2.Subtract(endpoint1).Divide(length));
             line.MakeBound(0, length);
             return line;
@@ -294,7 +296,7 @@ namespace Autodesk.Revit.DB
         {
             XYZ u = pointOnArc.Subtract(end0), v = end1.Subtract(end0), w = u.CrossProduct(v);
             if (w.GetLength() <= Tolerance * Math.Max(1, u.GetLength() * v.GetLength()))
-                throw new ArgumentException("The three points of the arc are on one line.");
+                throw new Exceptions.ArgumentException("The three points of the arc are on one line.");
             XYZ center = end0.Add(v.CrossProduct(w).Multiply(u.DotProduct(u)).Add(w.CrossProduct(u).Multiply(v.DotProduct(v)))
                 .Divide(2 * w.DotProduct(w)));
             XYZ x = end0.Subtract(center);
