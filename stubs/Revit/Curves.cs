@@ -88,6 +88,7 @@ namespace Autodesk.Revit.DB
         }
 
         public abstract Curve CreateTransformed(Transform transform);
+        public abstract Curve CreateReversed();
 
         internal double StartParameter { get { return m_start; } }
         internal double EndParameter { get { return m_end; } }
@@ -182,6 +183,13 @@ namespace Autodesk.Revit.DB
             return line;
         }
 
+        public override Curve CreateReversed()
+        {
+            Line line = new Line(m_origin, m_direction.Negate());
+            line.MakeBound(-EndParameter, -StartParameter);
+            return line;
+        }
+
         internal override XYZ PointAt(double parameter) { return m_origin.Add(m_direction.Multiply(parameter)); }
         internal override double ParameterOf(XYZ point) { return point.Subtract(m_origin).DotProduct(m_direction); }
 
@@ -263,6 +271,9 @@ namespace Autodesk.Revit.DB
             return Math.Abs(sum * h / 3);
         }
 
+        // The same points run the other way: the point at -t is the point at t of this one
+        internal Conic Reversed() { return new Conic(Center, X, Y.Negate(), A, B); }
+
         internal Conic Transformed(Transform transform)
         {
             XYZ x = transform.OfVector(X), y = transform.OfVector(Y);
@@ -321,6 +332,8 @@ namespace Autodesk.Revit.DB
             return new Arc(m_conic.Transformed(transform), StartParameter, EndParameter);
         }
 
+        public override Curve CreateReversed() { return new Arc(m_conic.Reversed(), -EndParameter, -StartParameter); }
+
         internal override XYZ PointAt(double parameter) { return m_conic.PointAt(parameter); }
         internal override double ParameterOf(XYZ point) { return m_conic.ParameterOf(point); }
         internal override Conic Conic { get { return m_conic; } }
@@ -354,6 +367,8 @@ namespace Autodesk.Revit.DB
         {
             return new Ellipse(m_conic.Transformed(transform), StartParameter, EndParameter);
         }
+
+        public override Curve CreateReversed() { return new Ellipse(m_conic.Reversed(), -EndParameter, -StartParameter); }
 
         internal override XYZ PointAt(double parameter) { return m_conic.PointAt(parameter); }
         internal override double ParameterOf(XYZ point) { return m_conic.ParameterOf(point); }
