@@ -46,6 +46,36 @@ namespace Welvidor.RevitCommonUtils
         }   //  ~CSharedParams()
 
         /// <summary>
+        /// The definitions of the shared parameter file by name, first of a name kept. Every group is read,
+        /// not only the product's groups that createNewParamBinding searches: the field this fills is read
+        /// nowhere. Empty when the file holds nothing or cannot be read.
+        /// </summary>
+        private Dictionary<string, ExternalDefinition> sharedParameterDefinitions
+        {
+            get
+            {
+                Dictionary<string, ExternalDefinition> definitions = new Dictionary<string, ExternalDefinition>();
+                DefinitionFile defFile = m_app.OpenSharedParameterFile();
+                if (defFile == null)
+                {
+                    return definitions;
+                }
+                foreach (DefinitionGroup group in defFile.Groups)
+                {
+                    foreach (Definition definition in group.Definitions)
+                    {
+                        ExternalDefinition external = definition as ExternalDefinition;
+                        if (external != null && !definitions.ContainsKey(external.Name))
+                        {
+                            definitions.Add(external.Name, external);
+                        }
+                    }
+                }
+                return definitions;
+            }
+        }   //  sharedParameterDefinitions
+
+        /// <summary>
         /// Called only from Dispose, so callers must dispose this object to get the previous shared
         /// parameter file back.
         /// </summary>

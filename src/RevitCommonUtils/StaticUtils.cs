@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
 {
@@ -23,6 +24,42 @@ namespace Welvidor.RevitCommonUtils
         public static string DoubleToString(double d)
         {
             return d.ToString("R", CultureInfo.InvariantCulture);
+        }
+
+        // The value of the element's parameter of that name; false, with the value left as it was, when the
+        // element has no such parameter or it holds another kind of value.
+        public static bool getParameter(Element element, ref string value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            if (parameter == null || parameter.StorageType != StorageType.String)
+            {
+                return false;
+            }
+            value = parameter.AsString();
+            return true;
+        }
+
+        public static bool getParameter(Element element, ref int value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            if (parameter == null || parameter.StorageType != StorageType.Integer)
+            {
+                return false;
+            }
+            value = parameter.AsInteger();
+            return true;
+        }
+
+        // Lengths come in feet, Revit's internal unit.
+        public static bool getParameter(Element element, ref double value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            if (parameter == null || parameter.StorageType != StorageType.Double)
+            {
+                return false;
+            }
+            value = parameter.AsDouble();
+            return true;
         }
     }
 }
