@@ -122,8 +122,7 @@ namespace Welvidor.RevitCommonUtils
                 // Get finalParameter now
                 finalParameter = element.get_Parameter(paramName);
                 // The lookup is repeated after binding because the new parameter is visible on the
-                // element only once the binding exists; if the name has no matching definition in
-                // a MagiCAD group, it is still missing here.
+                // element only once the binding exists.
                 if (finalParameter == null)
                 {
                     return false;
@@ -306,10 +305,12 @@ namespace Welvidor.RevitCommonUtils
         // Note: CSharedParam has String name and bool isTypeParam
         // categories: categories the Definition will apply to
         // sharedParam: contains paramName, isTypeParam flag (type=true, instance=false), and group name
+        // Returns false when no definition of that name was bound
         // 
         private bool createNewParamBinding(CategorySet categories, CSharedParam sharedParam)
         {
             Definition pDefinition = null;
+            bool bound = false;
 
             DefinitionFile defFile = null;
             defFile = m_app.OpenSharedParameterFile();
@@ -346,11 +347,12 @@ namespace Welvidor.RevitCommonUtils
                                     return false;
                                 }
                             }
+                            bound = true;
                         }
                     }
                 }
             }
-            return true;
+            return bound;
         }   //  createNewParamBinding()
 
         /// <summary>
