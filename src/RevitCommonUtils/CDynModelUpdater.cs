@@ -64,6 +64,11 @@ namespace Welvidor.RevitCommonUtils
             return "Additional information";
         }
 
+        public ChangePriority GetChangePriority()
+        {
+            return ChangePriority.MEPFixtures;
+        }
+
         public UpdaterId GetUpdaterId()
         {
             return m_updaterId;
