@@ -66,7 +66,7 @@ namespace Welvidor.RevitCommonUtils
 
         public ChangePriority GetChangePriority()
         {
-            return ChangePriority.MEPFixtures;
+            return ChangePriority.FreeStandingComponents;
         }
 
         public UpdaterId GetUpdaterId()

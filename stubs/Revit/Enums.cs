@@ -71,7 +71,7 @@ namespace Autodesk.Revit.DB
 
     public enum SetComparisonResult { Disjoint = 4, Overlap = 8, Subset = 16, Superset = 32, Equal = 64 }
 
-    public enum ChangePriority { Annotations, Views, FloorsRoofsStructuralWalls, Structure, MEPFixtures, MEPAccessoriesFittingsSegmentsWires, MEPCalculations, MEPSystems, GridsLevelsReferencePlanes, DetailComponents, RoomsSpacesZones }
+    public enum ChangePriority { Annotations, FreeStandingComponents, MEPFixtures, MEPSystems }
 
     public enum Domain { DomainUndefined = 0, DomainHvac = 1, DomainElectrical = 2, DomainPiping = 3, DomainCableTrayConduit = 4 }
 
