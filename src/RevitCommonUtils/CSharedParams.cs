@@ -46,6 +46,36 @@ namespace Welvidor.RevitCommonUtils
         }   //  ~CSharedParams()
 
         /// <summary>
+        /// The definitions of the shared parameter file by name, first of a name kept. Every group is read,
+        /// not only the product's groups that createNewParamBinding searches: the field this fills is read
+        /// nowhere. Empty when the file holds nothing or cannot be read.
+        /// </summary>
+        private Dictionary<string, ExternalDefinition> sharedParameterDefinitions
+        {
+            get
+            {
+                Dictionary<string, ExternalDefinition> definitions = new Dictionary<string, ExternalDefinition>();
+                DefinitionFile defFile = m_app.OpenSharedParameterFile();
+                if (defFile == null)
+                {
+                    return definitions;
+                }
+                foreach (DefinitionGroup group in defFile.Groups)
+                {
+                    foreach (Definition definition in group.Definitions)
+                    {
+                        ExternalDefinition external = definition as ExternalDefinition;
+                        if (external != null && !definitions.ContainsKey(external.Name))
+                        {
+                            definitions.Add(external.Name, external);
+                        }
+                    }
+                }
+                return definitions;
+            }
+        }   //  sharedParameterDefinitions
+
+        /// <summary>
         /// Called only from Dispose, so callers must dispose this object to get the previous shared
         /// parameter file back.
         /// </summary>
@@ -92,8 +122,7 @@ namespace Welvidor.RevitCommonUtils
                 // Get finalParameter now
                 finalParameter = element.get_Parameter(paramName);
                 // The lookup is repeated after binding because the new parameter is visible on the
-                // element only once the binding exists; if the name has no matching definition in
-                // a MagiCAD group, it is still missing here.
+                // element only once the binding exists.
                 if (finalParameter == null)
                 {
                     return false;
@@ -276,10 +305,12 @@ namespace Welvidor.RevitCommonUtils
         // Note: CSharedParam has String name and bool isTypeParam
         // categories: categories the Definition will apply to
         // sharedParam: contains paramName, isTypeParam flag (type=true, instance=false), and group name
+        // Returns false when no definition of that name was bound
         // 
         private bool createNewParamBinding(CategorySet categories, CSharedParam sharedParam)
         {
             Definition pDefinition = null;
+            bool bound = false;
 
             DefinitionFile defFile = null;
             defFile = m_app.OpenSharedParameterFile();
@@ -316,11 +347,12 @@ namespace Welvidor.RevitCommonUtils
                                     return false;
                                 }
                             }
+                            bound = true;
                         }
                     }
                 }
             }
-            return true;
+            return bound;
         }   //  createNewParamBinding()
 
         /// <summary>
