@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
 {
@@ -24,5 +26,47 @@ namespace Welvidor.RevitCommonUtils
         {
             return d.ToString("R", CultureInfo.InvariantCulture);
         }
+
+        #region Files
+
+        // The user's temp folder without a trailing separator, as callers append "\" and a name.
+        public static string getTempPath()
+        {
+            return Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+        }
+
+        // Saves a family document as path, replacing a file already there; false if it can't be saved.
+        public static bool saveDocumentAs(Document document, string path)
+        {
+            SaveAsOptions options = new SaveAsOptions();
+            options.OverwriteExistingFile = true;
+            try
+            {
+                document.SaveAs(path, options);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        // Deletes a file; false if there was none or it can't be deleted.
+        public static bool deleteDiskFile(string path)
+        {
+            try
+            {
+                if (!File.Exists(path))
+                    return false;
+                File.Delete(path);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        #endregion
     }
 }
