@@ -63,6 +63,20 @@ namespace Welvidor.RevitCommonUtils
             return true;
         }
 
+        // Sets the element's built-in parameter; false when it has none, or it is read-only or holds
+        // another kind of value.
+        public static bool setParameter(Element element, double value, BuiltInParameter paramId)
+        {
+            Parameter parameter = element.get_Parameter(paramId);
+            return parameter != null && parameter.Set(value);
+        }
+
+        public static bool setParameter(Element element, int value, BuiltInParameter paramId)
+        {
+            Parameter parameter = element.get_Parameter(paramId);
+            return parameter != null && parameter.Set(value);
+        }
+
         #region Files
 
         // The user's temp folder without a trailing separator, as callers append "\" and a name.

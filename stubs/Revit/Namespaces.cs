@@ -9,3 +9,23 @@ namespace Autodesk.Revit.UI
 {
     public enum Result { Succeeded = 0, Failed = -1, Cancelled = 1 }
 }
+
+namespace Autodesk.Revit.UI.Events
+{
+    public partial class IdlingEventArgs { }
+}
+
+namespace Autodesk.Revit.DB.Events
+{
+    public partial class DocumentChangedEventArgs { }
+}
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    public partial class Room { }
+}
+
+namespace Autodesk.Revit.DB.Analysis
+{
+    public partial class AnalysisDisplayStyle { }
+}
