@@ -464,19 +464,19 @@ namespace Welvidor.SymbolUtils.Creation
                         Autodesk.Revit.DB.TextElement textElement = null;
                         foreach (Element elem in elements)
                             {
-                            textElement = (Autodesk.Revit.DB.TextElement)elem;
-                            Autodesk.Revit.DB.TextElement textEl = textElement;
+                            Autodesk.Revit.DB.TextElement textEl = (Autodesk.Revit.DB.TextElement)elem;
                             if (textEl.Text == pName)
                                 {
+                                textElement = textEl;
                                 textEl.Text = item.tag;
                                 break;
                                 }
                             }
 
                         // The label is turned about the vertical axis through the origin by the
-                        // angle between its base vector and the X axis, then moved by the origin
+                        // angle from the X axis to its base vector, then moved by the origin
                         // vector; rotating first keeps the move from shifting the turning point.
-                        double angle = item.baseVec.AngleTo(XYZ.BasisX);
+                        double angle = XYZ.BasisX.AngleOnPlaneTo(item.baseVec, XYZ.BasisZ);
                         XYZ orig = item.origin;
 
                         Line axis = Autodesk.Revit.DB.Line.CreateUnbound(XYZ.Zero, XYZ.BasisZ);

@@ -173,7 +173,7 @@ namespace Welvidor.SymbolUtils.Creation
         {
           foreach (TextNoteCreationData tncd in textNoteDataList)
           {
-            TextNote myTextNote = creationFamily.NewTextNote(v, tncd.origin, tncd.baseVec, tncd.upVec, tncd.textSize, tncd.textAlign, tncd.text);
+            TextNote myTextNote = creationFamily.NewTextNote(v, tncd.origin, tncd.baseVec, tncd.upVec, 1.08 * tncd.textSize * tncd.text.Length, tncd.textAlign, tncd.text);
             if (myTextNote != null)
             {
               // The size is shown in millimetres and rounded to one decimal, so 0.00820 ft becomes
