@@ -60,6 +60,8 @@ namespace Autodesk.Revit.DB
         private bool m_bound;
         private double m_start, m_end;
 
+        // The model curve element a sketch curve belongs to
+        public Reference Reference { get; internal set; }
         public bool IsBound { get { return m_bound; } }
         public virtual bool IsCyclic { get { return false; } }
         public abstract double Length { get; }
@@ -67,7 +69,7 @@ namespace Autodesk.Revit.DB
         public XYZ GetEndPoint(int index)
         {
             if (!m_bound)
-                throw new InvalidOperationException("An unbound curve has no end points.");
+                throw new Exceptions.InvalidOperationException("An unbound curve has no end points.");
             return PointAt(index == 0 ? m_start : m_end);
         }
 
@@ -86,6 +88,7 @@ namespace Autodesk.Revit.DB
         }
 
         public abstract Curve CreateTransformed(Transform transform);
+        public abstract Curve CreateReversed();
 
         internal double StartParameter { get { return m_start; } }
         internal double EndParameter { get { return m_end; } }
@@ -154,7 +157,7 @@ namespace Autodesk.Revit.DB
         {
             double length = endpoint1.DistanceTo(endpoint2);
             if (length <= Tolerance)
-                throw new ArgumentException("The end points of the line are too close.");
+                throw new Exceptions.ArgumentException("The end points of the line are too close.");
             Line line = new Line(endpoint1, endpoint2.Subtract(endpoint1).Divide(length));
             line.MakeBound(0, length);
             return line;
@@ -177,6 +180,13 @@ namespace Autodesk.Revit.DB
             Line line = new Line(transform.OfPoint(m_origin), direction.Divide(scale));
             if (IsBound)
                 line.MakeBound(StartParameter * scale, EndParameter * scale);
+            return line;
+        }
+
+        public override Curve CreateReversed()
+        {
+            Line line = new Line(m_origin, m_direction.Negate());
+            line.MakeBound(-EndParameter, -StartParameter);
             return line;
         }
 
@@ -261,6 +271,9 @@ namespace Autodesk.Revit.DB
             return Math.Abs(sum * h / 3);
         }
 
+        // The same points run the other way: the point at -t is the point at t of this one
+        internal Conic Reversed() { return new Conic(Center, X, Y.Negate(), A, B); }
+
         internal Conic Transformed(Transform transform)
         {
             XYZ x = transform.OfVector(X), y = transform.OfVector(Y);
@@ -294,7 +307,7 @@ namespace Autodesk.Revit.DB
         {
             XYZ u = pointOnArc.Subtract(end0), v = end1.Subtract(end0), w = u.CrossProduct(v);
             if (w.GetLength() <= Tolerance * Math.Max(1, u.GetLength() * v.GetLength()))
-                throw new ArgumentException("The three points of the arc are on one line.");
+                throw new Exceptions.ArgumentException("The three points of the arc are on one line.");
             XYZ center = end0.Add(v.CrossProduct(w).Multiply(u.DotProduct(u)).Add(w.CrossProduct(u).Multiply(v.DotProduct(v)))
                 .Divide(2 * w.DotProduct(w)));
             XYZ x = end0.Subtract(center);
@@ -318,6 +331,8 @@ namespace Autodesk.Revit.DB
         {
             return new Arc(m_conic.Transformed(transform), StartParameter, EndParameter);
         }
+
+        public override Curve CreateReversed() { return new Arc(m_conic.Reversed(), -EndParameter, -StartParameter); }
 
         internal override XYZ PointAt(double parameter) { return m_conic.PointAt(parameter); }
         internal override double ParameterOf(XYZ point) { return m_conic.ParameterOf(point); }
@@ -352,6 +367,8 @@ namespace Autodesk.Revit.DB
         {
             return new Ellipse(m_conic.Transformed(transform), StartParameter, EndParameter);
         }
+
+        public override Curve CreateReversed() { return new Ellipse(m_conic.Reversed(), -EndParameter, -StartParameter); }
 
         internal override XYZ PointAt(double parameter) { return m_conic.PointAt(parameter); }
         internal override double ParameterOf(XYZ point) { return m_conic.ParameterOf(point); }
