@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
@@ -61,5 +62,61 @@ namespace Welvidor.RevitCommonUtils
             value = parameter.AsDouble();
             return true;
         }
+
+        // Sets the element's built-in parameter; false when it has none, or it is read-only or holds
+        // another kind of value.
+        public static bool setParameter(Element element, double value, BuiltInParameter paramId)
+        {
+            Parameter parameter = element.get_Parameter(paramId);
+            return parameter != null && parameter.Set(value);
+        }
+
+        public static bool setParameter(Element element, int value, BuiltInParameter paramId)
+        {
+            Parameter parameter = element.get_Parameter(paramId);
+            return parameter != null && parameter.Set(value);
+        }
+
+        #region Files
+
+        // The user's temp folder without a trailing separator, as callers append "\" and a name.
+        public static string getTempPath()
+        {
+            return Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+        }
+
+        // Saves a family document as path, replacing a file already there; false if it can't be saved.
+        public static bool saveDocumentAs(Document document, string path)
+        {
+            SaveAsOptions options = new SaveAsOptions();
+            options.OverwriteExistingFile = true;
+            try
+            {
+                document.SaveAs(path, options);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        // Deletes a file; false if there was none or it can't be deleted.
+        public static bool deleteDiskFile(string path)
+        {
+            try
+            {
+                if (!File.Exists(path))
+                    return false;
+                File.Delete(path);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        #endregion
     }
 }
