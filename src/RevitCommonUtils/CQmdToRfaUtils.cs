@@ -800,10 +800,10 @@ namespace Welvidor.RevitCommonUtils
                 // Apply offset on circular arcs
                 else
                 {
-                    // A short chord from the arc start to the point at raw parameter 0.1 gives the
+                    // A short chord from the arc start to the point a tenth along the arc gives the
                     // local travel direction, which decides whether this arc bends toward or away
                     // from the offset side.
-                    line = Line.CreateBound(curve.get_EndPoint(0), curve.Evaluate(0.1, false));
+                    line = Line.CreateBound(curve.get_EndPoint(0), curve.Evaluate(0.1, true));
                     vctrPm = profileNormal.CrossProduct(line.Direction);
                     
                     arc = (Autodesk.Revit.DB.Arc)curve;
@@ -906,10 +906,10 @@ namespace Welvidor.RevitCommonUtils
                         }
 
                         retCurveList[idx] = Line.CreateBound(retCurveList[idx].get_EndPoint(0), vertex0);
-                        // The parameter 0.8 on the old arc gives the third point of the rebuilt
+                        // The point 0.8 along the old arc gives the third point of the rebuilt
                         // arc; this assumes that point still lies between the new start and the
                         // old end.
-                        retCurveList[idx + 1] = Arc.Create(vertex0, retCurveList[idx + 1].get_EndPoint(1), retCurveList[idx + 1].Evaluate(0.8, false));
+                        retCurveList[idx + 1] = Arc.Create(vertex0, retCurveList[idx + 1].get_EndPoint(1), retCurveList[idx + 1].Evaluate(0.8, true));
                     }
                 }
 
@@ -949,9 +949,9 @@ namespace Welvidor.RevitCommonUtils
                             }
                         }
 
-                        // Here the parameter 0.2 is used the same way, as a point on the old arc
+                        // Here the point 0.2 along is used the same way, as a point on the old arc
                         // that should stay between its start and the new end point.
-                        retCurveList[idx] = Arc.Create(retCurveList[idx].get_EndPoint(0), vertex0, retCurveList[idx].Evaluate(0.2, false));
+                        retCurveList[idx] = Arc.Create(retCurveList[idx].get_EndPoint(0), vertex0, retCurveList[idx].Evaluate(0.2, true));
                         retCurveList[idx + 1] = Line.CreateBound(vertex0, retCurveList[idx + 1].get_EndPoint(1));
                     }
                 }
@@ -961,9 +961,7 @@ namespace Welvidor.RevitCommonUtils
             // reverse
             for (idx = 0; idx < retCurveList.Count; idx ++)
             {
-                // Line.CreateBound is used for every segment, so any arc is replaced by its chord
-                // at this step and no arcs are returned.
-                retCurveList[idx] = Line.CreateBound( retCurveList[idx].get_EndPoint(1), retCurveList[idx].get_EndPoint(0));
+                retCurveList[idx] = retCurveList[idx].CreateReversed();
             }
 
             retCurveList.Reverse();
