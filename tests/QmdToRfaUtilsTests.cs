@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Xunit;
+
+namespace Welvidor.RevitCommonUtils.Tests
+{
+    public class QmdToRfaUtilsTests
+    {
+        static void Near(XYZ expected, XYZ actual)
+        {
+            Assert.True(expected.DistanceTo(actual) < 1e-9, "expected " + expected + ", got " + actual);
+        }
+
+        [Fact]
+        public void PointsAreProjectedOntoPlanesAndLinesWithSignedDistances()
+        {
+            // normal (0, 0.6, 0.8) given at length 5
+            Plane plane = new Plane(new XYZ(0, 3, 4), new XYZ(1, 1, 1));
+            XYZ p = new XYZ(2, 5, 7);
+
+            Near(new XYZ(2, 5 - 7.2 * 0.6, 7 - 7.2 * 0.8), CQmdToRfaUtils.projectToPlane(plane, p));
+            Assert.Equal(-7.2, CQmdToRfaUtils.distanceToPlane(plane, new XYZ(1, 1 + 7.2 * 0.6 * 2, 1 + 7.2 * 0.8 * 2), p), 9);
+
+            CRfaProfilePoint point = CQmdToRfaUtils.projectToPlane(plane, new CRfaProfilePoint("L1;W1", p, 2, "dX"));
+            Near(CQmdToRfaUtils.projectToPlane(plane, p), point.rfaPoint);
+            Assert.Equal("L1;W1|2|dX", point.rfaDimensions + "|" + point.cuveType + "|" + point.variableName);
+
+            // the foot point beyond the end of the segment
+            Near(new XYZ(7, 0, 0), CQmdToRfaUtils.projectToLine(Line.CreateBound(XYZ.Zero, new XYZ(4, 0, 0)), new XYZ(7, 3, 0)));
+        }
+
+        [Fact]
+        public void CircleIsSplitIntoTwoHalvesOnItsPlane()
+        {
+            XYZ center = new XYZ(1, 2, 3);
+            Arc circle = Arc.Create(center, 2, 0, 2 * Math.PI, XYZ.BasisY, XYZ.BasisZ);
+
+            Arc[] halves = CQmdToRfaUtils.splitCircle(circle).Cast<Arc>().ToArray();
+
+            Assert.Equal(2, halves.Length);
+            foreach (Arc half in halves)
+            {
+                Near(center, half.Center);
+                Assert.Equal(2, half.Radius, 9);
+                Assert.Equal(2 * Math.PI, half.Length, 9);
+                Assert.True(half.Normal.CrossProduct(XYZ.BasisX).GetLength() < 1e-9);
+            }
+            Near(halves[0].GetEndPoint(1), halves[1].GetEndPoint(0));
+            Near(halves[1].GetEndPoint(1), halves[0].GetEndPoint(0));
+            Near(center.Multiply(2).Subtract(halves[0].GetEndPoint(0)), halves[0].GetEndPoint(1));
+        }
+
+        [Fact]
+        public void ChainOfLinesAndArcIsOffsetJoinedAndReversed()
+        {
+            // a corner, then a 10 degree bend round the origin (radius 2, starting at angle 90 degrees), then a line
+            double a = Math.PI / 18;
+            XYZ arcEnd = new XYZ(-2 * Math.Sin(a), 2 * Math.Cos(a), 0);
+            XYZ tangent = new XYZ(-Math.Cos(a), -Math.Sin(a), 0);
+            CurveArray chain = new CurveArray();
+            chain.Append(Line.CreateBound(new XYZ(10, 10, 0), new XYZ(10, 2, 0)));
+            chain.Append(Line.CreateBound(new XYZ(10, 2, 0), new XYZ(0, 2, 0)));
+            chain.Append(Arc.Create(XYZ.Zero, 2, Math.PI / 2, Math.PI / 2 + a, XYZ.BasisX, XYZ.BasisY));
+            chain.Append(Line.CreateBound(arcEnd, arcEnd.Add(tangent.Multiply(10))));
+
+            List<Curve> result = CQmdToRfaUtils.getOffsetedCurves(chain, XYZ.BasisZ, 1).Cast<Curve>().ToList();
+
+            // offset by 1 to the left of the run, towards the bend's centre, in reverse order and direction
+            Assert.Equal(4, result.Count);
+            XYZ bendEnd = arcEnd.Divide(2);
+            Assert.IsType<Line>(result[0]);
+            Near(arcEnd.Add(tangent.Multiply(10)).Add(new XYZ(Math.Sin(a), -Math.Cos(a), 0)), result[0].GetEndPoint(0));
+            Near(bendEnd, result[0].GetEndPoint(1));
+            Arc bend = Assert.IsType<Arc>(result[1]);
+            Near(bendEnd, bend.GetEndPoint(0));
+            Near(new XYZ(0, 1, 0), bend.GetEndPoint(1));
+            Near(XYZ.Zero, bend.Center);
+            Assert.Equal(1, bend.Radius, 9);
+            Near(new XYZ(-Math.Sin(a / 2), Math.Cos(a / 2), 0), bend.Evaluate(0.5, true));
+            Assert.IsType<Line>(result[2]);
+            Near(new XYZ(0, 1, 0), result[2].GetEndPoint(0));
+            Near(new XYZ(11, 1, 0), result[2].GetEndPoint(1));
+            Assert.IsType<Line>(result[3]);
+            Near(new XYZ(11, 1, 0), result[3].GetEndPoint(0));
+            Near(new XYZ(11, 10, 0), result[3].GetEndPoint(1));
+        }
+    }
+}
