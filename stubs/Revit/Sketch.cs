@@ -48,7 +48,7 @@ namespace Autodesk.Revit.DB
     {
         internal Curve m_curve;
 
-        public Curve GeometryCurve { get { return m_curve; } }
+        public Curve GeometryCurve { get { m_curve.Reference = new Reference(this); return m_curve; } }
 
         internal override void transform(Transform transform)
         {
