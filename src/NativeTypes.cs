@@ -124,10 +124,18 @@ namespace MTraceInternal
 public struct CGmModel { }
 public struct CReadQmd { }
 
-// The 2D symbol model of a product, filled by the product database
-public struct CMcSymbolModel
+// The 2D symbol model of a product, filled by the product database: one block holding this header, its curves,
+// its texts and their characters (QpdTypes.cs). templateType is the Welvidor.SymbolUtils.symbolTemplateType of
+// the 2D family it is drawn into, scale the factor its sizes are divided by.
+public unsafe struct CMcSymbolModel
 {
     public int orientation;
+    public int templateType;
+    public short scale;
+    public int curveCount;
+    public CMcCurve* curves;
+    public int textCount;
+    public CMcText* texts;
 }
 
 // A design plane of a model: its id and the name of the variable that holds its offset

@@ -15,6 +15,14 @@ namespace Welvidor.RevitCommonUtils
 	{
 		private unsafe CQpdDuctSize* m_ductSize;
 		private unsafe CMcSymbolModel* m_airArrowSymbol;
+		/// <summary>
+		/// The air terminal owns its duct size and air arrow symbol.
+		/// </summary>
+		public unsafe CAirTerminalFamily(int partClassId, int rfaCategory, string productId, string rfaParams, string familyName, string symbolName, string twoDFilename, CMcSymbolModel* m_mcs2Dsymbol, CQpdDuctSize* ductSize, CMcSymbolModel* airArrowSymbol) : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, twoDFilename, m_mcs2Dsymbol)
+		{
+			this.m_ductSize = ductSize;
+			this.m_airArrowSymbol = airArrowSymbol;
+		}
 		private void destroy()
 		{
 			this.releaseNative();

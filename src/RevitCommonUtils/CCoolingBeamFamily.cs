@@ -21,6 +21,15 @@ namespace Welvidor.RevitCommonUtils
         private unsafe CMcSymbolModel* m_airArrowSymbol;
 
         /// <summary>
+        /// The chilled beam owns its duct size and air arrow symbol.
+        /// </summary>
+        public unsafe CCoolingBeamFamily(Int32 partClassId, Int32 rfaCategory, string productId, string rfaParams, string familyName, string symbolName, string twoDFilename, CMcSymbolModel* m_mcs2Dsymbol, Double heatingPipeSize, Double coolingPipeSize, List<CRevFamilyConnector> rfaConnectors, CQpdDuctSize* ductSize, CMcSymbolModel* airArrowSymbol) : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, twoDFilename, m_mcs2Dsymbol, heatingPipeSize, coolingPipeSize, rfaConnectors)
+        {
+            this.m_ductSize = ductSize;
+            this.m_airArrowSymbol = airArrowSymbol;
+        }
+
+        /// <summary>
         /// Managed release only frees the native pointers. The finalizer path calls releaseNative
         /// directly.
         /// </summary>

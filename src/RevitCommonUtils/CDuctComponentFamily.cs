@@ -15,6 +15,14 @@ namespace Welvidor.RevitCommonUtils
 	{
 		private unsafe CQpdDuctSize* m_ductSize;
 		private unsafe CQpdSize* m_shapeSize;
+		/// <summary>
+		/// The duct component owns its duct and shape sizes.
+		/// </summary>
+		public unsafe CDuctComponentFamily(int partClassId, int rfaCategory, string productId, string rfaParams, string familyName, string symbolName, string twoDFilename, CMcSymbolModel* m_mcs2Dsymbol, CQpdDuctSize* ductSize, CQpdSize* shapeSize) : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, twoDFilename, m_mcs2Dsymbol)
+		{
+			this.m_ductSize = ductSize;
+			this.m_shapeSize = shapeSize;
+		}
 		private void destroy()
 		{
 			this.releaseNative();

@@ -24,6 +24,18 @@ namespace Welvidor.RevitCommonUtils
     /// </summary>
     protected unsafe CFloatArray* m_oprRadius_mm = null;
     protected unsafe CFloatArray* m_oprAngle_deg = null;
+
+    /// <summary>
+    /// The family owns the shape size; the operating range arrays stay the product database's.
+    /// </summary>
+    public unsafe CElectricalFamily(int partClassId, int rfaCategory, string productId, string rfaParams, string familyName, string symbolName, string twoDFilename, CMcSymbolModel* m_mcs2Dsymbol, Int16 hostType, CQpdSize* shapeSize, Int16 oprType, CFloatArray* oprRadius_mm, CFloatArray* oprAngle_deg)
+      : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, twoDFilename, m_mcs2Dsymbol, hostType)
+    {
+      m_shapeSize = shapeSize;
+      m_oprType = oprType;
+      m_oprRadius_mm = oprRadius_mm;
+      m_oprAngle_deg = oprAngle_deg;
+    }
     #region Dispose
 
     /// <summary>

@@ -39,6 +39,17 @@ namespace Welvidor.RevitCommonUtils
       }
     }
 
+    [return: MarshalAs(UnmanagedType.U1)]
+    protected override unsafe bool readProductQpdData(CQbase* qb)
+    {
+      if (!base.readProductQpdData(qb))
+      {
+        return false;
+      }
+      m_pipeSize = StaticUtils.StringToDouble(qpdValue(qb, "pipeSize"));
+      return true;
+    }
+
     //public interface
     #region public interface
     public double pipeSize

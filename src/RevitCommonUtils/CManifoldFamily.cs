@@ -56,6 +56,19 @@ namespace Welvidor.RevitCommonUtils
       }
     }
 
+    [return: MarshalAs(UnmanagedType.U1)]
+    protected override unsafe bool readProductQpdData([In] CQbase* qb)
+    {
+      if (!base.readProductQpdData(qb))
+      {
+        return false;
+      }
+      this.m_subTypeCode = (short)StaticUtils.StringToDouble(qpdValue(qb, "subType"));
+      this.m_supplyMainConnections = (short)StaticUtils.StringToDouble(qpdValue(qb, "supplyMains"));
+      this.m_returnMainConnections = (short)StaticUtils.StringToDouble(qpdValue(qb, "returnMains"));
+      return true;
+    }
+
     public override int geometryVisibility
     {
       get
@@ -89,8 +102,8 @@ namespace Welvidor.RevitCommonUtils
           // still advance the suffix index.
           if (current.qmdTypeID >= 301 && current.qmdTypeID <= 379)
           {
-            // Sub-type 0, the value the constructor sets, matches neither branch, so connectors
-            // only get the position parameters and holder below.
+            // Sub-type 0, a manifold the database gives no sub-type, matches neither branch, so
+            // connectors only get the position parameters and holder below.
             if (this.m_subTypeCode == 1)
             {
               current.pSystemType = (PipeSystemType)29;

@@ -28,7 +28,7 @@ namespace Welvidor.RevitCommonUtils
     )
       :base(partClassId, rfaCategory, productId,
       rfaParams, familyName, symbolName,
-      twoDFilename, m_mcs2Dsymbol , hostType)
+      twoDFilename, m_mcs2Dsymbol , 0)
     {
       bool constructed = false;
       try
@@ -46,6 +46,17 @@ namespace Welvidor.RevitCommonUtils
           base.Dispose(true);
         }
       }
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    protected override unsafe bool readProductQpdData([In] CQbase* qb)
+    {
+      if (!base.readProductQpdData(qb))
+      {
+        return false;
+      }
+      this.m_pipeSize = StaticUtils.StringToDouble(qpdValue(qb, "pipeSize"));
+      return true;
     }
 
     public double pipeSize

@@ -51,6 +51,19 @@ namespace Welvidor.RevitCommonUtils
       }
     }
 
+    [return: MarshalAs(UnmanagedType.U1)]
+    protected override unsafe bool readProductQpdData([In] CQbase* qb)
+    {
+      if (!base.readProductQpdData(qb))
+      {
+        return false;
+      }
+      this.m_kfactor = StaticUtils.StringToDouble(qpdValue(qb, "kfactor"));
+      this.m_releaseTemperature_C = StaticUtils.StringToDouble(qpdValue(qb, "releaseTemperature"));
+      this.m_responseTime = qpdValue(qb, "responseTime");
+      return true;
+    }
+
     public override unsafe void setRfaParams(
       [In] CQbase* qb
       )

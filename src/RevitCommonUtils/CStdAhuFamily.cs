@@ -14,6 +14,13 @@ namespace Welvidor.RevitCommonUtils
 	public class CStdAhuFamily : CProductFamily
 	{
 		private unsafe CQpdDuctSize* m_ductSize;
+		/// <summary>
+		/// The air handling unit owns its duct size.
+		/// </summary>
+		public unsafe CStdAhuFamily(int partClassId, int rfaCategory, string productId, string rfaParams, string familyName, string symbolName, string twoDFilename, CMcSymbolModel* m_mcs2Dsymbol, CQpdDuctSize* ductSize) : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, twoDFilename, m_mcs2Dsymbol)
+		{
+			this.m_ductSize = ductSize;
+		}
 		private void destroy()
 		{
 			this.releaseNative();

@@ -98,5 +98,24 @@ namespace Welvidor.RevitCommonUtils
 		blendTopProfile = 4,
 		path = 2
 	}
+
+	/// <summary>
+	/// The profile of a connector, as its CONNECTOR_PROFILE_TYPE takes it.
+	/// </summary>
+	public enum CConnectorDimension
+	{
+		Round = 0,
+		Rectangular = 1
+	}
+
+	/// <summary>
+	/// Visibility of a product's 3D geometry: in every detail level when the product has no 2D
+	/// representation, else only in fine, where the plan shows its 2D symbol.
+	/// </summary>
+	public enum CProductFamilyGeometryVisibility
+	{
+		Symbolic = 0xE03E,
+		Plan = 0x803E
+	}
 }
 	#endregion

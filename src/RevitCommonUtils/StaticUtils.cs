@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
@@ -115,6 +116,53 @@ namespace Welvidor.RevitCommonUtils
                 return false;
             }
             return true;
+        }
+
+        #endregion
+
+        #region Product families
+
+        // Sets the element's parameter of that name; false when it has none, or it is read-only or holds
+        // another kind of value.
+        public static bool setParameter(Element element, double value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            return parameter != null && parameter.Set(value);
+        }
+
+        public static bool setParameter(Element element, int value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            return parameter != null && parameter.Set(value);
+        }
+
+        public static bool setParameter(Element element, string value, string paramName)
+        {
+            Parameter parameter = element.get_Parameter(paramName);
+            return parameter != null && parameter.Set(value);
+        }
+
+        // Drops the characters a file name can't hold
+        public static void RemoveIllegalRfaCharacters(ref string name)
+        {
+            name = removeCharacters(name, "\\/:*?\"<>|");
+        }
+
+        // Drops the characters a Revit family, type or parameter name can't hold
+        public static void RemoveIllegalRevitCharacters(ref string name)
+        {
+            name = removeCharacters(name, "\\:{}[]|;<>?`~");
+        }
+
+        private static string removeCharacters(string name, string characters)
+        {
+            StringBuilder kept = new StringBuilder();
+            foreach (char c in name)
+            {
+                if (characters.IndexOf(c) < 0)
+                    kept.Append(c);
+            }
+            return kept.ToString();
         }
 
         #endregion
