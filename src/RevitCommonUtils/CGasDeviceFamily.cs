@@ -127,7 +127,7 @@ namespace Welvidor.RevitCommonUtils
           { conn.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + instanceParamSuffix, ParameterType.PipeSize, BuiltInParameterGroup.PG_GENERAL, false); }
 
           //	QV-dimensioning
-          conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_CONFIGURATION_PARAM, "magi_piping_qv");
+          conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_PARAM, "magi_piping_qv");
 
           conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM, new CRevParamValue(1));
           conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_DIRECTION_PARAM, new CRevParamValue(1));
