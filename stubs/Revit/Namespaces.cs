@@ -29,3 +29,8 @@ namespace Autodesk.Revit.DB.Analysis
 {
     public partial class AnalysisDisplayStyle { }
 }
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public partial class Schema { }
+}
