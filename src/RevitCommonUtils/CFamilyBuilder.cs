@@ -609,6 +609,178 @@ namespace Welvidor.RevitCommonUtils
 		}
 
 		/// <summary>
+		/// Adds the product's type to the family document: opened from the product's template family
+		/// (familyTemplate, else the family template of its category, named after the category) in the
+		/// template folder for the first type, the family opened from the project otherwise. The type,
+		/// named symbolName, gets the family's and the product's parameters; the product's connectors
+		/// are made and set. False, with a journal comment, when a step fails.
+		/// </summary>
+		protected bool addTypeToFamilyDocument()
+		{
+			Exception ex = null;
+			try
+			{
+				if( m_isFirstType )
+				{
+					if( m_productFamily.familyTemplate != null )
+					{
+						m_familyDocument = m_app.OpenDocumentFile( m_templateFolder + m_productFamily.familyTemplate );
+					}
+					else
+					{
+						m_familyDocument = m_app.NewFamilyDocument( m_templateFolder + "\\" + m_projectDocument.Settings.Categories[ m_productFamily.builtInCategory ].Name + ".rft" );
+					}
+				}
+				using( Transaction tr = new Transaction( m_familyDocument, "Add type" ) )
+				{
+					tr.Start();
+					m_familyDocument.FamilyManager.NewType( m_productFamily.symbolName );
+					setFamilyParameters();
+					addConnectors();
+					setRfaParameters();
+					linkConnectors();
+					fixConnectorOrientation();
+					changeConnectorSettings();
+					addFormulasToConnectorParams();
+					if( ! runPostHandlings() )
+					{
+						return false;
+					}
+					tr.Commit();
+				}
+				return true;
+			}
+			catch( Exception e )
+			{
+				ex = e;
+				m_app.WriteJournalComment( "CFamilyBuilder/Add type: " + m_productFamily.symbolName + "\n" + ex.ToString(), false );
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Makes each connector of the product that the family doesn't have yet, on a plane at its
+		/// origin facing its direction, and sets its parameters: fixed values, or associations with
+		/// family parameters (added when the family lacks them). A connector the product gives no
+		/// discipline is the template family's own.
+		/// </summary>
+		private void addConnectors()
+		{
+			FamilyManager familyManager = m_familyDocument.FamilyManager;
+			foreach( CRevFamilyConnector connector in m_productFamily.rfaConnectors )
+			{
+				if( connector.mepDiscipline == 0 )
+				{
+					continue;
+				}
+				connector.familyDocument = m_familyDocument;
+				if( connector.connectorElement == null )
+				{
+					Reference planarFace = new Reference( SketchPlane.Create( m_familyDocument, new Plane( connector.direction, connector.origin ) ) );
+					if( connector.mepDiscipline == CMepDiscipline.Duct )
+					{
+						CRevElementParam profile = connector.connectorParams.Find( p => p.builtInParam == BuiltInParameter.CONNECTOR_PROFILE_TYPE && p.value != null );
+						ConnectorElement.CreateDuctConnector( m_familyDocument, connector.dSystemType, profile == null ? ConnectorProfileType.Round : (ConnectorProfileType)profile.value.valueInt, planarFace );
+					}
+					else if( connector.mepDiscipline == CMepDiscipline.Pipe )
+					{
+						ConnectorElement.CreatePipeConnector( m_familyDocument, connector.pSystemType, planarFace );
+					}
+					else
+					{
+						ConnectorElement.CreateElectricalConnector( m_familyDocument, connector.eSystemType, planarFace );
+					}
+					connector.familyDocument = m_familyDocument;
+				}
+				foreach( CRevElementParam revParam in connector.connectorParams )
+				{
+					Parameter p = connector.connectorElement.get_Parameter( revParam.builtInParam );
+					if( p == null )
+					{
+						continue;
+					}
+					if( revParam.value != null )
+					{
+						if( revParam.value.storageType == StorageType.Integer )
+						{
+							p.Set( revParam.value.valueInt );
+						}
+						else if( revParam.value.storageType == StorageType.Double )
+						{
+							p.Set( revParam.value.valueDouble );
+						}
+						else
+						{
+							p.Set( revParam.value.valueStr );
+						}
+						continue;
+					}
+					CRevFamilyParam familyParam = revParam.associatedFamilyParam;
+					FamilyParameter fprm = familyParam != null ? familyManager.get_Parameter( familyParam.name ) : familyManager.get_Parameter( revParam.associatedBuiltInParam );
+					if( fprm == null && familyParam != null && ! familyParam.isExisting )
+					{
+						fprm = familyManager.AddParameter( familyParam.name, familyParam.group, familyParam.type, familyParam.isInstanceParam );
+					}
+					if( fprm != null )
+					{
+						familyManager.AssociateElementParameterToFamilyParameter( p, fprm );
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gives the family's solids the visibility the product asks for (geometryVisibility: the
+		/// views and detail levels they show in).
+		/// </summary>
+		protected bool setGeometryVisibility()
+		{
+			foreach( Element solid in new FilteredElementCollector( m_familyDocument ).OfClass( typeof( Extrusion ) ) )
+			{
+				StaticUtils.setParameter( solid, m_productFamily.geometryVisibility, BuiltInParameter.GEOM_VISIBILITY_PARAM );
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Draws the product's air arrow (air terminals and cooling beams have one) from the air-arrow
+		/// template and nests it in the family. True when there is nothing to do: no arrow, no family
+		/// document (a type added in the project), or the arrow already nested for an earlier type.
+		/// </summary>
+		protected bool addAirFlowArrows()
+		{
+			CMcSymbolModel* airArrow = null;
+			if( m_productFamily is CAirTerminalFamily )
+			{
+				airArrow = ((CAirTerminalFamily)m_productFamily).airArrowSymbol;
+			}
+			else if( m_productFamily is CCoolingBeamFamily )
+			{
+				airArrow = ((CCoolingBeamFamily)m_productFamily).airArrowSymbol;
+			}
+			if( airArrow == null || m_familyDocument == null )
+			{
+				return true;
+			}
+			foreach( Element e in CElementIter.findElements( m_familyDocument, typeof( Family ) ) )
+			{
+				if( ((Family)e).FamilyCategory.Id.IntegerValue == (int)BuiltInCategory.OST_DetailComponents )
+				{
+					return true;
+				}
+			}
+			return CFamilyCreator.placeSymbolTo3DRFA( m_familyDocument, m_productFamily.partClassId, airArrow, m_templateFolder, 0, 0 );
+		}
+
+		/// <summary>
+		/// Revit makes the room calculation point of a room-based family at the family's origin; the
+		/// product data gives it no other place, so it is left there.
+		/// </summary>
+		protected void placeRoomPoint()
+		{
+		}
+
+		/// <summary>
 		/// The family is saved and loaded through loadFamily, which always closes m_familyDocument,
 		/// even when loading fails. Returns the loaded type whose name equals symbolName, or null.
 		/// Static builders get a duct connector fix on that type before it is returned.

@@ -9,6 +9,8 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
+using Welvidor.SymbolUtils;
+using Welvidor.SymbolUtils.Creation;
 
 namespace Welvidor.RevitCommonUtils
 {
@@ -37,7 +39,7 @@ namespace Welvidor.RevitCommonUtils
             m_qb = qb;
             m_productFamily = null;
 
-            m_hwnd = NativeModule.GetActiveWindow();
+            m_hwnd = Module1.GetActiveWindow();
         }
 
         private void destruct()
@@ -226,6 +228,303 @@ namespace Welvidor.RevitCommonUtils
             retVal =  setSymbolParameters(symbol, (CXmlParser)null);
 
             return retVal;
+        }
+
+        /// <summary>
+        /// Builds the product's family type and loads it into the project, all in one project
+        /// transaction: a matching type already in the project is reused, a clashing type name is
+        /// renamed and a family of another category is refused (checkSymbolFromProject). The type's
+        /// parameters are then set from the product and its description (xmlParser may be null).
+        /// Returns the project's type, or null when a step fails; the project is then rolled back.
+        /// </summary>
+        public unsafe FamilySymbol createFamily(CProductFamily productFamily, CXmlParser xmlParser)
+        {
+            FamilySymbol symbol = null;
+            CFamilyBuilder familyBuilder = null;
+            Transaction projDocTr = null;
+
+            m_productFamily = productFamily;
+            try
+            {
+                familyBuilder = CFamilyBuilder.getFamilyBuilder(m_app, m_project, m_qb, m_templateFolder, m_productFamily);
+                projDocTr = new Transaction(m_project, "Create product family");
+                projDocTr.Start();
+                if (!familyBuilder.checkSymbolFromProject(ref symbol, m_project, ref projDocTr))
+                {
+                    return null;
+                }
+                if (symbol == null)
+                {
+                    if (!familyBuilder.addType() || !familyBuilder.add2DSymbol())
+                    {
+                        return null;
+                    }
+                    symbol = familyBuilder.loadToProject(m_project);
+                    if (symbol == null)
+                    {
+                        return null;
+                    }
+                }
+                if (!setSymbolParameters(symbol, xmlParser))
+                {
+                    return null;
+                }
+                projDocTr.Commit();
+                return symbol;
+            }
+            catch (Exception e)
+            {
+                m_app.WriteJournalComment("CFamilyCreator/Create family: " + productFamily.familyName + "\n" + e.ToString(), false);
+                return null;
+            }
+            finally
+            {
+                // An uncommitted transaction is rolled back here.
+                if (projDocTr != null)
+                {
+                    projDocTr.Dispose();
+                }
+                if (familyBuilder != null)
+                {
+                    familyBuilder.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the parameters of a project type: those the product sets, the product id that
+        /// checkSymbolFromProject matches types by, and, from the product description when one is
+        /// given, the product database file. False when the product's own setting fails.
+        /// </summary>
+        public bool setSymbolParameters(FamilySymbol symbol, CXmlParser xmlParser)
+        {
+            string qpdName = "";
+            if (!m_productFamily.setSymbolParameters(symbol))
+            {
+                return false;
+            }
+            StaticUtils.setParameter(symbol, m_productFamily.productId, "magiProductId");
+            if (xmlParser != null && xmlParser.queryStringValue("//QPD/Filename", ref qpdName))
+            {
+                StaticUtils.setParameter(symbol, qpdName, "magiQPD");
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// place 2D symbol model in 3D RFA File
+        /// </summary>
+        /// Draws the symbol model (lengths in millimetres) as a 2D family made from the template of
+        /// its template type: its outline curves, filled shapes, text notes and labels. The 2D family,
+        /// named after its template type and the part class, is loaded into the host family and one
+        /// instance is placed at the offset: a generic model as it is, an annotation or detail
+        /// component in the host's floor plan view. False when a step fails.
+        public unsafe static bool placeSymbolTo3DRFA(Document familyDocHost, int partClassId, CMcSymbolModel* symbol, string templateFolder, double offsetX_mm, double offsetY_mm)
+        {
+            symbolTemplateType templateType = (symbolTemplateType)symbol->templateType;
+            bool isStatic = templateType == symbolTemplateType.StaticGenaric;
+            bool isAirArrow = templateType == symbolTemplateType.AirArrow;
+            // Annotations are drawn at paper size: CAnnotation2D scales their curves down by the
+            // symbol's scale, and their texts are placed to match.
+            double textFactor = (isStatic || isAirArrow) ? 1.0 : 1.0 / symbol->scale;
+            string name = templateType + " " + partClassId;
+            CCreate2D create = new CCreate2D(familyDocHost.Application, templateFolder);
+            CurveArray outline = new CurveArray();
+            List<CurveArrArray> shapes = new List<CurveArrArray>();
+            List<CurveArray> loops = new List<CurveArray>();
+            List<TextNoteCreationData> notes = new List<TextNoteCreationData>();
+            List<CTextAttribute> labels = new List<CTextAttribute>();
+            Document symbolDoc = null;
+            Family symbolFamily = null;
+            AutomaticFamilyLoadOptions op = null;
+            Transaction t1 = null;
+            string fullPath = null;
+
+            // Curves of a filled shape come one loop after the other, each loop's curves together.
+            int lastShape = -1, lastLoop = -1;
+            for (int i = 0; i < symbol->curveCount; i++)
+            {
+                CMcCurve* c = symbol->curves + i;
+                CurveArray target = outline;
+                if (c->shape >= 0)
+                {
+                    if (c->shape != lastShape)
+                    {
+                        shapes.Add(new CurveArrArray());
+                        lastShape = c->shape;
+                        lastLoop = -1;
+                    }
+                    if (c->loop != lastLoop)
+                    {
+                        loops.Add(new CurveArray());
+                        shapes[shapes.Count - 1].Append(loops[loops.Count - 1]);
+                        lastLoop = c->loop;
+                    }
+                    target = loops[loops.Count - 1];
+                }
+                foreach (Curve curve in symbolCurves(c))
+                {
+                    target.Append(curve);
+                }
+            }
+            for (int i = 0; i < symbol->textCount; i++)
+            {
+                CMcText* t = symbol->texts + i;
+                double angle = t->angle * Math.PI / 180;
+                XYZ origin = CQmdToRfaUtils.MmToFeetXyz(t->x, t->y, 0).Multiply(textFactor);
+                XYZ baseVec = new XYZ(Math.Cos(angle), Math.Sin(angle), 0);
+                if (t->tag == null)
+                {
+                    TextNoteCreationData note = new TextNoteCreationData();
+                    note.origin = origin;
+                    note.baseVec = baseVec;
+                    note.upVec = XYZ.BasisZ.CrossProduct(baseVec);
+                    note.textSize = CQmdToRfaUtils.MmToFeet(t->size);
+                    note.textAlign = (TextAlignFlags)(t->hAlign | t->vAlign);
+                    note.text = new string(t->text);
+                    notes.Add(note);
+                }
+                else
+                {
+                    CTextAttribute label = new CTextAttribute();
+                    label.tag = new string(t->tag);
+                    label.text = new string(t->text);
+                    label.origin = origin;
+                    label.baseVec = baseVec;
+                    label.textSize = CQmdToRfaUtils.MmToFeet(t->size);
+                    label.hAlign = (TextAlignFlags)t->hAlign;
+                    label.vAlign = (TextAlignFlags)t->vAlign;
+                    labels.Add(label);
+                }
+            }
+
+            // The 2D family, each part drawn in a transaction of its own
+            if (isStatic)
+            {
+                Document genericDoc = create.newGeneric2D();
+                CStatic2D static2D = new CStatic2D(genericDoc);
+                if (!outline.IsEmpty && !static2D.createModelCurves(outline) ||
+                    shapes.Count > 0 && !static2D.create2DShapes(shapes) ||
+                    notes.Count > 0 && !static2D.createTextNotes(notes) ||
+                    static2D.setSymbolName(name) == null)
+                {
+                    genericDoc.Close(false);
+                    return false;
+                }
+                symbolDoc = create.newStatic2D(genericDoc, name);
+            }
+            else
+            {
+                if (isAirArrow)
+                {
+                    symbolDoc = create.newAirArrow();
+                }
+                else if (templateType == symbolTemplateType.Annotation)
+                {
+                    symbolDoc = create.newAnnotation2D();
+                }
+                else if (templateType == symbolTemplateType.CircuitSymbol)
+                {
+                    symbolDoc = create.newCircuitSymbol2D();
+                }
+                else
+                {
+                    symbolDoc = create.newSymbolWithLabels2D();
+                }
+                CAnnotation2D annotation2D = new CAnnotation2D(symbolDoc, isAirArrow, symbol->scale);
+                // An air arrow's filled shapes are drawn as boundary curves.
+                if (!outline.IsEmpty && !annotation2D.createDetailCurves(outline) ||
+                    shapes.Count > 0 && !(isAirArrow ? annotation2D.create2DFilledShape2(loops) : annotation2D.create2DFilledShape(shapes)) ||
+                    notes.Count > 0 && !annotation2D.createTextNotes(notes) ||
+                    labels.Count > 0 && !annotation2D.createLabels(labels) ||
+                    annotation2D.setSymbolName(name) == null)
+                {
+                    symbolDoc.Close(false);
+                    return false;
+                }
+            }
+            if (symbolDoc == null)
+            {
+                return false;
+            }
+
+            // nest the 2D family in the 3D RFA
+            fullPath = StaticUtils.getTempPath() + "\\" + name + ".rfa";
+            if (!StaticUtils.saveDocumentAs(symbolDoc, fullPath))
+            {
+                symbolDoc.Close(false);
+                return false;
+            }
+            symbolDoc.Close(false);
+            t1 = new Transaction(familyDocHost, "nest2D");
+            t1.Start();
+            try
+            {
+                op = new AutomaticFamilyLoadOptions();
+                familyDocHost.LoadFamily(fullPath, op, out symbolFamily);
+                FamilySymbol familySymbol = null;
+                foreach (FamilySymbol fs in symbolFamily.Symbols)
+                {
+                    familySymbol = fs;
+                }
+                XYZ origin = CQmdToRfaUtils.MmToFeetXyz(offsetX_mm, offsetY_mm, 0);
+                if (familySymbol.Category.Id.IntegerValue == (int)BuiltInCategory.OST_GenericModel)
+                {
+                    familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, StructuralType.NonStructural);
+                }
+                else
+                {
+                    View planView = null;
+                    foreach (Element e in CElementIter.findElementInstances(familyDocHost, BuiltInCategory.OST_Views))
+                    {
+                        if (((View)e).ViewType == ViewType.FloorPlan)
+                        {
+                            planView = (View)e;
+                            break;
+                        }
+                    }
+                    familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, planView);
+                }
+                t1.Commit();
+                return true;
+            }
+            catch (Exception e)
+            {
+                familyDocHost.Application.WriteJournalComment("CFamilyCreator/Place 2D symbol to family doc\n" + e.ToString(), false);
+                return false;
+            }
+            finally
+            {
+                t1.Dispose();
+                if (op != null)
+                {
+                    op.Dispose();
+                }
+                StaticUtils.deleteDiskFile(fullPath);
+            }
+        }
+
+        /// <summary>
+        /// The Revit curves of a symbol curve, in feet: a line, an arc through its middle point, or a
+        /// circle as two half arcs.
+        /// </summary>
+        private unsafe static CurveArray symbolCurves(CMcCurve* c)
+        {
+            CurveArray result = new CurveArray();
+            XYZ p1 = CQmdToRfaUtils.MmToFeetXyz(c->x1, c->y1, 0);
+            if (c->kind == 1)
+            {
+                result.Append(Line.CreateBound(p1, CQmdToRfaUtils.MmToFeetXyz(c->x2, c->y2, 0)));
+            }
+            else if (c->kind == 2)
+            {
+                result.Append(Arc.Create(p1, CQmdToRfaUtils.MmToFeetXyz(c->x2, c->y2, 0), CQmdToRfaUtils.MmToFeetXyz(c->x3, c->y3, 0)));
+            }
+            else
+            {
+                result = CQmdToRfaUtils.splitCircle(Arc.Create(new Plane(XYZ.BasisZ, p1), CQmdToRfaUtils.MmToFeet(c->x2), 0, 2 * Math.PI));
+            }
+            return result;
         }
 
         /// <summary>

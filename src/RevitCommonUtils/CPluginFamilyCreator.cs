@@ -43,6 +43,57 @@ namespace Welvidor.RevitCommonUtils
 
         }
             #endregion
+        #region Public Methods
+
+        /// <summary>
+        /// Builds the family type of the product the XML stream describes and loads it into the
+        /// project: reads the description, opens the product database it names, makes the product
+        /// family and gives it the description's model parameters, then hands it on to the family
+        /// workflow of CFamilyCreator. Returns the project's type, or null on failure.
+        /// </summary>
+        public unsafe FamilySymbol createFamily()
+        {
+            FamilySymbol symbol = null;
+            CProductFamily productFamily = null;
+            string templateFolder = "";
+            CQbase qb = new CQbase();
+
+            if (!m_xmlParser.openXmlForRead(new System.IO.StreamReader(m_xmlStream)))
+            {
+                System.Windows.Forms.MessageBox.Show(m_xmlParser.errorDesc(), "XML error:", System.Windows.Forms.MessageBoxButtons.OK);
+                return null;
+            }
+            if (!openQb(ref templateFolder, &qb))
+            {
+                m_app.WriteJournalComment("CPluginFamilyCreator/Open QPD and DDQ failed", false);
+                return null;
+            }
+            try
+            {
+                productFamily = createProductFamily(&qb);
+                if (productFamily == null || !overrideQModelParams(&qb, productFamily))
+                {
+                    m_app.WriteJournalComment("CPluginFamilyCreator/Create product family failed", false);
+                    return null;
+                }
+                using (CFamilyCreator familyCreator = new CFamilyCreator(m_app, m_project, templateFolder, &qb))
+                {
+                    symbol = familyCreator.createFamily(productFamily, m_xmlParser);
+                }
+            }
+            finally
+            {
+                if (productFamily != null)
+                {
+                    productFamily.Dispose();
+                }
+                QpdUtils.closeQb(&qb);
+            }
+            return symbol;
+        }
+
+        #endregion
+
         #region Private Methods
 
         [return: MarshalAsAttribute(UnmanagedType.U1)]

@@ -142,6 +142,28 @@ namespace Welvidor.RevitCommonUtils
             return parameter != null && parameter.Set(value);
         }
 
+        // Whether the element has a parameter of that name
+        public static bool parameterExists(Element element, string paramName)
+        {
+            return element.get_Parameter(paramName) != null;
+        }
+
+        // The name with the number at its end one higher: "Valve-1" gives "Valve-2"; a name that doesn't end
+        // in a number gets 1 appended.
+        public static string increaseNumberEndOfStr(string name)
+        {
+            int start = name.Length;
+            while (start > 0 && char.IsDigit(name[start - 1]))
+            {
+                start--;
+            }
+            if (start == name.Length)
+            {
+                return name + "1";
+            }
+            return name.Substring(0, start) + (long.Parse(name.Substring(start), CultureInfo.InvariantCulture) + 1).ToString(CultureInfo.InvariantCulture);
+        }
+
         // Drops the characters a file name can't hold
         public static void RemoveIllegalRfaCharacters(ref string name)
         {
