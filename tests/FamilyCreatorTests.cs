@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Xunit;
+
+namespace Welvidor.RevitCommonUtils.Tests
+{
+    // Product families built from product descriptions (the sample database and templates under data/) into a project
+    public class FamilyCreatorTests
+    {
+        static readonly string Folder = Path.Combine(Path.GetDirectoryName(typeof(FamilyCreatorTests).Assembly.Location), "data");
+        const double Mm = 1 / 304.8;
+
+        readonly Application m_app = new Application();
+        readonly Document m_project;
+
+        public FamilyCreatorTests() { m_project = m_app.NewProjectDocument(UnitSystem.Metric); }
+
+        // Runs the product's description through CPluginFamilyCreator; the message boxes it shows are answered and collected
+        FamilySymbol Create(string partClass, string productId, List<string> boxes = null, string rfaName = null, string qpd = "Products.qpd")
+        {
+            string xml = "<Product><QPD><Filename>" + Path.Combine(Folder, qpd) + "</Filename></QPD><DDQ><Filename>" + Path.Combine(Folder, "Products.ddq")
+                + "</Filename></DDQ><TemplateFolder>" + Folder + "</TemplateFolder><QPDClass><Name>" + partClass + "</Name></QPDClass><ProductID>"
+                + productId + "</ProductID>" + (rfaName == null ? "" : "<RfaName>" + rfaName + "</RfaName>") + "</Product>";
+            FamilySymbol symbol = null;
+            List<MessageBoxes.Box> shown = MessageBoxes.Answer(() =>
+            {
+                using (CPluginFamilyCreator creator = new CPluginFamilyCreator(m_app, m_project, new MemoryStream(Encoding.UTF8.GetBytes(xml))))
+                    symbol = creator.createFamily();
+            });
+            if (boxes == null)
+                Assert.Empty(shown);
+            else
+                boxes.AddRange(shown.Select(b => b.text));
+            return symbol;
+        }
+
+        static List<T> All<T>(Document doc) where T : Element
+        {
+            return new FilteredElementCollector(doc).OfClass(typeof(T)).Cast<T>().ToList();
+        }
+
+        [Fact]
+        public void AProductDescriptionGivesTheProjectAFamilyTypeWithItsParametersAndConnectors()
+        {
+            FamilySymbol symbol = Create("Fan", "DF-400");
+
+            Assert.Equal("Duct Fan", symbol.Family.Name);
+            Assert.Equal("DF-400", symbol.Name);
+            Assert.Equal((int)BuiltInCategory.OST_DuctAccessory, symbol.Category.Id.IntegerValue);
+            Assert.Equal("DF-400", symbol.get_Parameter("magiProductId").AsString());
+            Assert.Equal(2, symbol.get_Parameter("magiFlags").AsInteger());
+            Assert.Same(symbol, All<FamilySymbol>(m_project).Single());
+
+            // the family's duct connectors: rectangular, sized by its parameters, and linked to each other
+            Document family = m_project.EditFamily(symbol.Family);
+            List<ConnectorElement> connectors = All<ConnectorElement>(family);
+            Assert.Equal(2, connectors.Count);
+            Assert.True(new XYZ(-300 * Mm, 0, 0).IsAlmostEqualTo(connectors[0].Origin));
+            Assert.True(new XYZ(1, 0, 0).IsAlmostEqualTo(connectors[1].Direction));
+            foreach (ConnectorElement c in connectors)
+            {
+                Assert.Equal(Domain.DomainHvac, c.Domain);
+                Assert.Equal((int)ConnectorProfileType.Rectangular, c.get_Parameter(BuiltInParameter.CONNECTOR_PROFILE_TYPE).AsInteger());
+                Assert.Equal(400 * Mm, c.get_Parameter(BuiltInParameter.CONNECTOR_WIDTH).AsDouble(), 9);
+                Assert.Equal(200 * Mm, c.get_Parameter(BuiltInParameter.CONNECTOR_HEIGHT).AsDouble(), 9);
+            }
+            Assert.Equal(connectors[1].Id, connectors[0].m_linkedId);
+            FamilyParameter width = family.FamilyManager.get_Parameter("MC_B2");
+            Assert.Contains(connectors[1].get_Parameter(BuiltInParameter.CONNECTOR_WIDTH), width.AssociatedParameters);
+        }
+
+        [Fact]
+        public void TheProductsSymbolModelAndAirArrowAreNestedIn2DFamilies()
+        {
+            FamilySymbol symbol = Create("SupplyAirTerminal", "AT-125");
+
+            Document family = m_project.EditFamily(symbol.Family);
+            List<FamilyInstance> nested = All<FamilyInstance>(family);
+            Assert.Equal(new[] { "AirArrow 201", "SymbolWithLabels 201" }, nested.Select(i => i.Symbol.Family.Name));
+            Assert.All(nested, i => Assert.Equal("Ref. Level", family.GetElement(i.OwnerViewId).Name));
+
+            // the symbol: its circle and arc scaled to paper size, its filled triangle, text and label
+            Document labels = family.EditFamily(nested[1].Symbol.Family);
+            Assert.Equal(3, All<DetailCurve>(labels).Count);
+            Assert.Equal(75 * Mm, ((Arc)All<DetailCurve>(labels)[0].GeometryCurve).Radius, 9);
+            Assert.Single(All<FilledRegion>(labels));
+            Assert.Equal("S", All<TextNote>(labels).Single().Text);
+            Assert.Equal("50 l/s", labels.FamilyManager.CurrentType.AsString(labels.FamilyManager.get_Parameter("Flow")));
+
+            // the arrow at model size, its head as boundary curves
+            Document arrow = family.EditFamily(nested[0].Symbol.Family);
+            List<DetailCurve> curves = All<DetailCurve>(arrow);
+            Assert.Equal(4, curves.Count);
+            Assert.True(new XYZ(0, 400 * Mm, 0).IsAlmostEqualTo(curves[3].GeometryCurve.GetEndPoint(0)));
+            Assert.Equal(new[] { 0, 1, 1, 1 }, curves.Select(c => c.get_Parameter(BuiltInParameter.CURVE_IS_BOUNDARY).AsInteger()));
+        }
+
+        [Fact]
+        public void AnotherProductOfTheFamilyAddsATypeRenamedWhenItsNameIsTaken()
+        {
+            FamilySymbol first = Create("SupplyAirTerminal", "AT-125");
+            // the same product again finds its type
+            Assert.Same(first, Create("SupplyAirTerminal", "AT-125"));
+
+            FamilySymbol second = Create("SupplyAirTerminal", "AT-160", qpd: "MoreProducts.qpd");
+            Assert.Equal("AT 125-1", second.Name);
+            Assert.Equal("AT-160", second.get_Parameter("magiProductId").AsString());
+            Assert.Same(first.Family, second.Family);
+            Assert.Equal(new[] { "AT 125", "AT 125-1" }, first.Family.Symbols.Select(s => s.Name));
+            // the family keeps one arrow and one symbol
+            Assert.Equal(2, All<FamilyInstance>(m_project.EditFamily(first.Family)).Count);
+        }
+
+        [Fact]
+        public void AFamilyOfAnotherCategoryUnderTheNameIsRefused()
+        {
+            Create("Fan", "DF-400");
+            List<string> boxes = new List<string>();
+
+            Assert.Null(Create("SupplyAirTerminal", "AT-125", boxes, rfaName: "Duct Fan"));
+            Assert.Equal(new[] { "Incompatible family with the same family name already exists in project" }, boxes);
+            Assert.Equal(new[] { "DF-400" }, All<FamilySymbol>(m_project).Select(s => s.Name));
+        }
+
+        [Fact]
+        public void AnElectricalProductGetsItsOperatingRangeSymbolDrivenByItsParameters()
+        {
+            FamilySymbol symbol = Create("DistributionBoard", "DB-1");
+
+            Assert.Equal(1, symbol.get_Parameter("1Circ_2Sect_3Diam_Tp").AsInteger());
+            Assert.Equal(1000 * Mm, symbol.get_Parameter("Op_area_r1_Tp").AsDouble(), 9);
+            Assert.Equal(2 * System.Math.PI, symbol.get_Parameter("Op_area_ang_Tp").AsDouble(), 9);
+
+            Document family = m_project.EditFamily(symbol.Family);
+            FamilyManager fm = family.FamilyManager;
+            Assert.Equal("if(byInstance, Op_area_r1, Op_area_r1_Tp)", fm.get_Parameter("Op_area_r1_").Formula);
+            Assert.True(fm.get_Parameter("Op_area_r1").IsInstance);
+            // the range symbol, on the face the family is hosted by and turned a quarter about it
+            FamilyInstance range = All<FamilyInstance>(family).Single();
+            Assert.Equal("operating_range_all_gen", range.Symbol.Family.Name);
+            Assert.Equal("Host", range.Host.Name);
+            Assert.True(XYZ.BasisY.IsAlmostEqualTo(range.GetTransform().BasisX));
+            Assert.Equal(range.Symbol.get_Parameter("r1"), fm.get_Parameter("Op_area_r1_").AssociatedParameters.Single());
+            Assert.Equal(range.Symbol.get_Parameter("direction"), fm.get_Parameter("Op_area_dir_").AssociatedParameters.Single());
+        }
+
+        [Fact]
+        public void AMissing2DFileShowsItsMessageAndStops()
+        {
+            List<string> boxes = new List<string>();
+
+            Assert.Null(Create("Fan", "DF-2D", boxes, qpd: "MoreProducts.qpd"));
+            Assert.Equal(new[] { "Error: loading 2D file." }, boxes);
+            Assert.Empty(All<Family>(m_project));
+            Assert.Contains("Missing2D.rfa", File.ReadAllText(m_app.RecordingJournalFilename));
+        }
+    }
+}
