@@ -5,6 +5,9 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
+// A box is seen by every watcher, so tests that open boxes must not run side by side.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Welvidor.RevitCommonUtils.Tests
 {
     /// <summary>
