@@ -76,10 +76,14 @@ internal sealed partial class Module1
         ((std.locale._Locimp*)locimp)->_Refs++;
     }
 
-    // destructors of the models and the reader; they own no memory beyond their own block
+    // destructor of the geometry model: it owns its node and triangle arrays
     internal static unsafe void cfw(CGmModel* a)
     {
+        delete(a->nodes);
+        delete(a->triangles);
     }
+
+    // destructor of the reader; it owns no memory beyond its own block
 
     internal static unsafe void arn(CReadQmd* a)
     {

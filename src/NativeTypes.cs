@@ -121,7 +121,15 @@ namespace MTraceInternal
     }
 }
 
-public struct CGmModel { }
+// A product's geometry as a triangle mesh: nNodes points (millimetres) and nTriangles triples of node indices, in
+// blocks of the unmanaged heap that Module1.cfw gives back
+public unsafe struct CGmModel
+{
+    public int nNodes;
+    public CGmPoint* nodes;
+    public int nTriangles;
+    public int* triangles;
+}
 public struct CReadQmd { }
 
 // The 2D symbol model of a product, filled by the product database

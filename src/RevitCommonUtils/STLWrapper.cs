@@ -54,6 +54,91 @@ namespace Welvidor.RevitCommonUtils
         /// Conversion factor from feet, the internal length unit, to millimetres.
         /// </summary>
         private double m_FT_TO_MM; // milimeter coefficient
+
+        public CElementToGmModel(Autodesk.Revit.ApplicationServices.Application application, Autodesk.Revit.DB.Document document, Autodesk.Revit.DB.FamilyInstance familyInstance)
+        {
+            m_application = application;
+            m_document = document;
+            m_familyInstance = familyInstance;
+            m_allSolids = new List<Solid>();
+            m_planarFaces = new List<Face>();
+            m_curverdFaces = new List<Face>();
+            m_FT_TO_MM = 304.8;
+        }
+
+        /// <summary>
+        /// The faces of the element's symbol geometry as one triangle mesh in millimetres, in family
+        /// coordinates. Each triangle of a curved face is split in four and the new corners are
+        /// projected back onto the face.
+        /// </summary>
+        public unsafe CGmModel GmModelFromFamilyInstance()
+        {
+            List<MrvMeshTriangle> triangles = new List<MrvMeshTriangle>();
+            List<XYZ> nodes = new List<XYZ>();
+            List<int> corners = new List<int>();
+            CGmModel gmModel = new CGmModel();
+
+            GeomObjectFromFamilyInstance();
+            foreach (Solid solid in m_allSolids)
+                FacesFromSolid(solid);
+            foreach (Face face in m_planarFaces)
+                triangles.AddRange(TrianglesFromFace(face));
+            foreach (Face face in m_curverdFaces)
+            {
+                foreach (MrvMeshTriangle triangle in TrianglesFromFace(face))
+                {
+                    foreach (MrvMeshTriangle part in TriangleOneToFour(triangle))
+                    {
+                        for (int i = 0; i < 3; i++)
+                            part.SetVertex(i, ProjectToFace(face, part.GetVertex(i)));
+                        triangles.Add(part);
+                    }
+                }
+            }
+            // corners shared by triangles become one node
+            foreach (MrvMeshTriangle triangle in triangles)
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    XYZ vertex = triangle.GetVertex(i);
+                    int node = nodes.FindIndex(n => n.IsAlmostEqualTo(vertex));
+                    if (node < 0)
+                    {
+                        node = nodes.Count;
+                        nodes.Add(vertex);
+                    }
+                    corners.Add(node);
+                }
+            }
+            gmModel.nNodes = nodes.Count;
+            gmModel.nodes = (CGmPoint*)System.Runtime.InteropServices.Marshal.AllocHGlobal(nodes.Count * sizeof(CGmPoint));
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                gmModel.nodes[i].x = nodes[i].X * m_FT_TO_MM;
+                gmModel.nodes[i].y = nodes[i].Y * m_FT_TO_MM;
+                gmModel.nodes[i].z = nodes[i].Z * m_FT_TO_MM;
+            }
+            gmModel.nTriangles = triangles.Count;
+            gmModel.triangles = (int*)System.Runtime.InteropServices.Marshal.AllocHGlobal(corners.Count * sizeof(int));
+            for (int i = 0; i < corners.Count; i++)
+                gmModel.triangles[i] = corners[i];
+            return gmModel;
+        }
+
+        private List<MrvMeshTriangle> TrianglesFromFace(Face face)
+        {
+            List<MrvMeshTriangle> triangles = new List<MrvMeshTriangle>();
+            Mesh mesh = face.Triangulate();
+            for (int i = 0; i < mesh.NumTriangles; i++)
+            {
+                MrvMeshTriangle triangle = new MrvMeshTriangle();
+                for (int j = 0; j < 3; j++)
+                    triangle.SetVertex(j, mesh.get_Triangle(i).get_Vertex(j));
+                triangles.Add(triangle);
+            }
+            return triangles;
+        }
+
         private void GeomObjectFromFamilyInstance()
         {
             Options geomOptions = null;
