@@ -292,9 +292,9 @@ namespace Welvidor.RevitCommonUtils
                 {
                     do
                     {
-                        // Values from earlier connections are not reset here, so a matching
-                        // connection without AirFlow or PressureDrop keeps the values read before
-                        // it.
+                        soundData2 = "";
+                        airFlow2 = 0.0;
+                        pressureRise2 = 0.0;
                         strSystemType = connection.GetAttribute("system", "").ToLower();
 
                         prop = connection.CreateNavigator();
