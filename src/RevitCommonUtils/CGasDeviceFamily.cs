@@ -39,6 +39,17 @@ namespace Welvidor.RevitCommonUtils
       }
     }
 
+    [return: MarshalAs(UnmanagedType.U1)]
+    protected override unsafe bool readProductQpdData(CQbase* qb)
+    {
+      if (!base.readProductQpdData(qb))
+      {
+        return false;
+      }
+      m_pipeSize = StaticUtils.StringToDouble(qpdValue(qb, "pipeSize"));
+      return true;
+    }
+
     //public interface
     #region public interface
     public double pipeSize
@@ -116,7 +127,7 @@ namespace Welvidor.RevitCommonUtils
           { conn.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + instanceParamSuffix, ParameterType.PipeSize, BuiltInParameterGroup.PG_GENERAL, false); }
 
           //	QV-dimensioning
-          conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_CONFIGURATION_PARAM, "magi_piping_qv");
+          conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_PARAM, "magi_piping_qv");
 
           conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM, new CRevParamValue(1));
           conn.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_DIRECTION_PARAM, new CRevParamValue(1));
