@@ -75,6 +75,18 @@ namespace Autodesk.Revit.DB
         internal readonly ConnectorSet m_connectors = new ConnectorSet();
 
         public MEPModel MEPModel { get { return new MEPModel(m_connectors); } }
+
+        // One connector for each connector element of the family
+        partial void placed(Document definition)
+        {
+            foreach (ConnectorElement c in definition.elements.OfType<ConnectorElement>())
+            {
+                Parameter system = c.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
+                Parameter flow = c.get_Parameter(BuiltInParameter.RBS_DUCT_FLOW_DIRECTION_PARAM);
+                m_connectors.Insert(new Connector(this, c.Origin, c.Domain, system == null ? DuctSystemType.UndefinedSystemType : (DuctSystemType)system.AsInteger(),
+                    flow == null ? FlowDirectionType.Bidirectional : (FlowDirectionType)flow.AsInteger()));
+            }
+        }
     }
 
     public class ElementSet : IEnumerable
