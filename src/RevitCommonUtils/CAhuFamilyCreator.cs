@@ -515,8 +515,8 @@ namespace Welvidor.RevitCommonUtils
         /// <summary>
         /// Writes one Block per unit, with its props, duct connections and gm_model, then saves to
         /// xmlFilePath. Sound, heat exchanger and per-connection flow, pressure and sound props are
-        /// written only for qpdClass "AFA". Returns false if a model cannot be serialized or the
-        /// save fails; the file is then not written.
+        /// written only for qpdClass "AFA". Returns false if appName is no XML name, a model cannot
+        /// be serialized or the save fails; the file is then not written.
         /// </summary>
         public static bool createUnitXmlFile(string xmlFilePath, string appName, List<CAHUData> units)
         {
@@ -534,7 +534,8 @@ namespace Welvidor.RevitCommonUtils
 
             using (xmlParser = new CXmlParser())
             {
-                xmlParser.createXmlFile(appName);
+                if (!xmlParser.createXmlFile(appName))
+                    return false;
 
                 foreach (CAHUData ahuData2 in units)
                 {
