@@ -8,26 +8,25 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
 {
-    /// <summary>
-    /// The product database, two XML files opened into a CQbase handle. The DDQ file holds the part classes: the
-    /// family attributes each gives its products (any attribute but id) and the air arrow symbol of air products:
-    ///   &lt;DDQ version="..."&gt;&lt;PartClass id="201" geometry="1" ...&gt;&lt;AirArrow&gt;symbol&lt;/AirArrow&gt;&lt;/PartClass&gt;&lt;/DDQ&gt;
-    /// The QPD file holds the products, lengths in millimetres:
-    ///   &lt;QPD ddq="version"&gt;
-    ///     &lt;Product class="301" id="..." code="..." category="220" family="..." symbol="..." twoD="file"
-    ///        device="..." host="100|200" geometry="1 static|2 parametric" sizingMode="0" params="name=value;..."
-    ///        pipeSize="" heatingPipeSize="" coolingPipeSize="" kfactor="" releaseTemperature="" responseTime=""
-    ///        subType="" supplyMains="" returnMains=""&gt;
-    ///       &lt;Size length="" width="" height=""/&gt; &lt;Duct d=""/&gt; or &lt;Duct w="" h=""/&gt;
-    ///       &lt;Connector type="321" x="" y="" z="" dx="" dy="" dz="" d=""/&gt; (w and h for a rectangular duct)
-    ///       &lt;OperatingRange type="1" radius="r1 r2 r3" angle="angle direction"/&gt;
-    ///       &lt;Symbol orientation="" template="StaticGenaric" scale="1"&gt;
-    ///         &lt;Line x1 y1 x2 y2/&gt; &lt;Arc x1 y1 x2 y2 x3 y3/&gt; &lt;Circle x1 y1 r/&gt; &lt;Fill&gt;&lt;Loop&gt;curves&lt;/Loop&gt;&lt;/Fill&gt;
-    ///         &lt;Text x y angle size h="LEFT" v="BOTTOM"&gt;text&lt;/Text&gt; &lt;Label tag="..." x y angle size&gt;text&lt;/Label&gt;
-    ///       &lt;/Symbol&gt;
-    ///     &lt;/Product&gt;
-    ///   &lt;/QPD&gt;
-    /// </summary>
+    // The product database, two XML files opened into a CQbase handle. The DDQ file holds the part classes: the
+    // family attributes each gives the products that don't set them (any attribute but id) and the air arrow
+    // symbol of air products:
+    //   <DDQ version="..."> <PartClass id="201" category="101" geometry="1"> <AirArrow>symbol</AirArrow> </PartClass> </DDQ>
+    // The QPD file holds the products, lengths in millimetres:
+    //   <QPD ddq="version of its DDQ">
+    //     <Product class="301" id="..." code="..." category="220" family="..." symbol="..." twoD="2D file" device="..."
+    //         host="100 level | 200 face" geometry="1 static | 2 parametric" sizingMode="..." params="name=value;..."
+    //         pipeSize="..." heatingPipeSize="..." coolingPipeSize="..." kfactor="..." releaseTemperature="..."
+    //         responseTime="..." subType="..." supplyMains="..." returnMains="...">
+    //       <Size length="..." width="..." height="..."/>  <Duct d="..."/> or <Duct w="..." h="..."/>
+    //       <Connector type="321" x="..." y="..." z="..." dx="..." dy="..." dz="..." d="..."/>  (w and h: rectangular)
+    //       <OperatingRange type="1" radius="r1 r2 r3" angle="angle direction"/>
+    //       <Symbol orientation="..." template="symbolTemplateType name" scale="1">
+    //         <Line x1 y1 x2 y2/> <Arc x1 y1 x2 y2 x3 y3/> <Circle x1 y1 r/> <Fill><Loop>curves</Loop>...</Fill>
+    //         <Text x y angle size h="LEFT|CENTER|RIGHT" v="TOP|MIDDLE|BOTTOM">text</Text> <Label tag="..." ...>text</Label>
+    //       </Symbol>
+    //     </Product>
+    //   </QPD>
     public static class QpdUtils
     {
         // The part classes a product description names
