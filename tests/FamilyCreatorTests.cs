@@ -116,6 +116,22 @@ namespace Welvidor.RevitCommonUtils.Tests
         }
 
         [Fact]
+        public void AnotherProductOfAParametricFamilyCopiesItsTypeInTheProject()
+        {
+            FamilySymbol first = Create("Manifold", "MAN-2");
+            Document family = m_project.EditFamily(first.Family);
+            Assert.Equal("Flow supply 1+Flow supply 2", family.FamilyManager.get_Parameter("Flow supply main").Formula);
+            Assert.Equal(5, All<ConnectorElement>(family).Count);
+
+            FamilySymbol second = Create("Manifold", "MAN-3", qpd: "MoreProducts.qpd");
+            Assert.Equal("3+3", second.Name);
+            Assert.Same(first.Family, second.Family);
+            Assert.Equal(400 * Mm, second.get_Parameter("L2D").AsDouble(), 9);
+            Assert.Equal(300 * Mm, first.get_Parameter("L2D").AsDouble(), 9);
+            Assert.Equal("MAN-3", second.get_Parameter("magiProductId").AsString());
+        }
+
+        [Fact]
         public void AFamilyOfAnotherCategoryUnderTheNameIsRefused()
         {
             Create("Fan", "DF-400");
