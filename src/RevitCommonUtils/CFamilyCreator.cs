@@ -373,7 +373,8 @@ namespace Welvidor.RevitCommonUtils
                 double angle = t->angle * Math.PI / 180;
                 XYZ origin = CQmdToRfaUtils.MmToFeetXyz(t->x, t->y, 0).Multiply(textFactor);
                 XYZ baseVec = new XYZ(Math.Cos(angle), Math.Sin(angle), 0);
-                if (t->tag == null)
+                // Labels are the labels template's; in another template a label is a note of its text.
+                if (t->tag == null || templateType != symbolTemplateType.SymbolWithLabels)
                 {
                     TextNoteCreationData note = new TextNoteCreationData();
                     note.origin = origin;
