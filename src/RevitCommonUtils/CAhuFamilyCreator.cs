@@ -130,6 +130,127 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
+        /// Builds the family of one Block of the unit XML and loads it into the project, in one
+        /// project transaction: named by getFamilyName, made from the AHU template with a duct
+        /// connector for each Connection (id by nextFreeConnectionID, position, direction and size
+        /// in mm from its props), the block's parameters (addFamilyParams), and the block with its
+        /// RevitBlockID in the type's magiXML, where getConnectorData reads it. Returns the
+        /// project's type, or null when a connection can't be read or a step fails; the project is
+        /// then rolled back.
+        /// </summary>
+        private unsafe FamilySymbol createFamilyFromBlock(string blockId, int blockIndex, ref int familyIndex)
+        {
+            XPathNavigator block = null;
+            XPathNavigator connection = null;
+            string familyName = "";
+            string rfaParams = "";
+            string suffix;
+            short connectionID;
+            int i;
+            CGmPoint position;
+            CGmVector direction;
+            double width, height, depth;
+            List<short> usedConnectionIDs = new List<short>();
+            List<CRevFamilyConnector> connectors = new List<CRevFamilyConnector>();
+            SortedList<int, double[]> sizes = new SortedList<int, double[]>();
+            Dictionary<int, string> connectorParamNames = new Dictionary<int, string>();
+            CPluginAhuFamily ahuFamily = null;
+            CFamilyBuilder familyBuilder = null;
+            Transaction transaction = null;
+            FamilySymbol familySymbol = null;
+
+            block = m_xmlParser.navigatorToElement("//Block[@id='" + blockId + "']");
+            connection = block.CreateNavigator();
+            if(connection.MoveToChild("Connection",""))
+            {
+                do
+                {
+                    connectionID = nextFreeConnectionID(ref usedConnectionIDs, connection.GetAttribute("type",""), connection.GetAttribute("system",""));
+                    position = new CGmPoint();
+                    direction = new CGmVector();
+                    if(connectionID == 0 || !convertStringToPoint(propValue(connection, "Position"), &position) ||
+                        !convertStringToVector(propValue(connection, "Direction"), &direction) ||
+                        !convertStringToDimensions(propValue(connection, "Dimension"), &width, &height, &depth))
+                        return null;
+                    connectors.Add(new CRevFamilyConnector(connectionID, CQmdToRfaUtils.getXYZ(&position), new XYZ(direction.x, direction.y, direction.z).Normalize(), 0));
+                    sizes.Add(connectionID, new double[] { width, height });
+                    connectorParamNames.Add(connectionID, connection.GetAttribute("info",""));
+                } while(connection.MoveToNext("Connection",""));
+            }
+
+            // The connectors' sizes in mm, named as setConnectorParams reads them: in type id
+            // order, suffixed from 1 when there are several; a round one (no height) by its radius.
+            i = sizes.Count > 1 ? 1 : 0;
+            foreach(KeyValuePair<int, double[]> size in sizes)
+            {
+                suffix = i == 0 ? "" : Convert.ToString(i);
+                if(size.Value[1] == 0)
+                    rfaParams = rfaParams + ";MC_R" + suffix + "=" + StaticUtils.DoubleToString(size.Value[0] / 2.0);
+                else
+                    rfaParams = rfaParams + ";MC_B" + suffix + "=" + StaticUtils.DoubleToString(size.Value[0]) + ";MC_H" + suffix + "=" + StaticUtils.DoubleToString(size.Value[1]);
+                i++;
+            }
+
+            getFamilyName(ref familyName, propValue(block, "ProductCode"), blockIndex, ref familyIndex);
+            try
+            {
+                // Part class 209 is the air handling unit; rfa category 220 takes the AHU template.
+                ahuFamily = new CPluginAhuFamily(209, 220, propValue(block, "ProductKey"), rfaParams.TrimStart(';'), familyName, familyName, block, connectorParamNames);
+                foreach(CRevFamilyConnector connector in connectors)
+                    ahuFamily.addRfaConnector(connector);
+                ahuFamily.setConnectorParams();
+
+                familyBuilder = CFamilyBuilder.getFamilyBuilder(m_app, m_project, null, m_templateFolder, ahuFamily);
+                transaction = new Transaction(m_project, "Create unit family");
+                transaction.Start();
+                if(!familyBuilder.checkSymbolFromProject(ref familySymbol, m_project, ref transaction))
+                    return null;
+                if(familySymbol == null)
+                {
+                    if(!familyBuilder.addType())
+                        return null;
+                    using(Transaction familyTransaction = new Transaction(familyBuilder.familyDocument, "Add unit parameters"))
+                    {
+                        familyTransaction.Start();
+                        if(!ahuFamily.addFamilyParams(familyBuilder.familyDocument))
+                            return null;
+                        familyTransaction.Commit();
+                    }
+                    familySymbol = familyBuilder.loadToProject(m_project);
+                    if(familySymbol == null)
+                        return null;
+                }
+                block.AppendChildElement(null, "RevitBlockID", null, blockId);
+                if(!StaticUtils.setParameter(familySymbol, block.OuterXml, "magiXML"))
+                    return null;
+                transaction.Commit();
+                return familySymbol;
+            }
+            catch(Exception e)
+            {
+                m_app.WriteJournalComment("CAhuFamilyCreator/Create family of block: " + blockId + "\n" + e.ToString(), false);
+                return null;
+            }
+            finally
+            {
+                // An uncommitted transaction is rolled back here, taking a loaded family with it.
+                if(transaction != null)
+                    transaction.Dispose();
+                if(familyBuilder != null)
+                    familyBuilder.Dispose();
+                if(ahuFamily != null)
+                    ahuFamily.Dispose();
+            }
+        }
+
+        // The text of the node's prop child of that id, "" when it has none
+        private static string propValue(XPathNavigator node, string id)
+        {
+            XPathNavigator prop = node.SelectSingleNode("prop[@id='" + id + "']");
+            return prop == null ? "" : prop.Value;
+        }
+
+        /// <summary>
         /// Counts Connection siblings of the given node whose system attribute matches. The
         /// attribute is lowercased but systemType is not, so callers must pass it in lowercase.
         /// Returns true only for two or more matches.

@@ -17,6 +17,20 @@ namespace Welvidor.RevitCommonUtils
   {
     protected XPathNavigator m_xmlBlock = null;
     protected Dictionary<Int32, string> m_connectorParamNames = null;
+
+    /// <summary>
+    /// A unit of the unit XML: its block, which addFamilyParams reads, and the descriptions of its
+    /// connectors by type id, which setConnectorParams gives them. The family is static: its
+    /// connectors get the fixed sizes of rfaParams.
+    /// </summary>
+    public unsafe CPluginAhuFamily(int partClassId, int rfaCategory, string productId, string rfaParams, string familyName, string symbolName, XPathNavigator xmlBlock, Dictionary<Int32, string> connectorParamNames)
+      : base(partClassId, rfaCategory, productId, rfaParams, familyName, symbolName, null, null)
+    {
+      m_xmlBlock = xmlBlock;
+      m_connectorParamNames = connectorParamNames;
+      m_familyGeometryType = 1;
+    }
+
     #region public interface
     public override string familyTemplate
     {
