@@ -74,9 +74,10 @@ namespace Welvidor.RevitCommonUtils
                 blockIndex = 1;
                 familyIndex = 1;
 
-                // The loop below assumes at least one Block exists; it reads from this navigator
-                // before checking it.
+                // A file with no Block gives no families.
                 node = m_xmlParser.navigatorToElement("//Block");
+                if(node == null)
+                    return familyList;
 
                 do
                 {
@@ -869,10 +870,9 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
-        /// Gives the lowest unused duct ID in the system's range and records it in
-        /// usedConnectionIDs. The loop stops below lastID, so the last value of each range, such as
-        /// 229, is never handed out. An unknown system or a non-duct type, or a full range, returns
-        /// 0.
+        /// Gives the lowest unused duct ID in the system's range, such as 221 to 229 for supply, and
+        /// records it in usedConnectionIDs. An unknown system or a non-duct type, or a full range,
+        /// returns 0.
         /// </summary>
         private short nextFreeConnectionID(ref List<short> usedConnectionIDs, string connectionType, string connectionSystem)
         {
@@ -905,7 +905,7 @@ namespace Welvidor.RevitCommonUtils
                     lastID = 259;
                 }
 
-                for(connectionID = firstID; connectionID < lastID; connectionID++)
+                for(connectionID = firstID; connectionID <= lastID; connectionID++)
                 {
                     if(!usedConnectionIDs.Contains(connectionID))
                     {
