@@ -43,6 +43,37 @@ namespace Welvidor.RevitCommonUtils.Tests
             return CAhuFamilyCreator.getConnector(ahu, location);
         }
 
+        // A unit of product code AHU with its duct connections
+        static CAHUData Unit(string blockId, params CAHUConnectionData[] connections)
+        {
+            CAHUData unit = new CAHUData { blockId = blockId, qpdClass = "AFA", productId = "K-" + blockId, productCode = "AHU", description = "Unit " + blockId };
+            unit.ductConnections.AddRange(connections);
+            return unit;
+        }
+
+        static CAHUConnectionData Duct(string system, string size, string position, string direction = "-1,0,0", string flow = "")
+        {
+            return new CAHUConnectionData { systemType = system, dimension_mm = size, position_mm = position, direction = direction, flow_ls = flow };
+        }
+
+        // The units written as a unit XML and built into families of the project by CreateFamilies
+        static List<FamilySymbol> CreateFamilies(Application app, Document doc, string templateFolder, params CAHUData[] units)
+        {
+            string path = Path.GetTempFileName();
+            Assert.True(CAhuFamilyCreator.createUnitXmlFile(path, "Units", units.ToList()));
+            using (CAhuFamilyCreator creator = new CAhuFamilyCreator(app, doc, templateFolder, path))
+            {
+                List<FamilySymbol> symbols = creator.CreateFamilies();
+                File.Delete(path);
+                return symbols;
+            }
+        }
+
+        static List<ConnectorElement> Connectors(Document doc, FamilySymbol symbol)
+        {
+            return new FilteredElementCollector(doc.EditFamily(symbol.Family)).OfClass(typeof(ConnectorElement)).Cast<ConnectorElement>().ToList();
+        }
+
         [Fact]
         public void UnitXmlCarriesConnectionsAndGeometryAndAPlacedUnitReadsItsConnectionBack()
         {
@@ -120,6 +151,67 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.True(CAhuFamilyCreator.fixDimensionString(app, ref round));
             Assert.False(CAhuFamilyCreator.fixDimensionString(app, ref none));
             Assert.Equal(new[] { "400x200", "250" }, new[] { rectangular, round });
+        }
+
+        [Fact]
+        public void EachBlockOfAUnitXmlBecomesAFamilyOfTheProjectWithItsConnectorsAndData()
+        {
+            Application app = new Application();
+            Document doc = app.NewProjectDocument(UnitSystem.Metric);
+            string folder = Path.GetDirectoryName(Data("Ahu.rfa"));
+            SharedParameterFile.Write(folder, "magiParamsCreated\tTEXT\t\t1");
+            CAHUData[] units = { Unit("U1", Duct("supply", "400,200,0", Positions[0]), Duct("extract", "400,200,0", Positions[3], "1,0,0"), Duct("supply", "250,0,0", Positions[1])),
+                Unit("U2", Duct("outdoor", "315,0,0", Positions[2], "1,0,0", "2")) };
+            List<FamilySymbol> symbols = CreateFamilies(app, doc, folder, units);
+
+            Assert.Equal(new[] { "AHU_01-01", "AHU_01-02" }, symbols.Select(s => s.Family.Name));
+            Assert.All(symbols, s => Assert.Equal((int)BuiltInCategory.OST_MechanicalEquipment, s.Category.Id.IntegerValue));
+            // connectors by id: supply 221 and 222, then extract 241, each with its size
+            List<ConnectorElement> connectors = Connectors(doc, symbols[0]);
+            Assert.Equal(new[] { (int)DuctSystemType.SupplyAir, (int)DuctSystemType.SupplyAir, (int)DuctSystemType.ReturnAir },
+                connectors.Select(c => c.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsInteger()));
+            Assert.Equal(new[] { "supply", "supply", "extract" }, connectors.Select(c => c.get_Parameter(BuiltInParameter.RBS_CONNECTOR_DESCRIPTION).AsString()));
+            Assert.Equal(new[] { 400.0, 0, 400.0 }, connectors.Select(c => System.Math.Round(c.get_Parameter(BuiltInParameter.CONNECTOR_WIDTH).AsDouble() * 304.8, 6)));
+            Assert.Equal(125.0, connectors[1].get_Parameter(BuiltInParameter.CONNECTOR_RADIUS).AsDouble() * 304.8, 6);
+            Assert.True(new XYZ(0, 228.6, 228.6).Divide(304.8).IsAlmostEqualTo(connectors[1].Origin));
+            Assert.Equal("400x200 mm", symbols[0].get_Parameter("Supply 1 Connection size").AsString());
+            Assert.Equal("Unit U2", symbols[1].get_Parameter("Unit description").AsString());
+
+            // the type keeps its block: a placed unit reads its connection back
+            FamilyInstance ahu = doc.Create.NewFamilyInstance(new XYZ(5, 5, 0), symbols[1], StructuralType.NonStructural);
+            string sound = "";
+            double flow = 0, pressure = 0;
+            int system = 0;
+            Assert.True(CAhuFamilyCreator.getConnectorData(ConnectorAt(ahu, 2), ref sound, ref flow, ref pressure, ref system));
+            Assert.Equal(new object[] { 2000.0, (int)CAhuFamilyCreator.EnSystemType.enOUTDOOR }, new object[] { flow, system });
+            Assert.NotNull(doc.ProjectInformation.get_Parameter("magiParamsCreated"));
+
+            // the same units again: families of the next free number; the project is marked already
+            File.Delete(folder + "\\magiParameters.txt");
+            Assert.Equal(new[] { "AHU_02-01", "AHU_02-02" }, CreateFamilies(app, doc, folder, units).Select(s => s.Family.Name));
+            Assert.False(File.Exists(folder + "\\magiParameters.txt"));
+        }
+
+        [Fact]
+        public void AUnitXmlWithoutBlocksGivesNothingAndABlockThatFailsLeavesNoFamily()
+        {
+            Application app = new Application();
+            Document doc = app.NewProjectDocument(UnitSystem.Metric);
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.Copy(Data("Ahu.rfa"), folder + "\\Ahu.rfa");
+            SharedParameterFile.Write(folder, "magiParamsCreated\tTEXT\t\t1");
+
+            Assert.Empty(CreateFamilies(app, doc, folder));
+            // nine connections of a system take all its ids, the last 229
+            List<FamilySymbol> symbols = CreateFamilies(app, doc, folder, Unit("1", Enumerable.Range(0, 9).Select(i => Duct("supply", "100,0,0", "0," + 20 * i + ",0")).ToArray()));
+            Assert.Equal(9, Connectors(doc, symbols.Single()).Count(c => c.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsInteger() == (int)DuctSystemType.SupplyAir));
+
+            // a template without magiXML: the loaded family is taken back
+            File.WriteAllText(folder + "\\Ahu.rfa", "<Family category=\"OST_MechanicalEquipment\"/>");
+            Assert.Empty(CreateFamilies(app, doc, folder, Unit("2", Duct("supply", "100,0,0", Positions[0]))));
+            Assert.Equal(new[] { "AHU_01-01" }, new FilteredElementCollector(doc).OfClass(typeof(Family)).Select(f => f.Name));
+            Directory.Delete(folder, true);
         }
 
         [Fact]

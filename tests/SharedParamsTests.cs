@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -13,16 +12,6 @@ namespace Welvidor.RevitCommonUtils.Tests
     public class SharedParamsTests
     {
         static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(SharedParamsTests).Assembly.Location), "data", name); }
-
-        // The library searches the groups named after the product: the name is taken from the literal that
-        // createNewParamBinding compares group names with (ldstr = 0x72, then a string token 0x70......).
-        static string ProductGroup()
-        {
-            MethodInfo method = typeof(CSharedParams).GetMethod("createNewParamBinding", BindingFlags.NonPublic | BindingFlags.Instance);
-            byte[] il = method.GetMethodBody().GetILAsByteArray();
-            int i = Enumerable.Range(0, il.Length - 4).First(k => il[k] == 0x72 && il[k + 4] == 0x70);
-            return method.Module.ResolveString(BitConverter.ToInt32(il, i + 1)) + " parameters";
-        }
 
         static FamilyInstance Place(Document doc, string familyFile)
         {
@@ -42,10 +31,7 @@ namespace Welvidor.RevitCommonUtils.Tests
             Directory.CreateDirectory(folder);
             string[] parameters = { "magi_ducting_qv\tHVAC_AIR_FLOW\t\t1", "magiNumberOfPoles\tINTEGER\t\t1", "magiUserCode\tTEXT\t\t1",
                 "magiSystemCode\tTEXT\t\t1", "magiLoad\tNUMBER\t\t2" };
-            File.WriteAllLines(folder + "\\magiParameters.txt", new[] { "# This is a Revit shared parameter file.",
-                "*META\tVERSION\tMINVERSION", "META\t2\t1", "*GROUP\tID\tNAME", "GROUP\t1\t" + ProductGroup(), "GROUP\t2\tOther",
-                "*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE" }
-                .Concat(parameters.Select(p => "PARAM\t" + Guid.NewGuid() + "\t" + p + "\t1")));
+            SharedParameterFile.Write(folder, parameters);
             return doc;
         }
 
