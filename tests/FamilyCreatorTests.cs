@@ -162,6 +162,9 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.True(XYZ.BasisY.IsAlmostEqualTo(range.GetTransform().BasisX));
             Assert.Equal(range.Symbol.get_Parameter("r1"), fm.get_Parameter("Op_area_r1_").AssociatedParameters.Single());
             Assert.Equal(range.Symbol.get_Parameter("direction"), fm.get_Parameter("Op_area_dir_").AssociatedParameters.Single());
+            // the supply connector's load is the family's
+            Parameter load = All<ConnectorElement>(family).Single().get_Parameter(BuiltInParameter.RBS_ELEC_APPARENT_LOAD);
+            Assert.Equal("Apparent Load", fm.GetAssociatedFamilyParameter(load).Definition.Name);
         }
 
         [Fact]

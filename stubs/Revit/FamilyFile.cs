@@ -1,7 +1,7 @@
 // Stand-in for the Revit API: a family document saved as a plain XML file (a stand-in for .rfa).
 // <Family category="OST_...">
 //   <Subcategory parent="OST_..." name="..."/>
-//   <Parameter name="..." type="Length" group="PG_..." instance="1" shared="0" guid="" formula="...">
+//   <Parameter name="..." type="Length" group="PG_..." instance="1" shared="0" guid="" formula="..." bip="...">
 //     <Drives element="id" bip="..."/> or <Drives element="id" name="..."/>
 //   </Parameter>
 //   <Type name="..." current="1"><Value parameter="...">text</Value></Type>
@@ -77,6 +77,8 @@ namespace Autodesk.Revit.DB
                 w.WriteAttributeString("name", p.Definition.Name);
                 w.WriteAttributeString("type", p.Definition.ParameterType.ToString());
                 w.WriteAttributeString("group", p.Definition.ParameterGroup.ToString());
+                if (p.Definition.BuiltInParameter != BuiltInParameter.INVALID)
+                    w.WriteAttributeString("bip", p.Definition.BuiltInParameter.ToString());
                 w.WriteAttributeString("instance", p.IsInstance ? "1" : "0");
                 w.WriteAttributeString("shared", p.IsShared ? "1" : "0");
                 w.WriteAttributeString("guid", p.GUID.ToString());
@@ -163,7 +165,7 @@ namespace Autodesk.Revit.DB
             {
                 InternalDefinition d = new InternalDefinition(p.GetAttribute("name"), (ParameterType)Enum.Parse(typeof(ParameterType), p.GetAttribute("type")),
                     p.HasAttribute("group") ? (BuiltInParameterGroup)Enum.Parse(typeof(BuiltInParameterGroup), p.GetAttribute("group")) : BuiltInParameterGroup.INVALID,
-                    BuiltInParameter.INVALID);
+                    p.HasAttribute("bip") ? builtIn(p.GetAttribute("bip")) : BuiltInParameter.INVALID);
                 FamilyParameter fp = fm.add(new FamilyParameter(d, p.GetAttribute("instance") == "1", p.GetAttribute("shared") == "1",
                     p.HasAttribute("guid") ? new Guid(p.GetAttribute("guid")) : Guid.Empty));
                 if (p.HasAttribute("formula"))
