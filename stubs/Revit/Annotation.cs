@@ -14,7 +14,6 @@ namespace Autodesk.Revit.DB
 
         public XYZ Coord { get { return m_coord; } }
         public XYZ BaseDirection { get { return m_baseDirection; } }
-        public XYZ UpDirection { get { return m_upDirection; } }
         public TextElementType Symbol { get { return (TextElementType)m_document.GetElement(m_typeId); } }
 
         public string Text

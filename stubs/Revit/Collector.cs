@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfClass(Type type) { return WherePasses(new ElementClassFilter(type)); }
         public FilteredElementCollector OfCategory(BuiltInCategory category) { return WherePasses(new ElementCategoryFilter(category)); }
         public FilteredElementCollector WhereElementIsElementType() { return WherePasses(new ElementIsElementTypeFilter(false)); }
-        public FilteredElementCollector WhereElementIsNotElementType() { return WherePasses(new ElementIsElementTypeFilter(true)); }
 
         // A document's own family is not one of its elements here, as in Revit's collectors
         private IEnumerable<Element> passing()
@@ -25,8 +24,6 @@ namespace Autodesk.Revit.DB
         }
 
         public IList<Element> ToElements() { return passing().ToList(); }
-        public ICollection<ElementId> ToElementIds() { return passing().Select(e => e.Id).ToList(); }
-        public Element FirstElement() { return passing().FirstOrDefault(); }
         public FilteredElementIterator GetElementIterator() { return new FilteredElementIterator(passing().ToList()); }
         public IEnumerator<Element> GetEnumerator() { return passing().GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -65,7 +62,6 @@ namespace Autodesk.Revit.DB
         private readonly int m_category;
 
         public ElementCategoryFilter(BuiltInCategory category) { m_category = (int)category; }
-        public ElementCategoryFilter(ElementId categoryId) { m_category = categoryId.IntegerValue; }
 
         internal override bool passes(Element element)
         {

@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
 {
     public class UV
     {
-        public UV() { }
         public UV(double u, double v) { U = u; V = v; }
 
         public double U { get; private set; }
@@ -47,7 +46,6 @@ namespace Autodesk.Revit.DB
         private readonly List<IntersectionResult> m_items = new List<IntersectionResult>();
 
         public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public IntersectionResult this[int index] { get { return m_items[index]; } }
         public void Append(IntersectionResult item) { m_items.Add(item); }
         public IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
@@ -359,7 +357,6 @@ namespace Autodesk.Revit.DB
         public double RadiusY { get { return m_conic.B; } }
         public XYZ XDirection { get { return m_conic.X; } }
         public XYZ YDirection { get { return m_conic.Y; } }
-        public XYZ Normal { get { return m_conic.X.CrossProduct(m_conic.Y); } }
         public override bool IsCyclic { get { return true; } }
         public override double Length { get { return m_conic.Length(StartParameter, EndParameter); } }
 
@@ -381,7 +378,6 @@ namespace Autodesk.Revit.DB
 
         public int Size { get { return m_curves.Count; } }
         public bool IsEmpty { get { return m_curves.Count == 0; } }
-        public Curve get_Item(int index) { return m_curves[index]; }
         public void Append(Curve curve) { m_curves.Add(curve); }
         public IEnumerator GetEnumerator() { return m_curves.GetEnumerator(); }
     }
@@ -391,8 +387,6 @@ namespace Autodesk.Revit.DB
         private readonly List<CurveArray> m_arrays = new List<CurveArray>();
 
         public int Size { get { return m_arrays.Count; } }
-        public bool IsEmpty { get { return m_arrays.Count == 0; } }
-        public CurveArray get_Item(int index) { return m_arrays[index]; }
         public void Append(CurveArray curves) { m_arrays.Add(curves); }
         public IEnumerator GetEnumerator() { return m_arrays.GetEnumerator(); }
     }

@@ -65,7 +65,6 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(Reference reference) { return reference == null ? null : GetElement(reference.ElementId); }
 
-        public Element GetElement(string uniqueId) { return m_order.FirstOrDefault(e => e.UniqueId == uniqueId); }
 
         public ICollection<ElementId> Delete(ElementId id)
         {
@@ -188,12 +187,8 @@ namespace Autodesk.Revit.DB
         internal readonly List<ElementId> m_added = new List<ElementId>();
 
         public Transaction(Document document, string name) { m_document = document; m_name = name; }
-        public Transaction(Document document) : this(document, "") { }
 
-        public string GetName() { return m_name; }
         public TransactionStatus GetStatus() { return m_status; }
-        public bool HasStarted() { return m_status != TransactionStatus.Uninitialized; }
-        public bool HasEnded() { return m_status == TransactionStatus.Committed || m_status == TransactionStatus.RolledBack; }
 
         public TransactionStatus Start()
         {
@@ -319,8 +314,6 @@ namespace Autodesk.Revit.DB
                 return c;
             }
         }
-        public bool Contains(string name) { return m_map.ContainsKey(name); }
-        public int Size { get { return m_map.Count; } }
         public IEnumerator<Category> GetEnumerator() { return m_map.Values.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }

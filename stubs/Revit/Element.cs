@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
         internal ElementId m_typeId = ElementId.InvalidElementId;
         internal readonly List<Parameter> m_parameters = new List<Parameter>();
 
-        public Document Document { get { return m_document; } }
         public ElementId Id { get { return m_id; } }
         public string UniqueId { get { return m_uniqueId; } }
         public bool IsValidObject { get { return m_document != null && m_document.GetElement(m_id) == this; } }
@@ -182,7 +181,6 @@ namespace Autodesk.Revit.DB
         public StorageType StorageType { get; private set; }
         public bool IsShared { get; private set; }
         public bool IsReadOnly { get; internal set; }
-        public bool HasValue { get { return true; } }
         public Guid GUID { get { return m_guid; } }
 
         public BuiltInParameter Id
@@ -197,12 +195,10 @@ namespace Autodesk.Revit.DB
         public bool Set(double value) { return setValue(StorageType.Double, value); }
         public bool Set(int value) { return setValue(StorageType.Integer, value); }
         public bool Set(string value) { return setValue(StorageType.String, value); }
-        public bool Set(ElementId value) { return setValue(StorageType.ElementId, value); }
 
         public double AsDouble() { return StorageType == StorageType.Double ? (double)m_value : 0.0; }
         public int AsInteger() { return StorageType == StorageType.Integer ? (int)m_value : 0; }
         public string AsString() { return StorageType == StorageType.String ? (string)m_value : null; }
-        public ElementId AsElementId() { return StorageType == StorageType.ElementId ? (ElementId)m_value : ElementId.InvalidElementId; }
 
         public string AsValueString()
         {
@@ -262,9 +258,6 @@ namespace Autodesk.Revit.DB
             m_items.Add(item);
             return true;
         }
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
-        public bool Contains(Parameter item) { return m_items.Contains(item); }
         public IEnumerator<Parameter> GetEnumerator() { return m_items.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }

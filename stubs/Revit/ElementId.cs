@@ -8,8 +8,6 @@ namespace Autodesk.Revit.DB
         private readonly int m_value;
 
         public ElementId(int id) { m_value = id; }
-        public ElementId(BuiltInCategory category) { m_value = (int)category; }
-        public ElementId(BuiltInParameter parameter) { m_value = (int)parameter; }
 
         public static ElementId InvalidElementId { get { return new ElementId(-1); } }
         public int IntegerValue { get { return m_value; } }

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
         internal FamilyManager(Document document) { m_document = document; }
 
         public FamilyParameterSet Parameters { get { return new FamilyParameterSet(m_parameters); } }
-        public FamilyTypeSet Types { get { return new FamilyTypeSet(m_types); } }
 
         public FamilyType CurrentType
         {
@@ -49,27 +48,11 @@ namespace Autodesk.Revit.DB
             return type;
         }
 
-        public void RenameCurrentType(string typeName)
-        {
-            FamilyType type = currentType();
-            string old = type.Name;
-            type.Name = typeName;
-            m_document.changed(() => type.Name = old);
-        }
-
         public FamilyParameter AddParameter(string parameterName, BuiltInParameterGroup parameterGroup, ParameterType parameterType, bool isInstance)
         {
             if (get_Parameter(parameterName) != null)
                 throw new Exceptions.ArgumentException("A parameter named " + parameterName + " already exists.");
             return add(new FamilyParameter(new InternalDefinition(parameterName, parameterType, parameterGroup, BuiltInParameter.INVALID), isInstance, false, Guid.Empty));
-        }
-
-        public FamilyParameter AddParameter(ExternalDefinition familyDefinition, BuiltInParameterGroup parameterGroup, bool isInstance)
-        {
-            if (get_Parameter(familyDefinition.Name) != null)
-                throw new Exceptions.ArgumentException("A parameter named " + familyDefinition.Name + " already exists.");
-            InternalDefinition definition = new InternalDefinition(familyDefinition.Name, familyDefinition.ParameterType, parameterGroup, BuiltInParameter.INVALID);
-            return add(new FamilyParameter(definition, isInstance, true, familyDefinition.GUID));
         }
 
         public void RemoveParameter(FamilyParameter familyParameter)
@@ -93,7 +76,6 @@ namespace Autodesk.Revit.DB
         public void Set(FamilyParameter familyParameter, double value) { set(familyParameter, StorageType.Double, value); }
         public void Set(FamilyParameter familyParameter, int value) { set(familyParameter, StorageType.Integer, value); }
         public void Set(FamilyParameter familyParameter, string value) { set(familyParameter, StorageType.String, value); }
-        public void Set(FamilyParameter familyParameter, ElementId value) { set(familyParameter, StorageType.ElementId, value); }
 
         public void SetFormula(FamilyParameter familyParameter, string formula)
         {
@@ -231,12 +213,6 @@ namespace Autodesk.Revit.DB
             return familyParameter.StorageType == StorageType.String && m_values.TryGetValue(familyParameter, out v) ? (string)v : null;
         }
 
-        public ElementId AsElementId(FamilyParameter familyParameter)
-        {
-            object v;
-            return familyParameter.StorageType == StorageType.ElementId && m_values.TryGetValue(familyParameter, out v) ? (ElementId)v : null;
-        }
-
         private T? value<T>(FamilyParameter familyParameter, StorageType storageType) where T : struct
         {
             object v;
@@ -252,21 +228,7 @@ namespace Autodesk.Revit.DB
 
         internal FamilyParameterSet(IEnumerable<FamilyParameter> items) { m_items = items.ToList(); }
 
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public IEnumerator<FamilyParameter> GetEnumerator() { return m_items.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
-    }
-
-    public class FamilyTypeSet : IEnumerable<FamilyType>
-    {
-        private readonly List<FamilyType> m_items;
-
-        internal FamilyTypeSet(IEnumerable<FamilyType> items) { m_items = items.ToList(); }
-
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
-        public IEnumerator<FamilyType> GetEnumerator() { return m_items.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 }

@@ -13,7 +13,6 @@ namespace Autodesk.Revit.DB
         public double X { get { return m_x; } }
         public double Y { get { return m_y; } }
         public double Z { get { return m_z; } }
-        public double this[int index] { get { return index == 0 ? m_x : index == 1 ? m_y : m_z; } }
 
         public static XYZ Zero { get { return new XYZ(0, 0, 0); } }
         public static XYZ BasisX { get { return new XYZ(1, 0, 0); } }
@@ -30,7 +29,6 @@ namespace Autodesk.Revit.DB
         public double GetLength() { return Math.Sqrt(DotProduct(this)); }
         public XYZ Normalize() { double l = GetLength(); return l == 0 ? new XYZ(0, 0, 0) : Divide(l); }
         public double DistanceTo(XYZ p) { return Subtract(p).GetLength(); }
-        public bool IsZeroLength() { return GetLength() == 0; }
         public bool IsAlmostEqualTo(XYZ p) { return DistanceTo(p) < 1e-9; }
 
         public double AngleTo(XYZ p)
@@ -49,12 +47,6 @@ namespace Autodesk.Revit.DB
             return angle < 0 ? angle + 2 * Math.PI : angle;
         }
 
-        public static XYZ operator +(XYZ a, XYZ b) { return a.Add(b); }
-        public static XYZ operator -(XYZ a, XYZ b) { return a.Subtract(b); }
-        public static XYZ operator -(XYZ a) { return a.Negate(); }
-        public static XYZ operator *(XYZ a, double d) { return a.Multiply(d); }
-        public static XYZ operator *(double d, XYZ a) { return a.Multiply(d); }
-        public static XYZ operator /(XYZ a, double d) { return a.Divide(d); }
 
         public override string ToString() { return "(" + m_x + ", " + m_y + ", " + m_z + ")"; }
     }
@@ -95,7 +87,6 @@ namespace Autodesk.Revit.DB
             return t;
         }
 
-        public static Transform CreateRotation(XYZ axis, double angle) { return CreateRotationAtPoint(axis, angle, XYZ.Zero); }
 
         // Mirror in the plane: p - 2 ((p - origin) . n) n
         public static Transform CreateReflection(Plane plane)
@@ -122,7 +113,6 @@ namespace Autodesk.Revit.DB
             };
         }
 
-        public static Transform operator *(Transform left, Transform right) { return left.Multiply(right); }
 
         public double Determinant { get { return BasisX.DotProduct(BasisY.CrossProduct(BasisZ)); } }
 

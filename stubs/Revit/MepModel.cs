@@ -26,8 +26,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<Connector> m_items = new List<Connector>();
 
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
 
         public bool Insert(Connector item)
         {
@@ -95,8 +93,6 @@ namespace Autodesk.Revit.DB
 
         internal ElementSet(IEnumerable<Element> items) { m_items = items.ToList(); }
 
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
 

@@ -2,12 +2,12 @@
 // gives it a body. Nothing in them is called.
 namespace Autodesk.Revit.Attributes
 {
-    public enum TransactionMode { Manual = 1, ReadOnly = 2 }
+    public enum TransactionMode { Manual }
 }
 
 namespace Autodesk.Revit.UI
 {
-    public enum Result { Succeeded = 0, Failed = -1, Cancelled = 1 }
+    public enum Result { Succeeded }
 }
 
 namespace Autodesk.Revit.UI.Events

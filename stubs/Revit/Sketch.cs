@@ -78,7 +78,6 @@ namespace Autodesk.Revit.DB
         private readonly List<ModelCurve> m_items = new List<ModelCurve>();
 
         public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public void Append(ModelCurve item) { m_items.Add(item); }
         public IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
@@ -88,7 +87,6 @@ namespace Autodesk.Revit.DB
         private readonly List<DetailCurve> m_items = new List<DetailCurve>();
 
         public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public void Append(DetailCurve item) { m_items.Add(item); }
         public IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
@@ -100,8 +98,6 @@ namespace Autodesk.Revit.DB
         internal bool m_isSolid;
         internal string m_subcategory;
 
-        public bool IsSolid { get { return m_isSolid; } }
-        public double StartOffset { get { return get_Parameter(BuiltInParameter.EXTRUSION_START_PARAM).AsDouble(); } }
 
         public double EndOffset
         {

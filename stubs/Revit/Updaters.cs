@@ -83,12 +83,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public static bool IsUpdaterRegistered(UpdaterId id)
-        {
-            lock (s_registrations)
-                return find(id) != null;
-        }
-
         public static void AddTrigger(UpdaterId id, ElementFilter filter, ChangeType change)
         {
             lock (s_registrations)
