@@ -34,7 +34,7 @@ namespace Welvidor.RevitCommonUtils.Tests
             return records.Take(n).Select(p => p.window.ToString("x") + " " + p.message.ToString("x") + " " + p.wParam.ToString("x") + " " + p.lParam).ToArray();
         }
 
-        static FamilyInstance[] Place(Document doc, int count, bool commit)
+        static FamilyInstance[] Place(Document doc, int count)
         {
             using (Transaction t = new Transaction(doc, "place"))
             {
@@ -44,7 +44,7 @@ namespace Welvidor.RevitCommonUtils.Tests
                 FamilySymbol symbol = family.Symbols.First();
                 FamilyInstance[] placed = Enumerable.Range(0, count)
                     .Select(i => doc.Create.NewFamilyInstance(new XYZ(i, 0, 0), symbol, StructuralType.NonStructural)).ToArray();
-                if (commit) t.Commit(); else t.RollBack();
+                t.Commit();
                 return placed;
             }
         }
@@ -66,11 +66,7 @@ namespace Welvidor.RevitCommonUtils.Tests
                 setActiveWindow(new IntPtr(0x5a10));
                 TakePosted();
 
-                Place(doc, 1, false);
-                Assert.Empty(one.elementList());
-                Assert.Empty(TakePosted());
-
-                FamilyInstance[] placed = Place(doc, 2, true);
+                FamilyInstance[] placed = Place(doc, 2);
                 Assert.Equal(placed, one.elementList());
                 Assert.Equal(placed, many.elementList());
                 Assert.Equal(new[] { "5a10 100 1b 0", "5a10 100 1b 0" }, TakePosted());

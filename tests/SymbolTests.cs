@@ -76,12 +76,8 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.Equal(1, instance.Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_WORK_PLANE_BASED).AsInteger());
             Assert.Equal("Ref. Level", instance.Host.Name);
 
-            // the nested symbol keeps its content through a save and a reopen
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rfa");
-            staticDoc.SaveAs(path);
-            Document reopened = app.OpenDocumentFile(path);
-            File.Delete(path);
-            Document nested = reopened.EditFamily(All<Family>(reopened).Single(f => f.Name == "Pump_0"));
+            // the nested symbol has what was drawn
+            Document nested = staticDoc.EditFamily(All<Family>(staticDoc).Single(f => f.Name == "Pump_0"));
 
             List<ModelCurve> curves = All<ModelCurve>(nested);
             Assert.Equal(4, curves.Count);

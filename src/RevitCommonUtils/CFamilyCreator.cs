@@ -312,13 +312,12 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
-        /// place 2D symbol model in 3D RFA File
+        /// place 2D symbol model in 3D RFA File: the symbol model (lengths in millimetres) drawn as a 2D
+        /// family made from the template of its template type (outline curves, filled shapes, text notes
+        /// and labels), named after its template type and the part class, loaded into the host family
+        /// and placed once at the offset: a generic model as it is, an annotation or detail component in
+        /// the host's floor plan view. False when a step fails.
         /// </summary>
-        /// Draws the symbol model (lengths in millimetres) as a 2D family made from the template of
-        /// its template type: its outline curves, filled shapes, text notes and labels. The 2D family,
-        /// named after its template type and the part class, is loaded into the host family and one
-        /// instance is placed at the offset: a generic model as it is, an annotation or detail
-        /// component in the host's floor plan view. False when a step fails.
         public unsafe static bool placeSymbolTo3DRFA(Document familyDocHost, int partClassId, CMcSymbolModel* symbol, string templateFolder, double offsetX_mm, double offsetY_mm)
         {
             symbolTemplateType templateType = (symbolTemplateType)symbol->templateType;

@@ -192,7 +192,6 @@ namespace Welvidor.RevitCommonUtils
         }
 
         public List<CRevElementParam> connectorParams { get { return m_connectorParams; } }
-        public List<CRevElementParam> holderParams { get { return m_holderParams; } }
 
         public Application revApplication
         {

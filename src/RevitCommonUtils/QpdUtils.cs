@@ -237,7 +237,7 @@ namespace Welvidor.RevitCommonUtils
         // A connector as the family gets it: its position in feet, its direction as a unit vector
         internal static CRevFamilyConnector newConnector(XmlElement c)
         {
-            XYZ origin = new XYZ(number(c, "x"), number(c, "y"), number(c, "z")).Divide(304.8);
+            XYZ origin = CQmdToRfaUtils.MmToFeetXyz(number(c, "x"), number(c, "y"), number(c, "z"));
             XYZ direction = new XYZ(number(c, "dx"), number(c, "dy"), number(c, "dz")).Normalize();
             return new CRevFamilyConnector((int)number(c, "type"), origin, direction, number(c, "d"));
         }
