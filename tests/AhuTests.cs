@@ -200,12 +200,14 @@ namespace Welvidor.RevitCommonUtils.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             File.Copy(Data("Ahu.rfa"), folder + "\\Ahu.rfa");
-            SharedParameterFile.Write(folder, "magiParamsCreated\tTEXT\t\t1");
 
             Assert.Empty(CreateFamilies(app, doc, folder));
-            // nine connections of a system take all its ids, the last 229
+            // nine connections of a system take all its ids, the last 229; the folder had no shared-parameter
+            // file: an empty one is made, and the project is not marked
             List<FamilySymbol> symbols = CreateFamilies(app, doc, folder, Unit("1", Enumerable.Range(0, 9).Select(i => Duct("supply", "100,0,0", "0," + 20 * i + ",0")).ToArray()));
             Assert.Equal(9, Connectors(doc, symbols.Single()).Count(c => c.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsInteger() == (int)DuctSystemType.SupplyAir));
+            Assert.Equal("", File.ReadAllText(folder + "\\magiParameters.txt"));
+            Assert.Null(doc.ProjectInformation.get_Parameter("magiParamsCreated"));
 
             // a template without magiXML: the loaded family is taken back
             File.WriteAllText(folder + "\\Ahu.rfa", "<Family category=\"OST_MechanicalEquipment\"/>");

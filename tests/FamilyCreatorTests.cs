@@ -20,10 +20,10 @@ namespace Welvidor.RevitCommonUtils.Tests
         public FamilyCreatorTests() { m_project = m_app.NewProjectDocument(UnitSystem.Metric); }
 
         // Runs the product's description through CPluginFamilyCreator; the message boxes it shows are answered and collected
-        FamilySymbol Create(string partClass, string productId, List<string> boxes = null, string rfaName = null, string qpd = "Products.qpd")
+        FamilySymbol Create(string partClass, string productId, List<string> boxes = null, string rfaName = null, string qpd = "Products.qpd", string templates = null)
         {
             string xml = "<Product><QPD><Filename>" + Path.Combine(Folder, qpd) + "</Filename></QPD><DDQ><Filename>" + Path.Combine(Folder, "Products.ddq")
-                + "</Filename></DDQ><TemplateFolder>" + Folder + "</TemplateFolder><QPDClass><Name>" + partClass + "</Name></QPDClass><ProductID>"
+                + "</Filename></DDQ><TemplateFolder>" + (templates ?? Folder) + "</TemplateFolder><QPDClass><Name>" + partClass + "</Name></QPDClass><ProductID>"
                 + productId + "</ProductID>" + (rfaName == null ? "" : "<RfaName>" + rfaName + "</RfaName>") + "</Product>";
             FamilySymbol symbol = null;
             List<MessageBoxes.Box> shown = MessageBoxes.Answer(() =>
@@ -168,7 +168,7 @@ namespace Welvidor.RevitCommonUtils.Tests
         }
 
         [Fact]
-        public void AMissing2DFileShowsItsMessageAndStops()
+        public void AMissing2DFileOrOperatingRangeFamilyStopsTheBuild()
         {
             List<string> boxes = new List<string>();
 
@@ -176,6 +176,43 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.Equal(new[] { "Error: loading 2D file." }, boxes);
             Assert.Empty(All<Family>(m_project));
             Assert.Contains("Missing2D.rfa", File.ReadAllText(m_app.RecordingJournalFilename));
+
+            // the range family is looked for in Design beside FamilyTemplates
+            string templates = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "FamilyTemplates");
+            Directory.CreateDirectory(templates);
+            File.Copy(Path.Combine(Folder, "ElectricalEquipment.rft"), Path.Combine(templates, "ElectricalEquipment.rft"));
+            Assert.Null(Create("DistributionBoard", "DB-1", templates: templates));
+            Assert.Empty(All<Family>(m_project));
+            Assert.Contains("CFamilyCreator/Load generic to family doc", File.ReadAllText(m_app.RecordingJournalFilename));
+            Directory.Delete(Path.GetDirectoryName(templates), true);
+        }
+
+        [Fact]
+        public void ARadiatorIsFoundAgainByItsCodeAndPipeSizeInACommaDecimalCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+            try
+            {
+                FamilySymbol symbol = Create("RadiatorHW", "RAD-22-800", qpd: "MoreProducts.qpd");
+                Assert.Equal("22-800", symbol.get_Parameter("magiProductCode").AsString());
+                Assert.All(All<ConnectorElement>(m_project.EditFamily(symbol.Family)),
+                    c => Assert.Equal(12.5 * Mm, c.get_Parameter(BuiltInParameter.CONNECTOR_RADIUS).AsDouble(), 9));
+                Assert.Same(symbol, Create("RadiatorHW", "RAD-22-800", qpd: "MoreProducts.qpd"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AGasValvesFamilyParametersGetTheirValues()
+        {
+            FamilySymbol symbol = Create("GasComponent", "GV-20", qpd: "MoreProducts.qpd");
+
+            Assert.Equal(10, symbol.get_Parameter("L2D_Min").AsDouble());
+            Assert.Equal(100 * Mm, symbol.get_Parameter("L2D").AsDouble(), 9);
         }
     }
 }

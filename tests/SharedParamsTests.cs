@@ -106,6 +106,14 @@ namespace Welvidor.RevitCommonUtils.Tests
                 Assert.Equal(1, doc.ParameterBindings.Size);
             }
             Remove(folder);
+
+            // a folder without a shared-parameter file gets an empty one, which binds nothing
+            Directory.CreateDirectory(folder);
+            using (CSharedParams sharedParams = new CSharedParams(doc, app, folder))
+            {
+                Assert.False(sharedParams.setParameter(fan, 12.5, "magi_ducting_qv"));
+            }
+            Remove(folder);
         }
     }
 }

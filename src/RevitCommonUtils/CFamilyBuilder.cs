@@ -347,7 +347,12 @@ namespace Welvidor.RevitCommonUtils
 				m_productFamily.partClassId <= 654 &&
 				m_productFamily.oprType > 0 && m_productFamily.oprType < 4 && this.isFirstType)
 			{
-				CFamilyCreator.placeOprTo3DRFA(m_familyDocument, m_templateFolder.Replace("FamilyTemplates", "Design") + @"\operating_range_all_gen.rfa", m_productFamily.oprType, m_productFamily.oprRadius_mm, m_productFamily.oprAngle_deg, m_productFamily.hostType);
+				// On failure placeOprTo3DRFA has closed the family document.
+				if( CFamilyCreator.placeOprTo3DRFA(m_familyDocument, m_templateFolder.Replace("FamilyTemplates", "Design") + @"\operating_range_all_gen.rfa", m_productFamily.oprType, m_productFamily.oprRadius_mm, m_productFamily.oprAngle_deg, m_productFamily.hostType) == null )
+				{
+					m_familyDocument = null;
+					return false;
+				}
 			}
 			#endregion
 			if( this.isFirstType )
@@ -1004,14 +1009,25 @@ namespace Welvidor.RevitCommonUtils
 				{
 					rfaParam = m_familyDocument.FamilyManager.AddParameter( fparam.name, fparam.group, fparam.type, fparam.isInstanceParam );
 				}
-				// Only parameters that have a formula get their double value set here. Parameters
-				// without a formula are created but no value is written.
-				if( fparam.formula != null )
+				// A parameter gets either its value, chosen by its storage type, or its formula.
+				if( fparam.formula == null )
 				{
+					if( rfaParam.StorageType == StorageType.Integer )
+					{
+						m_familyDocument.FamilyManager.Set( rfaParam, fparam.valueInt );
+					}
 					if( rfaParam.StorageType == StorageType.Double )
 					{
 						m_familyDocument.FamilyManager.Set( rfaParam, fparam.valueDouble );
 					}
+					if( rfaParam.StorageType == StorageType.String )
+					{
+						m_familyDocument.FamilyManager.Set( rfaParam, fparam.valueStr );
+					}
+				}
+				else
+				{
+					m_familyDocument.FamilyManager.SetFormula( rfaParam, fparam.formula );
 				}
 			}
 		}

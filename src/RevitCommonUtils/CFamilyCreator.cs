@@ -103,13 +103,13 @@ namespace Welvidor.RevitCommonUtils
             }
             catch (Exception e)
             {
-                // On a load failure the host document is closed without saving and the transaction
-                // is disposed, which rolls it back. Callers must not use familyDocHost after a
+                // On a load failure the transaction is disposed, which rolls it back, and the host
+                // document is closed without saving. Callers must not use familyDocHost after a
                 // null return.
-                familyDocHost.Close(false);
-                familyDocHost.Application.WriteJournalComment("CFamilyCreator/Load generic to family doc\n" + e.ToString(), false);
-                retVal = null;
                 t1.Dispose();
+                familyDocHost.Application.WriteJournalComment("CFamilyCreator/Load generic to family doc\n" + e.ToString(), false);
+                familyDocHost.Close(false);
+                retVal = null;
                 return retVal;
             }
 
@@ -292,9 +292,10 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
-        /// Sets the parameters of a project type: those the product sets, the product id that
-        /// checkSymbolFromProject matches types by, and, from the product description when one is
-        /// given, the product database file. False when the product's own setting fails.
+        /// Sets the parameters of a project type: those the product sets, the product id (a radiator's
+        /// product code too) that checkSymbolFromProject matches types by, and, from the product
+        /// description when one is given, the product database file. False when the product's own
+        /// setting fails.
         /// </summary>
         public bool setSymbolParameters(FamilySymbol symbol, CXmlParser xmlParser)
         {
@@ -304,6 +305,10 @@ namespace Welvidor.RevitCommonUtils
                 return false;
             }
             StaticUtils.setParameter(symbol, m_productFamily.productId, "magiProductId");
+            if (m_productFamily is CRadiatorFamily)
+            {
+                StaticUtils.setParameter(symbol, ((CRadiatorFamily)m_productFamily).productCode, "magiProductCode");
+            }
             if (xmlParser != null && xmlParser.queryStringValue("//QPD/Filename", ref qpdName))
             {
                 StaticUtils.setParameter(symbol, qpdName, "magiQPD");

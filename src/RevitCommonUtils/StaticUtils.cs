@@ -11,12 +11,12 @@ namespace Welvidor.RevitCommonUtils
     /// </summary>
     public static class StaticUtils
     {
-        // Numbers in product data and XML use '.' whatever the user's culture; text that is not a
-        // number reads as 0.
+        // Numbers in product data and XML use '.', those the library writes in the user's culture may
+        // use ','; text that is not a number reads as 0.
         public static double StringToDouble(string s)
         {
             double d = 0.0;
-            if (s == null || !double.TryParse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            if (s == null || !double.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return 0.0;
             }

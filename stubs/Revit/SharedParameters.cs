@@ -13,7 +13,7 @@ namespace Autodesk.Revit.ApplicationServices
     {
         public string SharedParametersFilename { get; set; } = "";
 
-        // Null when the file is missing, empty or not of the shared-parameter format
+        // Null when the file is missing or not of the shared-parameter format; an empty file has no groups
         public DefinitionFile OpenSharedParameterFile()
         {
             string[] lines;
@@ -46,13 +46,11 @@ namespace Autodesk.Revit.DB
         {
             List<DefinitionGroup> groups = new List<DefinitionGroup>();
             Dictionary<string, DefinitionGroup> byId = new Dictionary<string, DefinitionGroup>();
-            bool content = false;
             foreach (string line in lines)
             {
                 if (line.Trim().Length == 0 || line.StartsWith("#") || line.StartsWith("*"))
                     continue;
                 string[] f = line.Split('\t');
-                content = true;
                 if (f[0] == "META")
                     continue;
                 if (f[0] == "GROUP" && f.Length >= 3)
@@ -70,7 +68,7 @@ namespace Autodesk.Revit.DB
                     return null;
                 owner.m_definitions.Add(new ExternalDefinition(f[2], type, guid) { Visible = f[6] != "0" });
             }
-            return content ? new DefinitionFile(groups) : null;
+            return new DefinitionFile(groups);
         }
     }
 
