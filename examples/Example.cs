@@ -1,6 +1,6 @@
 // A caller's part: it makes a Revit application and a project (here the stand-ins), hands CPluginFamilyCreator a
 // product description and prints the family type it gets, the type's parameters, and the connectors and nested
-// 2D families of its family. Lengths are in feet, Revit's unit. Run from the checkout's root (see README.md).
+// families of its family. Lengths are in feet, Revit's unit. Run from the checkout's root (see README.md).
 using System;
 using System.IO;
 using Autodesk.Revit.ApplicationServices;
@@ -37,7 +37,7 @@ static class Example
                 Console.WriteLine("  " + p.Definition.Name + " = " + p.AsValueString());
         }
         foreach (FamilyInstance nested in new FilteredElementCollector(family).OfClass(typeof(FamilyInstance)))
-            Console.WriteLine("Nested 2D family: " + nested.Symbol.Family.Name + " (" + nested.Category.Name + ")");
+            Console.WriteLine("Nested family: " + nested.Symbol.Family.Name + " (" + nested.Category.Name + ")");
         return 0;
     }
 }

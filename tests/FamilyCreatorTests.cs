@@ -79,8 +79,10 @@ namespace Welvidor.RevitCommonUtils.Tests
             FamilySymbol symbol = Create("SupplyAirTerminal", "AT-125");
 
             Document family = m_project.EditFamily(symbol.Family);
+            // the connector's holder, then the 2D families in the floor plan
             List<FamilyInstance> nested = All<FamilyInstance>(family);
-            Assert.Equal(new[] { "AirArrow 201", "SymbolWithLabels 201" }, nested.Select(i => i.Symbol.Family.Name));
+            Assert.Equal(new[] { "XYZconnectorHolder", "AirArrow 201", "SymbolWithLabels 201" }, nested.Select(i => i.Symbol.Family.Name));
+            nested.RemoveAt(0);
             Assert.All(nested, i => Assert.Equal("Ref. Level", family.GetElement(i.OwnerViewId).Name));
 
             // the symbol: its circle and arc scaled to paper size, its filled triangle, text and label
@@ -111,8 +113,30 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.Equal("AT-160", second.get_Parameter("magiProductId").AsString());
             Assert.Same(first.Family, second.Family);
             Assert.Equal(new[] { "AT 125", "AT 125-1" }, first.Family.Symbols.Select(s => s.Name));
-            // the family keeps one arrow and one symbol
-            Assert.Equal(2, All<FamilyInstance>(m_project.EditFamily(first.Family)).Count);
+            // the family keeps its connector's holder, one arrow and one symbol
+            Assert.Equal(3, All<FamilyInstance>(m_project.EditFamily(first.Family)).Count);
+        }
+
+        // The connectors of a placed instance of the type: origins in millimetres, directions
+        string PlacedConnectors(FamilySymbol symbol)
+        {
+            FamilyInstance instance = m_project.Create.NewFamilyInstance(XYZ.Zero, symbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+            System.Func<XYZ, double, string> text = (v, unit) => string.Join(",", new[] { v.X, v.Y, v.Z }.Select(d => System.Math.Round(d / unit, 6) + 0.0));
+            return string.Join(" ", instance.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Select(c => text(c.Origin, Mm) + ">" + text(c.CoordinateSystem.BasisZ, 1)));
+        }
+
+        [Fact]
+        public void AnotherProductOfAStaticFamilyPlacesItsConnectorsThroughTheirHolders()
+        {
+            FamilySymbol first = Create("AirHandlingUnit", "CX-12", qpd: "MoreProducts.qpd");
+            FamilySymbol second = Create("AirHandlingUnit", "CX-20", qpd: "MoreProducts.qpd");
+
+            Assert.Same(first.Family, second.Family);
+            Document family = m_project.EditFamily(first.Family);
+            Assert.Equal(4, All<ConnectorElement>(family).Count);
+            Assert.Equal(4, All<FamilyInstance>(family).Count);
+            Assert.Equal("0,200,800>0,0,1 1200,200,800>0,0,1 0,600,800>-1,0,0 1200,600,800>1,0,0", PlacedConnectors(first));
+            Assert.Equal("0,300,1100>0,0,1 2000,300,1100>0,1,0 0,900,1100>-1,0,0 2000,900,1100>1,0,0", PlacedConnectors(second));
         }
 
         [Fact]

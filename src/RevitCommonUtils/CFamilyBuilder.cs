@@ -664,10 +664,13 @@ namespace Welvidor.RevitCommonUtils
 		}
 
 		/// <summary>
-		/// Makes each connector of the product that the family doesn't have yet, on a plane at its
-		/// origin facing its direction, and sets its parameters: fixed values, or associations with
-		/// family parameters (added when the family lacks them). A connector the product gives no
-		/// discipline is the template family's own.
+		/// Makes each connector of the product that the family doesn't have yet and sets its
+		/// parameters: fixed values, or associations with family parameters (added when the family
+		/// lacks them). A PositionDirectionParameterized connector is made on the face of its holder
+		/// (setConnectorHolder); in a later type of a family whose connectors have position
+		/// parameters it only gets this type's place. Any other connector is made on a plane at its
+		/// origin facing its direction. A connector the product gives no discipline is the template
+		/// family's own.
 		/// </summary>
 		private void addConnectors()
 		{
@@ -679,9 +682,17 @@ namespace Welvidor.RevitCommonUtils
 					continue;
 				}
 				connector.familyDocument = m_familyDocument;
-				if( connector.connectorElement == null )
+				Reference planarFace = null;
+				if( connector.creationMethod == CConnectorCreationMethod.PositionDirectionParameterized && ( m_isFirstType || m_productFamily.options.connectorsHasPositionParams ) )
 				{
-					Reference planarFace = new Reference( SketchPlane.Create( m_familyDocument, new Plane( connector.direction, connector.origin ) ) );
+					planarFace = setConnectorHolder( connector );
+				}
+				else if( connector.connectorElement == null )
+				{
+					planarFace = new Reference( SketchPlane.Create( m_familyDocument, new Plane( connector.direction, connector.origin ) ) );
+				}
+				if( planarFace != null )
+				{
 					if( connector.mepDiscipline == CMepDiscipline.Duct )
 					{
 						CRevElementParam profile = connector.connectorParams.Find( p => p.builtInParam == BuiltInParameter.CONNECTOR_PROFILE_TYPE && p.value != null );
@@ -696,6 +707,10 @@ namespace Welvidor.RevitCommonUtils
 						ConnectorElement.CreateElectricalConnector( m_familyDocument, connector.eSystemType, planarFace );
 					}
 					connector.familyDocument = m_familyDocument;
+				}
+				if( connector.connectorElement == null )
+				{
+					continue;
 				}
 				foreach( CRevElementParam revParam in connector.connectorParams )
 				{
@@ -732,6 +747,72 @@ namespace Welvidor.RevitCommonUtils
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Places a connector through its holder family. For the first type the holder family
+		/// (holderFamilyName + ".rfa" in the template folder) is loaded once and an instance of
+		/// holderSymbolName is placed for the connector, each of its holder parameters associated
+		/// with its family parameter (added when the family lacks it). The family parameters then get
+		/// this type's values, the connector's origin and direction in polar form. Returns the holder
+		/// instance's face to make the connector on, or null in a later type, which has it already.
+		/// </summary>
+		private Reference setConnectorHolder( CRevFamilyConnector connector )
+		{
+			FamilyManager familyManager = m_familyDocument.FamilyManager;
+			FamilyInstance holder = null;
+			if( m_isFirstType )
+			{
+				Family holderFamily = CElementIter.findFamily( m_familyDocument, connector.holderFamilyName );
+				if( holderFamily == null )
+				{
+					using( AutomaticFamilyLoadOptions op = new AutomaticFamilyLoadOptions() )
+					{
+						m_familyDocument.LoadFamily( m_templateFolder + "\\" + connector.holderFamilyName + ".rfa", op, out holderFamily );
+					}
+				}
+				foreach( FamilySymbol symbol in holderFamily.Symbols )
+				{
+					if( symbol.Name == connector.holderSymbolName )
+					{
+						holder = m_familyDocument.FamilyCreate.NewFamilyInstance( XYZ.Zero, symbol, StructuralType.NonStructural );
+					}
+				}
+			}
+			// The polar form: concLocR is the distance of the origin from the family's origin in feet,
+			// concLocTheta its angle from the Z axis and concLocPhi the angle of its projection on the
+			// XY plane from the X axis, towards Y; concDirTheta and concDirPhi give the direction the
+			// same way. Angles are in radians.
+			Dictionary<string, double> polar = new Dictionary<string, double>();
+			polar[ "concLocR" ] = connector.origin.GetLength();
+			polar[ "concLocTheta" ] = polarTheta( connector.origin );
+			polar[ "concLocPhi" ] = Math.Atan2( connector.origin.Y, connector.origin.X );
+			polar[ "concDirTheta" ] = polarTheta( connector.direction );
+			polar[ "concDirPhi" ] = Math.Atan2( connector.direction.Y, connector.direction.X );
+			foreach( CRevElementParam holderParam in connector.holderParams )
+			{
+				CRevFamilyParam familyParam = holderParam.associatedFamilyParam;
+				FamilyParameter fprm = familyManager.get_Parameter( familyParam.name );
+				if( holder != null )
+				{
+					if( fprm == null )
+					{
+						fprm = familyManager.AddParameter( familyParam.name, familyParam.group, familyParam.type, familyParam.isInstanceParam );
+					}
+					familyManager.AssociateElementParameterToFamilyParameter( holder.get_Parameter( holderParam.name ), fprm );
+				}
+				if( fprm != null )
+				{
+					familyManager.Set( fprm, polar[ holderParam.name ] );
+				}
+			}
+			return holder == null ? null : new Reference( holder );
+		}
+
+		// The angle of a vector from the Z axis
+		private static double polarTheta( XYZ v )
+		{
+			return Math.Atan2( Math.Sqrt( v.X * v.X + v.Y * v.Y ), v.Z );
 		}
 
 		/// <summary>

@@ -192,6 +192,7 @@ namespace Welvidor.RevitCommonUtils
         }
 
         public List<CRevElementParam> connectorParams { get { return m_connectorParams; } }
+        public List<CRevElementParam> holderParams { get { return m_holderParams; } }
 
         public Application revApplication
         {

@@ -40,21 +40,22 @@ namespace Autodesk.Revit.DB
     public class Connector
     {
         private readonly FamilyInstance m_owner;
-        private readonly XYZ m_origin;
+        private readonly Transform m_coordinateSystem;
         internal MEPSystem m_system;
 
-        // origin in family coordinates; the duct system type and flow direction are the family connector's
-        internal Connector(FamilyInstance owner, XYZ origin, Domain domain, DuctSystemType systemType, FlowDirectionType flowDirection)
+        // coordinate system in family coordinates; the duct system type and flow direction are the family connector's
+        internal Connector(FamilyInstance owner, Transform coordinateSystem, Domain domain, DuctSystemType systemType, FlowDirectionType flowDirection)
         {
             m_owner = owner;
-            m_origin = origin;
+            m_coordinateSystem = coordinateSystem;
             Domain = domain;
             DuctSystemType = systemType;
             AssignedFlowDirection = flowDirection;
         }
 
         public Element Owner { get { return m_owner; } }
-        public XYZ Origin { get { return m_owner.m_transform.OfPoint(m_origin); } }
+        public XYZ Origin { get { return m_owner.m_transform.OfPoint(m_coordinateSystem.Origin); } }
+        public Transform CoordinateSystem { get { return m_owner.m_transform.Multiply(m_coordinateSystem); } }
         public Domain Domain { get; private set; }
         public DuctSystemType DuctSystemType { get; private set; }
         public FlowDirectionType AssignedFlowDirection { get; private set; }
@@ -74,14 +75,15 @@ namespace Autodesk.Revit.DB
 
         public MEPModel MEPModel { get { return new MEPModel(m_connectors); } }
 
-        // One connector for each connector element of the family
+        // One connector for each connector element of the family, placed for the instance's type
         partial void placed(Document definition)
         {
+            FamilyType type = definition.FamilyManager.m_types.FirstOrDefault(t => t.Name == Symbol.Name);
             foreach (ConnectorElement c in definition.elements.OfType<ConnectorElement>())
             {
                 Parameter system = c.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
                 Parameter flow = c.get_Parameter(BuiltInParameter.RBS_DUCT_FLOW_DIRECTION_PARAM);
-                m_connectors.Insert(new Connector(this, c.Origin, c.Domain, system == null ? DuctSystemType.UndefinedSystemType : (DuctSystemType)system.AsInteger(),
+                m_connectors.Insert(new Connector(this, c.coordinateSystem(type), c.Domain, system == null ? DuctSystemType.UndefinedSystemType : (DuctSystemType)system.AsInteger(),
                     flow == null ? FlowDirectionType.Bidirectional : (FlowDirectionType)flow.AsInteger()));
             }
         }
