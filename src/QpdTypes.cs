@@ -16,10 +16,9 @@ public unsafe struct CFloatArray
     public int count;
     public float* values;
 
-    // A value past the end reads as 0
     public float get(int index)
     {
-        return index >= 0 && index < count ? values[index] : 0f;
+        return values[index];
     }
 }
 

@@ -7,13 +7,12 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     public class AhuTests
     {
-        static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(AhuTests).Assembly.Location), "data", name); }
-
         static FamilyInstance Place(Document doc, string familyFile, string type, XYZ location)
         {
             Family family = new FilteredElementCollector(doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name + ".xml" == familyFile);
@@ -223,6 +222,13 @@ namespace Welvidor.RevitCommonUtils.Tests
             Document doc = app.NewProjectDocument(UnitSystem.Metric);
             FamilyInstance ahu = Place(doc, "Ahu.xml", "Unit", XYZ.Zero);
             FamilyInstance other = Place(doc, "Ahu.xml", "Plain", new XYZ(10, 0, 0));
+            // a unit without data sorts its connectors by system type and flow
+            Connector[] plain = other.MEPModel.ConnectorManager.Connectors.Cast<Connector>().ToArray();
+            CAhuSystems plainSystems = new CAhuSystems(doc, new List<Element> { other });
+            Assert.Equal(new[] { plain[0], plain[1] }, plainSystems.supplyConnectors);
+            Assert.Equal(new[] { plain[2], plain[3], plain[4] },
+                plainSystems.outdoorConnectors.Concat(plainSystems.extractConnectors).Concat(plainSystems.exhaustConnectors));
+
             ahu.Symbol.get_Parameter("magiXML").Set(MagiXml("", Connection("supply", 0), Connection("supply", 1), Connection("outdoor", 2),
                 Connection("extract", 3), Connection("exhaust", 4)));
             Dictionary<string, MechanicalSystem> systems = new Dictionary<string, MechanicalSystem>();
@@ -277,21 +283,6 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.False(ahuSystems.setSystems(ahuSystems));
             Assert.Null(sa3.BaseEquipmentConnector);
             Assert.Null(ConnectorAt(mislabeled, 0).MEPSystem);
-        }
-
-        [Fact]
-        public void UnitWithoutDataSortsItsConnectorsBySystemTypeAndFlow()
-        {
-            Application app = new Application();
-            Document doc = app.NewProjectDocument(UnitSystem.Metric);
-            FamilyInstance ahu = Place(doc, "Ahu.xml", "Plain", XYZ.Zero);
-            Connector[] connectors = ahu.MEPModel.ConnectorManager.Connectors.Cast<Connector>().ToArray();
-
-            CAhuSystems ahuSystems = new CAhuSystems(doc, new List<Element> { ahu });
-            Assert.Equal(new[] { connectors[0], connectors[1] }, ahuSystems.supplyConnectors);
-            Assert.Equal(new[] { connectors[2] }, ahuSystems.outdoorConnectors);
-            Assert.Equal(new[] { connectors[3] }, ahuSystems.extractConnectors);
-            Assert.Equal(new[] { connectors[4] }, ahuSystems.exhaustConnectors);
         }
     }
 }

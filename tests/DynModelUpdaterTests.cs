@@ -1,11 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
@@ -40,7 +40,7 @@ namespace Welvidor.RevitCommonUtils.Tests
             {
                 t.Start();
                 Family family;
-                doc.LoadFamily(Path.Combine(Path.GetDirectoryName(typeof(DynModelUpdaterTests).Assembly.Location), "data", "Placed.rfa"), out family);
+                doc.LoadFamily(Data("Placed.rfa"), out family);
                 FamilySymbol symbol = family.Symbols.First();
                 FamilyInstance[] placed = Enumerable.Range(0, count)
                     .Select(i => doc.Create.NewFamilyInstance(new XYZ(i, 0, 0), symbol, StructuralType.NonStructural)).ToArray();

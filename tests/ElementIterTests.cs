@@ -1,17 +1,15 @@
-using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     public class ElementIterTests
     {
-        static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(ElementIterTests).Assembly.Location), "data", name); }
-
         [Fact]
         public void LookUpsFindFamiliesTypesInstancesAndSystems()
         {

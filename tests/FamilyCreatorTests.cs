@@ -5,26 +5,26 @@ using System.Text;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     // Product families built from product descriptions (the sample database and templates under data/) into a project
     public class FamilyCreatorTests
     {
-        static readonly string Folder = Path.Combine(Path.GetDirectoryName(typeof(FamilyCreatorTests).Assembly.Location), "data");
-        const double Mm = 1 / 304.8;
-
         readonly Application m_app = new Application();
         readonly Document m_project;
 
         public FamilyCreatorTests() { m_project = m_app.NewProjectDocument(UnitSystem.Metric); }
 
         // Runs the product's description through CPluginFamilyCreator; the message boxes it shows are answered and collected
-        FamilySymbol Create(string partClass, string productId, List<string> boxes = null, string rfaName = null, string qpd = "Products.qpd", string templates = null)
+        FamilySymbol Create(string partClass, string productId, List<string> boxes = null, string rfaName = null, string qpd = "Products.qpd", string templates = null,
+            string modelParams = null)
         {
             string xml = "<Product><QPD><Filename>" + Path.Combine(Folder, qpd) + "</Filename></QPD><DDQ><Filename>" + Path.Combine(Folder, "Products.ddq")
                 + "</Filename></DDQ><TemplateFolder>" + (templates ?? Folder) + "</TemplateFolder><QPDClass><Name>" + partClass + "</Name></QPDClass><ProductID>"
-                + productId + "</ProductID>" + (rfaName == null ? "" : "<RfaName>" + rfaName + "</RfaName>") + "</Product>";
+                + productId + "</ProductID>" + (rfaName == null ? "" : "<RfaName>" + rfaName + "</RfaName>")
+                + (modelParams == null ? "" : "<QModelParams>" + modelParams + "</QModelParams>") + "</Product>";
             FamilySymbol symbol = null;
             List<MessageBoxes.Box> shown = MessageBoxes.Answer(() =>
             {
@@ -36,11 +36,6 @@ namespace Welvidor.RevitCommonUtils.Tests
             else
                 boxes.AddRange(shown.Select(b => b.text));
             return symbol;
-        }
-
-        static List<T> All<T>(Document doc) where T : Element
-        {
-            return new FilteredElementCollector(doc).OfClass(typeof(T)).Cast<T>().ToList();
         }
 
         [Fact]
@@ -156,14 +151,33 @@ namespace Welvidor.RevitCommonUtils.Tests
         }
 
         [Fact]
-        public void AFamilyOfAnotherCategoryUnderTheNameIsRefused()
+        public void AFamilyOfAnotherCategoryUnderTheNameOrAnUnknownProductIsRefused()
         {
             Create("Fan", "DF-400");
             List<string> boxes = new List<string>();
 
             Assert.Null(Create("SupplyAirTerminal", "AT-125", boxes, rfaName: "Duct Fan"));
             Assert.Equal(new[] { "Incompatible family with the same family name already exists in project" }, boxes);
+
+            // no database file, no such part class, product, or product of that part class
+            Assert.Null(Create("SupplyAirTerminal", "AT-125", qpd: "NoSuchFile.qpd"));
+            Assert.Contains("CPluginFamilyCreator/Open QPD and DDQ failed", File.ReadAllText(m_app.RecordingJournalFilename));
+            Assert.Null(Create("NoSuchClass", "AT-125"));
+            Assert.Null(Create("SupplyAirTerminal", "AT-999"));
+            Assert.Null(Create("ExtractAirTerminal", "AT-125"));
+            Assert.Contains("CPluginFamilyCreator/Create product family failed", File.ReadAllText(m_app.RecordingJournalFilename));
             Assert.Equal(new[] { "DF-400" }, All<FamilySymbol>(m_project).Select(s => s.Name));
+        }
+
+        [Fact]
+        public void TheDescriptionsModelParametersOverrideTheProducts()
+        {
+            FamilySymbol symbol = Create("RadiatorHW", "RAD-22-600", modelParams: "W2=700; MC_R1=10;");
+
+            Assert.Equal(new[] { 700, 10, 7.5 }, new[] { "W2", "MC_R1", "MC_R2" }.Select(n => System.Math.Round(symbol.get_Parameter(n).AsDouble() / Mm, 6)));
+            // one without a value is refused
+            Assert.Null(Create("RadiatorHW", "RAD-22-600", modelParams: "W2", rfaName: "Radiator 2"));
+            Assert.Single(All<Family>(m_project));
         }
 
         [Fact]

@@ -3,13 +3,12 @@ using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     public class ParameterDefinitionsTests
     {
-        static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(ParameterDefinitionsTests).Assembly.Location), "data", name); }
-
         static string Describe(CParameter p)
         {
             CParameterDefinition d = p.definition;
@@ -35,6 +34,16 @@ namespace Welvidor.RevitCommonUtils.Tests
             Assert.Equal(new[] { "nConnections" }, defs.getFamilyParameters(201, false).Select(p => p.name));
             Assert.Equal(new[] { "L2D" }, defs.getFamilyParameters(BuiltInCategory.OST_MechanicalEquipment, false).Select(p => p.name));
             Assert.Empty(defs.getFamilyParameters(BuiltInCategory.OST_MechanicalEquipment, true));
+
+            // a query gives the parameter with the matching binding's properties
+            CSharedParam flow = defs.getSharedParameters(201, true)[1];
+            Assert.Equal(new object[] { true, true, 0.25, "0.25", -1 }, new object[] { flow.isInstanceParam, flow.isProject, flow.valueDouble, flow.valueStr, flow.valueInt });
+            CSharedParam code = defs.getSharedParameters(301, false).Single();
+            Assert.Equal(new object[] { false, false, "RAD" }, new object[] { code.isInstanceParam, code.isProject, code.valueStr });
+            CFamilyParameter l2d = defs.getFamilyParameters(BuiltInCategory.OST_MechanicalEquipment, false).Single();
+            Assert.Equal(new object[] { "W2D * 2", 10, 10.0 }, new object[] { l2d.formula, l2d.valueInt, l2d.valueDouble });
+            Assert.Equal(4, defs.familyParameters[1].paramByDefinition(201).valueInt);
+            Assert.Null(defs.familyParameters[1].paramByDefinition(202));
 
             string written = Path.GetTempFileName();
             Assert.True(defs.writeXML(written));
@@ -67,34 +76,6 @@ namespace Welvidor.RevitCommonUtils.Tests
             boxes = MessageBoxes.Answer(() => result = defs.readXML(Data("NoSuchFile.xml")));
             Assert.False(result);
             Assert.Contains("NoSuchFile.xml", boxes.Single().text);
-        }
-
-        [Fact]
-        public void QueryAppliesTheMatchingBindingToTheReturnedParameter()
-        {
-            CParameterDefinitions defs = new CParameterDefinitions();
-            Assert.True(defs.readXML(Data("Parameters.xml")));
-
-            CSharedParam flow = defs.getSharedParameters(201, true)[1];
-            Assert.True(flow.isInstanceParam);
-            Assert.True(flow.isProject);
-            Assert.Equal(0.25, flow.valueDouble);
-            Assert.Equal("0.25", flow.valueStr);
-            Assert.Equal(-1, flow.valueInt);
-
-            CSharedParam code = defs.getSharedParameters(301, false).Single();
-            Assert.False(code.isInstanceParam);
-            Assert.False(code.isProject);
-            Assert.Equal("RAD", code.valueStr);
-
-            CFamilyParameter l2d = defs.getFamilyParameters(BuiltInCategory.OST_MechanicalEquipment, false).Single();
-            Assert.Equal("W2D * 2", l2d.formula);
-            Assert.Equal(10, l2d.valueInt);
-            Assert.Equal(10.0, l2d.valueDouble);
-
-            CFamilyParameter copy = defs.familyParameters[1].paramByDefinition(201);
-            Assert.Equal(4, copy.valueInt);
-            Assert.Null(defs.familyParameters[1].paramByDefinition(202));
         }
     }
 }

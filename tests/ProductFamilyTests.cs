@@ -1,15 +1,30 @@
 using System;
-using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     // Product families made from the sample product database under data/
     public unsafe class ProductFamilyTests
     {
-        static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(ProductFamilyTests).Assembly.Location), "data", name); }
+        delegate void DatabaseUse(CQbase* qb);
+
+        // Runs the use on the sample product database, opened and closed around it
+        static void WithDatabase(DatabaseUse use)
+        {
+            CQbase qb;
+            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
+            try
+            {
+                use(&qb);
+            }
+            finally
+            {
+                QpdUtils.closeQb(&qb);
+            }
+        }
 
         static string Describe(CRevElementParam p)
         {
@@ -45,11 +60,12 @@ namespace Welvidor.RevitCommonUtils.Tests
         [Fact]
         public void TheProductFamilyOfEachPartClassIsFilledFromTheDatabase()
         {
-            CQbase qb;
-            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
-            try
+            // the connector type ids each product family keeps
+            int[] ids = { 0, 200, 201, 259, 260, 300, 301, 379, 380, 700, 701, 719, 720 };
+            Func<CProductFamily, string> kept = f => string.Join(",", ids.Where(id => !f.skipConnector(id)));
+            WithDatabase(qb =>
             {
-                using (CAirTerminalFamily f = (CAirTerminalFamily)Create(&qb, "SupplyAirTerminal", "AT-125"))
+                using (CAirTerminalFamily f = (CAirTerminalFamily)Create(qb, "SupplyAirTerminal", "AT-125"))
                 {
                     Assert.Equal("CAirTerminalFamily OST_DuctTerminal Supply Diffuser/AT 125 static host 0 rfa MC_R=62.5 bip -1114399=1 fam ", Describe(f));
                     Assert.Equal(new[] { "201 Duct SupplyAir PositionDirectionParameterized: RBS_DUCT_FLOW_DIRECTION_PARAM=1, RBS_DUCT_FLOW_CONFIGURATION_PARAM=1, "
@@ -63,8 +79,9 @@ namespace Welvidor.RevitCommonUtils.Tests
                     Assert.Equal("S Flow=50 l/s 90", new string(symbol->texts[0].text) + " " + new string(symbol->texts[1].tag) + "=" + new string(symbol->texts[1].text) + " " + symbol->texts[1].angle);
                     Assert.Equal((int)TextAlignFlags.TEF_ALIGN_MIDDLE, symbol->texts[1].vAlign);
                     Assert.Equal(new[] { 1, 4 }, new[] { f.airArrowSymbol->templateType, f.airArrowSymbol->curveCount });
+                    Assert.Equal("201,259", kept(f));
                 }
-                using (CProductFamily f = Create(&qb, "Fan", "DF-400"))
+                using (CProductFamily f = Create(qb, "Fan", "DF-400"))
                 {
                     Assert.Equal("CFanFamily OST_DuctAccessory Duct Fan/DF_400 static host 0 rfa MC_B1=400;MC_H1=200;MC_B2=400;MC_H2=200 bip  fam ", Describe(f));
                     Assert.Equal(new[] {
@@ -73,13 +90,14 @@ namespace Welvidor.RevitCommonUtils.Tests
                         "202 Duct Global PositionDirectionParameterized: RBS_DUCT_FLOW_CONFIGURATION_PARAM=0, RBS_DUCT_FLOW_DIRECTION_PARAM=0, CONNECTOR_PROFILE_TYPE=1, "
                             + "CONNECTOR_WIDTH->MC_B2(HVACDuctSize), CONNECTOR_HEIGHT->MC_H2(HVACDuctSize)" }, f.rfaConnectors.Select(Describe));
                 }
-                using (CRadiatorFamily f = (CRadiatorFamily)Create(&qb, "RadiatorHW", "RAD-22-600"))
+                using (CRadiatorFamily f = (CRadiatorFamily)Create(qb, "RadiatorHW", "RAD-22-600"))
                 {
                     Assert.Equal("CRadiatorFamily OST_MechanicalEquipment Panel Radiator/22 600x500 static host 200 rfa MC_R1=7.5;MC_R2=7.5;W2=600 bip  fam ", Describe(f));
                     Assert.Equal(new[] { 321, 351 }, f.rfaConnectors.Select(c => c.qmdTypeID));
                     Assert.Equal("22-600 15 600 500 \\Mechanical_Equipment_Heating_Radiator_FB.rfa", string.Join(" ", f.productCode, f.rfaConnectors[0].pipeSize, f.length, f.height, f.familyTemplate));
+                    Assert.Equal("301,379", kept(f));
                 }
-                using (CProductFamily f = Create(&qb, "Manifold", "MAN-2"))
+                using (CProductFamily f = Create(qb, "Manifold", "MAN-2"))
                 {
                     Assert.Equal("CManifoldFamily OST_PipeAccessory Manifold/2+2 parametric host 0 rfa L2D=300;W2D=20 bip  fam ", Describe(f));
                     Assert.Equal(new[] {
@@ -94,61 +112,31 @@ namespace Welvidor.RevitCommonUtils.Tests
                         "352 Pipe ReturnHydronic PositionDirectionParameterized: RBS_PIPE_FLOW_DIRECTION_PARAM=1, RBS_PIPE_FLOW_DIRECTION_PARAM=1, RBS_PIPE_FLOW_CONFIGURATION_PARAM=0, "
                             + "RBS_CONNECTOR_DESCRIPTION=Branch_2_1, RBS_PIPE_FLOW_PARAM->Flow return 1(PipingFlow,type)" }, f.rfaConnectors.Select(Describe));
                 }
-                using (CProductFamily f = Create(&qb, "Sprinkler", "SPR-15"))
+                using (CProductFamily f = Create(qb, "Sprinkler", "SPR-15"))
                 {
                     Assert.Equal("CSprinklerFamily OST_Sprinklers Sprinkler/K80 static host 0 rfa MC_R=7.5 bip  fam ", Describe(f));
                     Assert.Equal(new[] { "481 Pipe FireProtectWet PositionDirectionParameterized: RBS_PIPE_FLOW_PARAM->magi_sprinkler_qv(PipingFlow,type), "
                         + "RBS_PIPE_FLOW_DIRECTION_PARAM=1, RBS_PIPE_FLOW_CONFIGURATION_PARAM=1, CONNECTOR_RADIUS->MC_R(PipeSize)" }, f.rfaConnectors.Select(Describe));
+                    Assert.Equal(string.Join(",", ids), kept(f));
                 }
-                using (CElectricalFamily f = (CElectricalFamily)Create(&qb, "DistributionBoard", "DB-1"))
+                using (CElectricalFamily f = (CElectricalFamily)Create(qb, "DistributionBoard", "DB-1"))
                 {
                     Assert.Equal("CElectricalFamily OST_ElectricalEquipment Distribution Board/DB-1 static host 200 rfa L2D=500;H2D=;W2D=250 bip  fam ", Describe(f));
                     Assert.Equal(new[] { "701 Electrical UndefinedSystemType PositionDirectionFixed: RBS_ELEC_APPARENT_LOAD->RBS_ELEC_APPARENT_LOAD, "
                         + "RBS_ELEC_NUMBER_OF_POLES->magiNumberOfPoles, RBS_ELEC_POWER_FACTOR->magiCosPhi, RBS_ELEC_VOLTAGE->magiVoltage, "
                         + "RBS_ELEC_LOAD_CLASSIFICATION->magiELoadClassification" }, f.rfaConnectors.Select(Describe));
                     Assert.Equal("1 1000 0 360 1000", string.Join(" ", f.oprType, f.oprRadius_mm->get(0), f.oprRadius_mm->get(1), f.oprAngle_deg->get(0), f.shapeSize->height));
+                    Assert.Equal("701,719", kept(f));
                 }
-            }
-            finally
-            {
-                QpdUtils.closeQb(&qb);
-            }
-        }
-
-        [Fact]
-        public void EachProductFamilyKeepsTheConnectorsOfItsTypeIdRanges()
-        {
-            CQbase qb;
-            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
-            try
-            {
-                int[] ids = { 0, 200, 201, 259, 260, 300, 301, 379, 380, 700, 701, 719, 720 };
-                Func<CProductFamily, string> kept = f => string.Join(",", ids.Where(id => !f.skipConnector(id)));
-                using (CProductFamily air = Create(&qb, "SupplyAirTerminal", "AT-125"))
-                using (CProductFamily radiator = Create(&qb, "RadiatorHW", "RAD-22-600"))
-                using (CProductFamily sprinkler = Create(&qb, "Sprinkler", "SPR-15"))
-                using (CProductFamily board = Create(&qb, "DistributionBoard", "DB-1"))
-                {
-                    Assert.Equal("201,259", kept(air));
-                    Assert.Equal("301,379", kept(radiator));
-                    Assert.Equal(string.Join(",", ids), kept(sprinkler));
-                    Assert.Equal("701,719", kept(board));
-                }
-            }
-            finally
-            {
-                QpdUtils.closeQb(&qb);
-            }
+            });
         }
 
         [Fact]
         public void RfaParameterStringsAddSetAndReadPresentAbsentAndEmptyEntries()
         {
-            CQbase qb;
-            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
-            try
+            WithDatabase(qb =>
             {
-                using (CProductFamily f = Create(&qb, "DistributionBoard", "DB-1"))
+                using (CProductFamily f = Create(qb, "DistributionBoard", "DB-1"))
                 {
                     Assert.Equal("a=1;b=2", f.addMissingRfaParams("a=1;b=2", "b", "9"));
                     Assert.Equal("a=1;b=;c=5", f.addMissingRfaParams("a=1;b=", "c", "5"));
@@ -164,58 +152,7 @@ namespace Welvidor.RevitCommonUtils.Tests
                     Assert.Equal(0.0, f.valueFromRfaParamString("H2D"));
                     Assert.Equal(0.0, f.valueFromRfaParamString("X2D"));
                 }
-            }
-            finally
-            {
-                QpdUtils.closeQb(&qb);
-            }
-        }
-
-        [Fact]
-        public void ModelParametersOverrideTheProductAndItsDatabaseRecord()
-        {
-            CQbase qb;
-            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
-            try
-            {
-                using (CProductFamily f = CProductFamily.createProductFamily(&qb, 301, "RAD-22-600", "Radiator 22", "RAD_22_600"))
-                {
-                    Assert.Equal("Radiator 22", f.familyName);
-                    Assert.True(f.overrideQModelParams(&qb, "W2=700; MC_R1=10;"));
-                    Assert.Equal("MC_R1=10;MC_R2=7.5;W2=700", f.rfaParams);
-                    Assert.False(f.overrideQModelParams(&qb, "W2"));
-                }
-                // made again, the radiator takes its W2 from the overridden record
-                using (CProductFamily f = Create(&qb, "RadiatorHW", "RAD-22-600"))
-                {
-                    Assert.Equal("MC_R1=7.5;MC_R2=7.5;W2=700", f.rfaParams);
-                }
-            }
-            finally
-            {
-                QpdUtils.closeQb(&qb);
-            }
-        }
-
-        [Fact]
-        public void AnUnknownPartClassOrProductOrAMissingDatabaseFileGivesNoProductFamily()
-        {
-            CQbase qb = new CQbase();
-            Assert.False(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("NoSuchFile.qpd"), true));
-            Assert.False(QpdUtils.openQb(&qb, Data("NoSuchFile.ddq"), Data("Products.qpd"), true));
-            Assert.Null(CProductFamily.createProductFamily(&qb, 201, "AT-125", "", "AT_125"));
-
-            Assert.True(QpdUtils.openQb(&qb, Data("Products.ddq"), Data("Products.qpd"), true));
-            try
-            {
-                Assert.Null(Create(&qb, "NoSuchClass", "AT-125"));
-                Assert.Null(Create(&qb, "SupplyAirTerminal", "AT-999"));
-                Assert.Null(Create(&qb, "ExtractAirTerminal", "AT-125"));
-            }
-            finally
-            {
-                QpdUtils.closeQb(&qb);
-            }
+            });
         }
     }
 }

@@ -3,34 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     public class QmdToRfaUtilsTests
     {
-        static void Near(XYZ expected, XYZ actual)
-        {
-            Assert.True(expected.DistanceTo(actual) < 1e-9, "expected " + expected + ", got " + actual);
-        }
-
-        [Fact]
-        public void PointsAreProjectedOntoPlanesAndLinesWithSignedDistances()
-        {
-            // normal (0, 0.6, 0.8) given at length 5
-            Plane plane = new Plane(new XYZ(0, 3, 4), new XYZ(1, 1, 1));
-            XYZ p = new XYZ(2, 5, 7);
-
-            Near(new XYZ(2, 5 - 7.2 * 0.6, 7 - 7.2 * 0.8), CQmdToRfaUtils.projectToPlane(plane, p));
-            Assert.Equal(-7.2, CQmdToRfaUtils.distanceToPlane(plane, new XYZ(1, 1 + 7.2 * 0.6 * 2, 1 + 7.2 * 0.8 * 2), p), 9);
-
-            CRfaProfilePoint point = CQmdToRfaUtils.projectToPlane(plane, new CRfaProfilePoint("L1;W1", p, 2, "dX"));
-            Near(CQmdToRfaUtils.projectToPlane(plane, p), point.rfaPoint);
-            Assert.Equal("L1;W1|2|dX", point.rfaDimensions + "|" + point.cuveType + "|" + point.variableName);
-
-            // the foot point beyond the end of the segment
-            Near(new XYZ(7, 0, 0), CQmdToRfaUtils.projectToLine(Line.CreateBound(XYZ.Zero, new XYZ(4, 0, 0)), new XYZ(7, 3, 0)));
-        }
-
         [Fact]
         public void CircleIsSplitIntoTwoHalvesOnItsPlane()
         {

@@ -6,13 +6,12 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     public class SharedParamsTests
     {
-        static string Data(string name) { return Path.Combine(Path.GetDirectoryName(typeof(SharedParamsTests).Assembly.Location), "data", name); }
-
         static FamilyInstance Place(Document doc, string familyFile)
         {
             Family family;

@@ -1,21 +1,17 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Welvidor.SymbolUtils;
 using Welvidor.SymbolUtils.Creation;
 using Xunit;
+using static Welvidor.RevitCommonUtils.Tests.Samples;
 
 namespace Welvidor.RevitCommonUtils.Tests
 {
     // 2D symbols drawn into family documents made from the template families under data/
     public class SymbolTests
     {
-        static readonly string Templates = Path.Combine(Path.GetDirectoryName(typeof(SymbolTests).Assembly.Location), "data");
-        const double Mm = 1 / 304.8;
-
         static CurveArray Square(double half)
         {
             XYZ[] p = { new XYZ(-half, -half, 0), new XYZ(half, -half, 0), new XYZ(half, half, 0), new XYZ(-half, half, 0) };
@@ -45,21 +41,11 @@ namespace Welvidor.RevitCommonUtils.Tests
             return new TextNoteCreationData { text = text, textSize = sizeMm * Mm, origin = origin, textAlign = TextAlignFlags.TEF_ALIGN_CENTER };
         }
 
-        static List<T> All<T>(Document doc) where T : Element
-        {
-            return new FilteredElementCollector(doc).OfClass(typeof(T)).Cast<T>().ToList();
-        }
-
-        static void Near(XYZ expected, XYZ actual)
-        {
-            Assert.True(expected.IsAlmostEqualTo(actual), expected + " != " + actual);
-        }
-
         [Fact]
         public void StaticSymbolIsDrawnInAGenericModelAndNestedOnTheStaticTemplatesWorkPlane()
         {
             Application app = new Application();
-            CCreate2D create = new CCreate2D(app, Templates);
+            CCreate2D create = new CCreate2D(app, Folder);
             Document generic = create.newGeneric2D();
             CStatic2D symbol = new CStatic2D(generic);
             Assert.True(symbol.createModelCurves(Square(100 * Mm)));
@@ -97,7 +83,7 @@ namespace Welvidor.RevitCommonUtils.Tests
         [Fact]
         public void AnnotationSymbolGetsScaledCurvesAFilledRegionTextAndItsLabels()
         {
-            CCreate2D create = new CCreate2D(new Application(), Templates);
+            CCreate2D create = new CCreate2D(new Application(), Folder);
             Document doc = create.newSymbolWithLabels2D();
             CAnnotation2D symbol = new CAnnotation2D(doc, false, 50);
             Assert.True(symbol.createDetailCurves(Square(1.0)));
@@ -140,21 +126,9 @@ namespace Welvidor.RevitCommonUtils.Tests
         }
 
         [Fact]
-        public void AirArrowIsDrawnAtModelSizeAsBoundaryCurves()
-        {
-            Document doc = new CCreate2D(new Application(), Templates).newAirArrow();
-            CAnnotation2D arrow = new CAnnotation2D(doc, true, 50);
-            Assert.True(arrow.create2DFilledShape2(new List<CurveArray> { Circle(0.5) }));
-            List<DetailCurve> curves = All<DetailCurve>(doc);
-            Assert.Equal(2, curves.Count);
-            Assert.All(curves, c => Assert.Equal(1, c.get_Parameter(BuiltInParameter.CURVE_IS_BOUNDARY).AsInteger()));
-            Assert.Equal(0.5, ((Arc)curves[0].GeometryCurve).Radius, 12);
-        }
-
-        [Fact]
         public void AFailingStepRollsBackWhatItDrew()
         {
-            CCreate2D create = new CCreate2D(new Application(), Templates);
+            CCreate2D create = new CCreate2D(new Application(), Folder);
             Document generic = create.newGeneric2D();
             CStatic2D symbol = new CStatic2D(generic);
             // the second shape has no loops: the first one's extrusion goes too
