@@ -35,6 +35,7 @@ namespace Autodesk.Revit.DB
         public XYZ Origin { get { return coordinateSystem(m_document.FamilyManager.CurrentType).Origin; } }
         public XYZ Direction { get { return coordinateSystem(m_document.FamilyManager.CurrentType).BasisZ; } }
         public Transform CoordinateSystem { get { return coordinateSystem(m_document.FamilyManager.CurrentType); } }
+        public bool IsPrimary { get { return m_isPrimary; } }
 
         // The connector's place for a type of its family
         internal Transform coordinateSystem(FamilyType type)
@@ -64,7 +65,6 @@ namespace Autodesk.Revit.DB
             face.BasisY = new XYZ(-Math.Sin(phi), Math.Cos(phi), 0);
             return face;
         }
-        public bool IsPrimary { get { return m_isPrimary; } }
 
         // Links the two connectors of an accessory, each to the other
         public void SetLinkedConnectorElement(ConnectorElement otherConnector)
