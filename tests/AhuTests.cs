@@ -13,14 +13,6 @@ namespace Welvidor.RevitCommonUtils.Tests
 {
     public class AhuTests
     {
-        static FamilyInstance Place(Document doc, string familyFile, string type, XYZ location)
-        {
-            Family family = new FilteredElementCollector(doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name + ".xml" == familyFile);
-            if (family == null)
-                Assert.True(doc.LoadFamily(Data(familyFile), out family));
-            return doc.Create.NewFamilyInstance(location, family.Symbols.Single(s => s.Name == type), StructuralType.NonStructural);
-        }
-
         // The unit connectors of Ahu.xml in family millimetres: supply, supply, outdoor, extract, exhaust
         static readonly string[] Positions = { "0,76.2,228.6", "0,228.6,228.6", "609.6,76.2,228.6", "609.6,76.2,76.2", "0,76.2,76.2" };
 
@@ -122,7 +114,7 @@ namespace Welvidor.RevitCommonUtils.Tests
         {
             Application app = new Application();
             Document doc = app.NewProjectDocument(UnitSystem.Metric);
-            FamilyInstance ahu = Place(doc, "Ahu.xml", "Unit", XYZ.Zero);
+            FamilyInstance ahu = Place(doc, "Ahu.xml", "Unit");
             ahu.Symbol.get_Parameter("magiXML").Set(MagiXml(
                 "<prop id=\"SupplyAirFlow\">400</prop><prop id=\"SupplyPressureRise\">250</prop><prop id=\"ExtractAirFlow\">300</prop><prop id=\"ExtractPressureRise\">90</prop>",
                 Connection("supply", 0, "<prop id=\"AirFlow\" units=\"l/s\">2</prop><prop id=\"PressureDrop\">100</prop><prop id=\"SoundGeneration\">60</prop>"),
@@ -220,7 +212,7 @@ namespace Welvidor.RevitCommonUtils.Tests
         {
             Application app = new Application();
             Document doc = app.NewProjectDocument(UnitSystem.Metric);
-            FamilyInstance ahu = Place(doc, "Ahu.xml", "Unit", XYZ.Zero);
+            FamilyInstance ahu = Place(doc, "Ahu.xml", "Unit");
             FamilyInstance other = Place(doc, "Ahu.xml", "Plain", new XYZ(10, 0, 0));
             // a unit without data sorts its connectors by system type and flow
             Connector[] plain = other.MEPModel.ConnectorManager.Connectors.Cast<Connector>().ToArray();
@@ -241,7 +233,7 @@ namespace Welvidor.RevitCommonUtils.Tests
             {
                 systems[s.name] = s.name == "SA 0" ? MechanicalSystem.create(doc, s.type.Id, s.name, true) : MechanicalSystem.Create(doc, s.type.Id, s.name);
                 ConnectorSet set = new ConnectorSet();
-                set.Insert(Place(doc, "AhuTerminal.xml", "Terminal", XYZ.Zero).MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(s.c));
+                set.Insert(Place(doc, "AhuTerminal.xml", "Terminal").MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(s.c));
                 systems[s.name].Add(set);
             }
             systems["SA 2"].BaseEquipmentConnector = ConnectorAt(other, 0);
@@ -271,10 +263,10 @@ namespace Welvidor.RevitCommonUtils.Tests
             MechanicalSystem sa3 = MechanicalSystem.Create(doc, supply.Id, "SA 3");
             MechanicalSystem ra2 = MechanicalSystem.Create(doc, ret.Id, "RA 2");
             ConnectorSet terminals = new ConnectorSet();
-            terminals.Insert(Place(doc, "AhuTerminal.xml", "Terminal", XYZ.Zero).MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(0));
+            terminals.Insert(Place(doc, "AhuTerminal.xml", "Terminal").MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(0));
             sa3.Add(terminals);
             terminals = new ConnectorSet();
-            terminals.Insert(Place(doc, "AhuTerminal.xml", "Terminal", XYZ.Zero).MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(2));
+            terminals.Insert(Place(doc, "AhuTerminal.xml", "Terminal").MEPModel.ConnectorManager.Connectors.Cast<Connector>().ElementAt(2));
             ra2.Add(terminals);
             ahuSystems = new CAhuSystems(doc, new List<Element> { mislabeled });
             ahuSystems.readSystems();

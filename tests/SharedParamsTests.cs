@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Structure;
 using Xunit;
 using static Welvidor.RevitCommonUtils.Tests.Samples;
 
@@ -12,13 +11,6 @@ namespace Welvidor.RevitCommonUtils.Tests
 {
     public class SharedParamsTests
     {
-        static FamilyInstance Place(Document doc, string familyFile)
-        {
-            Family family;
-            Assert.True(doc.LoadFamily(Data(familyFile), out family));
-            return doc.Create.NewFamilyInstance(XYZ.Zero, family.Symbols.First(), StructuralType.NonStructural);
-        }
-
         // A project with a duct terminal and a fan; a folder whose shared-parameter file has the product's
         // group and another one
         static Document Project(Application app, out FamilyInstance terminal, out FamilyInstance fan, out string folder)
