@@ -140,7 +140,13 @@ namespace Welvidor.RevitCommonUtils.Tests
             FamilySymbol first = Create("Manifold", "MAN-2");
             Document family = m_project.EditFamily(first.Family);
             Assert.Equal("Flow supply 1+Flow supply 2", family.FamilyManager.get_Parameter("Flow supply main").Formula);
-            Assert.Equal(5, All<ConnectorElement>(family).Count);
+            // the template's connector at the first connector's place is that connector, with its settings
+            List<ConnectorElement> connectors = All<ConnectorElement>(family);
+            Assert.Equal(5, connectors.Count);
+            ConnectorElement main = connectors.Single(c => c.Origin.IsAlmostEqualTo(new XYZ(0, 0, 200 * Mm)));
+            Assert.Equal(1, main.Id.IntegerValue);
+            Assert.Equal("Main_1_1", main.get_Parameter(BuiltInParameter.RBS_CONNECTOR_DESCRIPTION).AsString());
+            Assert.Contains(main.get_Parameter(BuiltInParameter.RBS_PIPE_FLOW_PARAM), family.FamilyManager.get_Parameter("Flow supply main").AssociatedParameters);
 
             FamilySymbol second = Create("Manifold", "MAN-3", qpd: "MoreProducts.qpd");
             Assert.Equal("3+3", second.Name);

@@ -664,9 +664,10 @@ namespace Welvidor.RevitCommonUtils
 		}
 
 		/// <summary>
-		/// Makes each connector of the product that the family doesn't have yet and sets its
-		/// parameters: fixed values, or associations with family parameters (added when the family
-		/// lacks them). A PositionDirectionParameterized connector is made on the face of its holder
+		/// Makes each connector of the product that the family doesn't have yet at its place (a
+		/// template's own connector there is used) and sets its parameters: fixed values, or
+		/// associations with family parameters (added when the family lacks them). A
+		/// PositionDirectionParameterized connector is made on the face of its holder
 		/// (setConnectorHolder); in a later type of a family whose connectors have position
 		/// parameters it only gets this type's place. Any other connector is made on a plane at its
 		/// origin facing its direction. A connector the product gives no discipline is the template
@@ -683,7 +684,7 @@ namespace Welvidor.RevitCommonUtils
 				}
 				connector.familyDocument = m_familyDocument;
 				Reference planarFace = null;
-				if( connector.creationMethod == CConnectorCreationMethod.PositionDirectionParameterized && ( m_isFirstType || m_productFamily.options.connectorsHasPositionParams ) )
+				if( connector.creationMethod == CConnectorCreationMethod.PositionDirectionParameterized && ( m_isFirstType ? connector.connectorElement == null : m_productFamily.options.connectorsHasPositionParams ) )
 				{
 					planarFace = setConnectorHolder( connector );
 				}
