@@ -575,7 +575,7 @@ internal sealed partial class Module1
 		Line line = Line.CreateUnbound(_ellipse.Center, _dir);
 		IntersectionResultArray intersectionResultArray = null;
 		((Curve)_ellipse).Intersect((Curve)line, out intersectionResultArray);
-		IEnumerator enumerator = intersectionResultArray.GetEnumerator();
+		IEnumerator enumerator = (intersectionResultArray ?? new IntersectionResultArray()).GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())

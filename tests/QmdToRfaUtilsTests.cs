@@ -31,6 +31,15 @@ namespace Welvidor.RevitCommonUtils.Tests
         }
 
         [Fact]
+        public void AnEllipseThatNoLineThroughItsCentreCrossesIsKeptWhole()
+        {
+            Ellipse ellipse = Ellipse.Create(XYZ.Zero, 2, 1, XYZ.BasisX, XYZ.BasisY, 0, 2 * Math.PI);
+            double length = ellipse.Length;
+
+            Assert.Equal(length, Module1.TrimEllipseToLine(ellipse, null, XYZ.BasisZ).Length, 9);
+        }
+
+        [Fact]
         public void ChainOfLinesAndArcIsOffsetJoinedAndReversed()
         {
             // a corner, then a 10 degree bend round the origin (radius 2, starting at angle 90 degrees), then a line
