@@ -181,6 +181,9 @@ namespace Welvidor.RevitCommonUtils.Tests
             FamilySymbol symbol = Create("RadiatorHW", "RAD-22-600", modelParams: "W2=700; MC_R1=10;");
 
             Assert.Equal(new[] { 700, 10, 7.5 }, new[] { "W2", "MC_R1", "MC_R2" }.Select(n => System.Math.Round(symbol.get_Parameter(n).AsDouble() / Mm, 6)));
+            // the primary connector is classified as hydronic supply (7), the other keeps its classification
+            Assert.Equal(new[] { 7, 0 }, All<ConnectorElement>(m_project.EditFamily(symbol.Family))
+                .Select(c => c.get_Parameter(BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM).AsInteger()));
             // one without a value is refused
             Assert.Null(Create("RadiatorHW", "RAD-22-600", modelParams: "W2", rfaName: "Radiator 2"));
             Assert.Single(All<Family>(m_project));
@@ -257,6 +260,19 @@ namespace Welvidor.RevitCommonUtils.Tests
 
             Assert.Equal(10, symbol.get_Parameter("L2D_Min").AsDouble());
             Assert.Equal(100 * Mm, symbol.get_Parameter("L2D").AsDouble(), 9);
+            // one without a size record is built too
+            Assert.Equal("GC-15", Create("GasComponent", "GC-15", qpd: "MoreProducts.qpd").get_Parameter("magiProductId").AsString());
+        }
+
+        [Fact]
+        public void ASprinklersTypeGetsItsKFactorReleaseTemperatureAndResponseTime()
+        {
+            FamilySymbol symbol = Create("Sprinkler", "SPR-15");
+
+            Assert.Equal(80, symbol.get_Parameter(BuiltInParameter.RBS_FP_SPRINKLER_K_FACTOR_PARAM).AsDouble());
+            // the release temperature in kelvin
+            Assert.Equal(68 + 273.15, symbol.get_Parameter(BuiltInParameter.RBS_FP_SPRINKLER_TEMPERATURE_PARAM).AsDouble(), 9);
+            Assert.Equal("QR", symbol.get_Parameter("magi_response_time").AsString());
         }
     }
 }

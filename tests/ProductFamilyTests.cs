@@ -80,6 +80,8 @@ namespace Welvidor.RevitCommonUtils.Tests
                     Assert.Equal((int)TextAlignFlags.TEF_ALIGN_MIDDLE, symbol->texts[1].vAlign);
                     Assert.Equal(new[] { 1, 4 }, new[] { f.airArrowSymbol->templateType, f.airArrowSymbol->curveCount });
                     Assert.Equal("201,259", kept(f));
+                    // the using disposes it once more, and frees nothing twice
+                    f.Dispose();
                 }
                 using (CProductFamily f = Create(qb, "Fan", "DF-400"))
                 {
@@ -151,6 +153,8 @@ namespace Welvidor.RevitCommonUtils.Tests
                     Assert.Equal(500.0, f.valueFromRfaParamString("L2D"));
                     Assert.Equal(0.0, f.valueFromRfaParamString("H2D"));
                     Assert.Equal(0.0, f.valueFromRfaParamString("X2D"));
+                    // a name that only ends another entry's name
+                    Assert.Equal(0.0, f.valueFromRfaParamString("D"));
                 }
             });
         }

@@ -32,6 +32,7 @@ namespace Welvidor.RevitCommonUtils
 			if (this.m_ductSize != null)
 			{
 				Module1.delete((void*)this.m_ductSize);
+				this.m_ductSize = null;
 			}
 			// The arrow symbol is released through Module1.alw with flag 1, not Module1.delete as
 			// the size is.
@@ -47,6 +48,7 @@ namespace Welvidor.RevitCommonUtils
 				{
 					deleted = null;
 				}
+				this.m_airArrowSymbol = null;
 			}
 		}
 		public unsafe CQpdDuctSize* ductSize
@@ -156,7 +158,7 @@ namespace Welvidor.RevitCommonUtils
 							}
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_R" + text))
+					if (this.m_rfaParams.Contains("MC_R" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
 						if (!this.isParametric)
@@ -164,7 +166,7 @@ namespace Welvidor.RevitCommonUtils
 							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text))
+					if (this.m_rfaParams.Contains("MC_B" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)

@@ -44,6 +44,7 @@ namespace Welvidor.RevitCommonUtils
             if (this.m_ductSize != null)
             {
                 Module1.delete((void*)this.m_ductSize);
+                this.m_ductSize = null;
             }
             if (this.m_airArrowSymbol != null)
             {
@@ -54,6 +55,7 @@ namespace Welvidor.RevitCommonUtils
                     // size.
                     Module1.alw(airArrowSymbol, 1u);
                 }
+                this.m_airArrowSymbol = null;
             }
         }
         public unsafe CQpdDuctSize* ductSize
@@ -111,10 +113,9 @@ namespace Welvidor.RevitCommonUtils
                         cRevFamilyConnector.mepDiscipline = CMepDiscipline.Duct;
                         cRevFamilyConnector.dSystemType = DuctSystemType.SupplyAir;
                         cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.RBS_DUCT_FLOW_DIRECTION_PARAM, new CRevParamValue(1));
-                        // Contains is a substring test, so "MC_R1" also matches inside "MC_R12".
                         // If both MC_R and MC_B names are present, both profile types are written
                         // and the rectangular one is written last.
-                        if (this.m_rfaParams.Contains("MC_R" + text))
+                        if (this.m_rfaParams.Contains("MC_R" + text + "="))
                         {
                             cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(0));
                             if (!base.isParametric)
@@ -124,7 +125,7 @@ namespace Welvidor.RevitCommonUtils
                         }
                         // A rectangular profile binds width to MC_B and height to MC_H with the
                         // same suffix. MC_H is assumed to exist whenever MC_B does.
-                        if (this.m_rfaParams.Contains("MC_B" + text))
+                        if (this.m_rfaParams.Contains("MC_B" + text + "="))
                         {
                             cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(1));
                             if (!base.isParametric)

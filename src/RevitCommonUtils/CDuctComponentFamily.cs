@@ -32,10 +32,12 @@ namespace Welvidor.RevitCommonUtils
 			if (this.m_ductSize != null)
 			{
 				Module1.delete((void*)this.m_ductSize);
+				this.m_ductSize = null;
 			}
 			if (this.m_shapeSize != null)
 			{
 				Module1.delete((void*)this.m_shapeSize);
+				this.m_shapeSize = null;
 			}
 		}
 		public unsafe CQpdDuctSize* ductSize
@@ -106,7 +108,7 @@ namespace Welvidor.RevitCommonUtils
 					cRevFamilyConnector.dSystemType = (DuctSystemType)29;
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(0));
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
-					if (this.m_rfaParams.Contains("MC_R" + text))
+					if (this.m_rfaParams.Contains("MC_R" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
 						if (!this.isParametric)
@@ -114,7 +116,7 @@ namespace Welvidor.RevitCommonUtils
 							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text))
+					if (this.m_rfaParams.Contains("MC_B" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)

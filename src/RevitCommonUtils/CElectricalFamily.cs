@@ -79,11 +79,10 @@ namespace Welvidor.RevitCommonUtils
 
     unsafe void UnManagedDispose()
     {
-      // m_shapeSize is freed here but not set to null, so a second dispose would pass it to
-      // MiniDelete again.
       if (m_shapeSize != null)
       {
         MiniDelete(m_shapeSize);
+        m_shapeSize = null;
       }
     }
     #endregion
@@ -168,15 +167,18 @@ namespace Welvidor.RevitCommonUtils
     }
     /// <summary>
     /// Reads the first two floats of the native size (offsets 0 and 4) as width and depth in
-    /// millimetres; m_shapeSize must not be null here.
+    /// millimetres; a product without a size adds neither.
     /// </summary>
     public override unsafe void setRfaParams(CQbase* qb)
     {
 
-      float prodWidth = *(float*)m_shapeSize;
-      m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", Convert.ToString(prodWidth));
-      float prodDepth = *(float*)((byte*)m_shapeSize + 4);
-      m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", Convert.ToString(prodDepth));
+      if (m_shapeSize != null)
+      {
+        float prodWidth = *(float*)m_shapeSize;
+        m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", Convert.ToString(prodWidth));
+        float prodDepth = *(float*)((byte*)m_shapeSize + 4);
+        m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", Convert.ToString(prodDepth));
+      }
     }
     public override void setConnectorParams()
     {

@@ -1186,9 +1186,9 @@ namespace Welvidor.RevitCommonUtils
 							connector = conn;
 							if( connector.IsPrimary )
 							{
-								// Part class 301 puts radius value 7 on the primary connectors,
+								// Part class 301 gives the primary connectors system classification 7,
 								// while 302 and the NH water point use 19.
-								isSuccess = StaticUtils.setParameter( connector, (short)7, BuiltInParameter.CONNECTOR_RADIUS );
+								isSuccess = StaticUtils.setParameter( connector, (short)7, BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM );
 							}
 						}
 					}
@@ -1199,7 +1199,7 @@ namespace Welvidor.RevitCommonUtils
 							connector = conn;
 							if( connector.IsPrimary )
 							{
-								isSuccess = StaticUtils.setParameter( connector, (short)19, BuiltInParameter.CONNECTOR_RADIUS );
+								isSuccess = StaticUtils.setParameter( connector, (short)19, BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM );
 							}
 						}
 					}
@@ -1213,7 +1213,7 @@ namespace Welvidor.RevitCommonUtils
 					foreach( ConnectorElement conn in connectors2 )
 					{
 						pConnector = conn;
-						isSuccess = StaticUtils.setParameter( pConnector, (short)19, BuiltInParameter.CONNECTOR_RADIUS );
+						isSuccess = StaticUtils.setParameter( pConnector, (short)19, BuiltInParameter.RBS_PIPE_CONNECTOR_SYSTEM_CLASSIFICATION_PARAM );
 					}
 				}
 			}

@@ -55,6 +55,7 @@ namespace Welvidor.RevitCommonUtils
 			if (this.m_ductSize != null)
 			{
 				Module1.delete((void*)this.m_ductSize);
+				this.m_ductSize = null;
 			}
 		}
 		public unsafe CQpdDuctSize* ductSize
@@ -121,10 +122,7 @@ namespace Welvidor.RevitCommonUtils
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "magi_ducting_qv");
 					}
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
-					// Contains is a substring test: with suffix "1", "MC_R1" also matches inside
-					// "MC_R10", so with ten or more connectors a shape check can hit the wrong
-					// connector.
-					if (this.m_rfaParams.Contains("MC_R" + text))
+					if (this.m_rfaParams.Contains("MC_R" + text + "="))
 					{
 						// If both "MC_R" and "MC_B" entries are present, -1133400 is added twice
 						// (0, then 1); the later entry follows the earlier one.
@@ -135,7 +133,7 @@ namespace Welvidor.RevitCommonUtils
 							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text))
+					if (this.m_rfaParams.Contains("MC_B" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)

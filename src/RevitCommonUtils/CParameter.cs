@@ -10,9 +10,8 @@ namespace Welvidor.RevitCommonUtils
     public class CParameter
     {
         /// <summary>
-        /// Copies every field except m_formula, so the copy's formula is null rather than the
-        /// source's. m_definition and m_elemId are copied by reference, so the copy shares them
-        /// with the source.
+        /// Copies every field. m_definition and m_elemId are copied by reference, so the copy
+        /// shares them with the source.
         /// </summary>
         public CParameter(CParameter param)
         {
@@ -25,6 +24,7 @@ namespace Welvidor.RevitCommonUtils
             m_valueInt = param.valueInt;
             m_valueDouble = param.valueDouble;
             m_valueStr = param.valueStr;
+            m_formula = param.formula;
             m_definition = param.definition;
         }
 

@@ -142,7 +142,7 @@ namespace Welvidor.RevitCommonUtils
 
         //connector dimensions
         //round
-        if (m_rfaParams.Contains("MC_R" + connNameSuffix))
+        if (m_rfaParams.Contains("MC_R" + connNameSuffix + "="))
         {
           conn.connectorParamsAdd(BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(0));
           if (!isParametric)
@@ -151,7 +151,7 @@ namespace Welvidor.RevitCommonUtils
           }
         }
         //rectangular
-        if (m_rfaParams.Contains("MC_B" + connNameSuffix))
+        if (m_rfaParams.Contains("MC_B" + connNameSuffix + "="))
         {
           conn.connectorParamsAdd(BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(1));
           if (!isParametric)

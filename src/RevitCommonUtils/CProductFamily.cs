@@ -86,6 +86,7 @@ namespace Welvidor.RevitCommonUtils
                 {
                     Module1.DestroyModel(c, 1u);
                 }
+                m_gmModel = null;
             }
 
             if (m_mcs2Dsymbol != null)
@@ -95,6 +96,7 @@ namespace Welvidor.RevitCommonUtils
                 {
                     Module1.alw(c, 1u);
                 }
+                m_mcs2Dsymbol = null;
             }
         }
 
@@ -826,7 +828,7 @@ namespace Welvidor.RevitCommonUtils
         {
             string str = null;
             double retVal = 0;
-            int lstIndex = m_rfaParams.LastIndexOf(paramName + "=");
+            int lstIndex = (";" + m_rfaParams).LastIndexOf(";" + paramName + "=");
             if (lstIndex >= 0)
             {
                 str = m_rfaParams.Substring(lstIndex);

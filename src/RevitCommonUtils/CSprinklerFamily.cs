@@ -134,7 +134,7 @@ namespace Welvidor.RevitCommonUtils
         symbol, this.m_kfactor, (BuiltInParameter)(-1140264));
       // Celsius is turned into kelvin by adding 273.15, e.g. 68 °C becomes 341.15.
       StaticUtils.setParameter(symbol,
-        this.m_releaseTemperature_C + 273.15, (BuiltInParameter)(-1140264));
+        this.m_releaseTemperature_C + 273.15, BuiltInParameter.RBS_FP_SPRINKLER_TEMPERATURE_PARAM);
       StaticUtils.setParameter(symbol, this.m_responseTime, "magi_response_time");
       bool result = true;
       return(result);

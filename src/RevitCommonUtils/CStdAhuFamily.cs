@@ -30,6 +30,7 @@ namespace Welvidor.RevitCommonUtils
 			if (this.m_ductSize != null)
 			{
 				Module1.delete((void*)this.m_ductSize);
+				this.m_ductSize = null;
 			}
 		}
 		public unsafe CQpdDuctSize* ductSize
@@ -127,9 +128,7 @@ namespace Welvidor.RevitCommonUtils
 							}
 						}
 					}
-					// Substring match; see the ten-plus-connector caveat for suffixes like "1" and
-					// "10".
-					if (this.m_rfaParams.Contains("MC_R" + text))
+					if (this.m_rfaParams.Contains("MC_R" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
 						if (!this.isParametric)
@@ -137,7 +136,7 @@ namespace Welvidor.RevitCommonUtils
 							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text))
+					if (this.m_rfaParams.Contains("MC_B" + text + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)

@@ -82,14 +82,14 @@ namespace Welvidor.RevitCommonUtils
                         conn.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue((int)2));
                     }
 
-                    else if (conn.qmdTypeID >= 231 && conn.qmdTypeID <= 239) // exhaust air
+                    else if (conn.qmdTypeID >= 231 && conn.qmdTypeID <= 239) // outdoor air
                     {
                         conn.dSystemType = Autodesk.Revit.DB.Mechanical.DuctSystemType.SupplyAir;
                         conn.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue((int)1));
                         conn.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue((int)1));
                         conn.connectorParamsAdd((BuiltInParameter)(-1013405), "magi_ducting_qv");
                     }
-                    else if (conn.qmdTypeID >= 241 && conn.qmdTypeID <= 249) // outdoor air
+                    else if (conn.qmdTypeID >= 241 && conn.qmdTypeID <= 249) // extract air
                     {
                         conn.dSystemType = Autodesk.Revit.DB.Mechanical.DuctSystemType.ReturnAir;
                         conn.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue((int)1));
@@ -97,9 +97,8 @@ namespace Welvidor.RevitCommonUtils
 
                     // The round and rectangular checks are independent. If the parameter string
                     // holds both "MC_R" and "MC_B" for this suffix, the shape parameter is added
-                    // twice and the rectangular value is the later one. The check is a substring
-                    // test, so "MC_R1" also matches inside "MC_R10".
-                    if (m_rfaParams.Contains("MC_R" + iStr))
+                    // twice and the rectangular value is the later one.
+                    if (m_rfaParams.Contains("MC_R" + iStr + "="))
                     {
                         conn.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue((int)CConnectorDimension.Round));                        
                         // In a parametric family the size parameter already exists in the .rfa, so
@@ -110,7 +109,7 @@ namespace Welvidor.RevitCommonUtils
                         }
                     }
 
-                    if (m_rfaParams.Contains("MC_B" + iStr))
+                    if (m_rfaParams.Contains("MC_B" + iStr + "="))
                     {
                         conn.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue((int)CConnectorDimension.Rectangular)); 
                         if (!isParametric)  // else included in family.rfa parameter MC_B.
@@ -323,6 +322,7 @@ namespace Welvidor.RevitCommonUtils
             if (m_shapeSize != null)
         	{
                 Module1.delete((void*)m_shapeSize);
+                m_shapeSize = null;
         	}
         }
 
@@ -341,11 +341,14 @@ namespace Welvidor.RevitCommonUtils
             pipeRadius = this.m_pipeSize / 2.0;
             m_rfaParams = addMissingRfaParams(qb, m_rfaParams, 301, 319, pipeRadius);
 
-            // Reads the first float of the native shape record. This needs a non-null m_shapeSize.
-            float dim0 = ((float*)this.m_shapeSize)[0];
-            // The value is written with float.ToString, which follows the current culture's
-            // decimal separator.
-            m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
+            // Reads the first float of the native shape record; a product without one adds no L2D.
+            if (this.m_shapeSize != null)
+            {
+                float dim0 = ((float*)this.m_shapeSize)[0];
+                // The value is written with float.ToString, which follows the current culture's
+                // decimal separator.
+                m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
+            }
        
             value = this.m_pipeSize;
             m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", value.ToString());       
@@ -569,13 +572,16 @@ namespace Welvidor.RevitCommonUtils
             // base class.
             m_rfaParams = addMissingRfaParams(qb, m_rfaParams, 301, 619, pipeRadius);
 
-            float dim0 = ((float*)this.m_shapeSize)[0];
-            m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
+            if (this.m_shapeSize != null)
+            {
+                float dim0 = ((float*)this.m_shapeSize)[0];
+                m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
       
-            // The sewer width comes from the shape record (index 1), not from the pipe size as in
-            // the base class.
-            float dim1 = ((float*)m_shapeSize)[1];
-            m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", dim1.ToString());
+                // The sewer width comes from the shape record (index 1), not from the pipe size as in
+                // the base class.
+                float dim1 = ((float*)m_shapeSize)[1];
+                m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", dim1.ToString());
+            }
         }
 
 
@@ -679,11 +685,14 @@ namespace Welvidor.RevitCommonUtils
             // The radius goes into MC_R for the gas range 501-599.
             m_rfaParams = addMissingRfaParams(qb, m_rfaParams, 501, 599, pipeRadius);
 
-            float dim0 = ((float*)this.m_shapeSize)[0];
-            m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
+            if (this.m_shapeSize != null)
+            {
+                float dim0 = ((float*)this.m_shapeSize)[0];
+                m_rfaParams = addMissingRfaParams(m_rfaParams, "L2D", dim0.ToString());
 
-            float dim1 = ((float*)m_shapeSize)[1];
-            m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", dim1.ToString());
+                float dim1 = ((float*)m_shapeSize)[1];
+                m_rfaParams = addMissingRfaParams(m_rfaParams, "W2D", dim1.ToString());
+            }
         }
 
 

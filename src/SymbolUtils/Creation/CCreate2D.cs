@@ -32,7 +32,7 @@ namespace Welvidor.SymbolUtils.Creation
     /// <summary>
     /// Saves genericDoc to a temp file, loads it into the static template, and places one hosted
     /// instance at the origin. genericDoc is always closed on the paths past the save, and null is
-    /// returned on any failure.
+    /// returned on any failure, with the static template closed.
     /// </summary>
     public Document newStatic2D(Document genericDoc, string syName)
     {
@@ -49,10 +49,12 @@ namespace Welvidor.SymbolUtils.Creation
         try
         {
           AutomaticFamilyLoadOptions loadOpt = new AutomaticFamilyLoadOptions();
-          // The transaction is already started, so this early return leaves it to the using block
-          // to end it, and genericDoc stays open.
+          // The transaction is already started, so it is rolled back before the template is
+          // closed; genericDoc stays open.
           if (!Welvidor.RevitCommonUtils.StaticUtils.saveDocumentAs(genericDoc, fullName))
           {
+            th.rollBack();
+            tempDoc.Close(false);
             return null;
           }
           // LoadFamily reads from disk, so the family must be saved before it is loaded; the file
@@ -64,6 +66,8 @@ namespace Welvidor.SymbolUtils.Creation
           genericDoc.Close(false);
           tempDoc.Application.WriteJournalComment("CFamilyCreator/Load generic to family doc\n" + es.ToString(), false);
           Welvidor.RevitCommonUtils.StaticUtils.deleteDiskFile(fullName);
+          th.rollBack();
+          tempDoc.Close(false);
           return null;
         }
         {
@@ -105,9 +109,11 @@ namespace Welvidor.SymbolUtils.Creation
               return tempDoc;
             }
             th.rollBack();
+            tempDoc.Close(false);
             return null;
           }
           th.rollBack();
+          tempDoc.Close(false);
           return null;
         }
       }  // using
