@@ -2,13 +2,13 @@ using System.Security;
 
 internal partial class Module1
 {
-        internal static unsafe void DeallocateEllipticalArc(std.NativeStructZ* allocator, qmd_elliptical_arc* _Ptr, uint _Count)
+        internal static unsafe void DeallocateEllipticalArc(std.EllipticalArcAllocator* allocator, qmd_elliptical_arc* _Ptr, uint _Count)
         {
             // The whole block goes to delete through _Ptr, so the allocator and _Count play no
             // part here. _Ptr must come from the matching elliptical-arc allocation.
             delete(_Ptr);
         }
-        internal static unsafe qmd_sectface* AllocateSectface(std.NativeStructD* allocator, uint _Count)
+        internal static unsafe qmd_sectface* AllocateSectface(std.SectFaceAllocator* allocator, uint _Count)
         {
             // The allocator argument is not used, and the request goes straight to the shared
             // sectface allocator with a second argument of 0. The storage comes back
@@ -16,7 +16,7 @@ internal partial class Module1
             qmd_sectface* result = AllocateSectfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint SectfaceMaxSize(std.NativeStructD* allocator)
+        internal static unsafe uint SectfaceMaxSize(std.SectFaceAllocator* allocator)
         {
             // This is the largest element count reported for sectface storage. Callers compare
             // requested sizes against it before allocating.
@@ -37,13 +37,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_segface* AllocateSegface(std.NativeStructE* allocator, uint _Count)
+        internal static unsafe qmd_segface* AllocateSegface(std.SegFaceAllocator* allocator, uint _Count)
         {
             // The allocator is not used here either, and the storage comes back unconstructed.
             qmd_segface* result = AllocateSegfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint SegfaceMaxSize(std.NativeStructE* allocator)
+        internal static unsafe uint SegfaceMaxSize(std.SegFaceAllocator* allocator)
         {
             uint num = 29417584u;
             uint result;
@@ -59,13 +59,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_ringsectface* AllocateRingSectface(std.NativeStructF* allocator, uint _Count)
+        internal static unsafe qmd_ringsectface* AllocateRingSectface(std.RingSectFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_ringsectface* result = AllocateRingSectfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint RingSectfaceMaxSize(std.NativeStructF* allocator)
+        internal static unsafe uint RingSectfaceMaxSize(std.RingSectFaceAllocator* allocator)
         {
             uint num = 19004280u;
             uint result;
@@ -80,13 +80,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_arcface* AllocateArcface(std.NativeStructG* allocator, uint _Count)
+        internal static unsafe qmd_arcface* AllocateArcface(std.ArcFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_arcface* result = AllocateArcfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint ArcfaceMaxSize(std.NativeStructG* allocator)
+        internal static unsafe uint ArcfaceMaxSize(std.ArcFaceAllocator* allocator)
         {
             uint num = 27889398u;
             uint result;
@@ -102,13 +102,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_circface* AllocateCircface(std.NativeStructH* allocator, uint _Count)
+        internal static unsafe qmd_circface* AllocateCircface(std.CircFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_circface* result = AllocateCircfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint CircfaceMaxSize(std.NativeStructH* allocator)
+        internal static unsafe uint CircfaceMaxSize(std.CircFaceAllocator* allocator)
         {
             uint num = 58040098u;
             uint result;
@@ -124,13 +124,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_polyface* AllocatePolyface(std.NativeStructI* allocator, uint _Count)
+        internal static unsafe qmd_polyface* AllocatePolyface(std.PolyFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_polyface* result = AllocatePolyfaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint PolyfaceMaxSize(std.NativeStructI* allocator)
+        internal static unsafe uint PolyfaceMaxSize(std.PolyFaceAllocator* allocator)
         {
             uint num = 15449522u;
             uint result;
@@ -145,13 +145,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_cccollar* AllocateCccollar(std.NativeStructJ* allocator, uint _Count)
+        internal static unsafe qmd_cccollar* AllocateCccollar(std.CcCollarAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_cccollar* result = AllocateCccollars(_Count, 0);
             return result;
         }
-        internal static unsafe uint CccollarMaxSize(std.NativeStructJ* allocator)
+        internal static unsafe uint CccollarMaxSize(std.CcCollarAllocator* allocator)
         {
             uint num = 35204649u;
             uint result;
@@ -167,13 +167,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe Cylinder* AllocateCyl(std.NativeStructK* allocator, uint _Count)
+        internal static unsafe Cylinder* AllocateCyl(std.CylAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             Cylinder* result = AllocateCyls(_Count, 0);
             return result;
         }
-        internal static unsafe uint CylMaxSize(std.NativeStructK* allocator)
+        internal static unsafe uint CylMaxSize(std.CylAllocator* allocator)
         {
             uint num = 39768215u;
             uint result;
@@ -188,13 +188,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_cone* AllocateCone(std.NativeStructL* allocator, uint _Count)
+        internal static unsafe qmd_cone* AllocateCone(std.ConeAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_cone* result = AllocateCones(_Count, 0);
             return result;
         }
-        internal static unsafe uint ConeMaxSize(std.NativeStructL* allocator)
+        internal static unsafe uint ConeMaxSize(std.ConeAllocator* allocator)
         {
             uint num = 25264513u;
             uint result;
@@ -210,13 +210,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_Cir_Rect_Reduction* AllocateCirRectReduction(std.NativeStructM* allocator, uint _Count)
+        internal static unsafe qmd_Cir_Rect_Reduction* AllocateCirRectReduction(std.CirRectReductionAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_Cir_Rect_Reduction* result = AllocateCirRectReductions(_Count, 0);
             return result;
         }
-        internal static unsafe uint CirRectReductionMaxSize(std.NativeStructM* allocator)
+        internal static unsafe uint CirRectReductionMaxSize(std.CirRectReductionAllocator* allocator)
         {
             uint num = 25264513u;
             uint result;
@@ -231,13 +231,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_box* AllocateBox(std.NativeStructN* allocator, uint _Count)
+        internal static unsafe qmd_box* AllocateBox(std.BoxAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_box* result = AllocateBoxes(_Count, 0);
             return result;
         }
-        internal static unsafe uint BoxMaxSize(std.NativeStructN* allocator)
+        internal static unsafe uint BoxMaxSize(std.BoxAllocator* allocator)
         {
             uint num = 20452225u;
             uint result;
@@ -252,13 +252,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_paface* AllocatePaface(std.NativeStructO* allocator, uint _Count)
+        internal static unsafe qmd_paface* AllocatePaface(std.PaFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_paface* result = AllocatePafaces(_Count, 0);
             return result;
         }
-        internal static unsafe uint PafaceMaxSize(std.NativeStructO* allocator)
+        internal static unsafe uint PafaceMaxSize(std.PaFaceAllocator* allocator)
         {
             uint num = 27889398u;
             uint result;
@@ -273,13 +273,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_paface_zero_width* AllocatePafaceZeroWidth(std.NativeStructP* allocator, uint _Count)
+        internal static unsafe qmd_paface_zero_width* AllocatePafaceZeroWidth(std.PaFaceZeroWidthAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_paface_zero_width* result = AllocatePafacesZeroWidth(_Count, 0);
             return result;
         }
-        internal static unsafe uint PafaceZeroWidthMaxSize(std.NativeStructP* allocator)
+        internal static unsafe uint PafaceZeroWidthMaxSize(std.PaFaceZeroWidthAllocator* allocator)
         {
             uint num = 40518559u;
             uint result;
@@ -294,13 +294,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_elbow* AllocateElbow(std.NativeStructQ* allocator, uint _Count)
+        internal static unsafe qmd_elbow* AllocateElbow(std.ElbowAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_elbow* result = AllocateElbows(_Count, 0);
             return result;
         }
-        internal static unsafe uint ElbowMaxSize(std.NativeStructQ* allocator)
+        internal static unsafe uint ElbowMaxSize(std.ElbowAllocator* allocator)
         {
             uint num = 37675151u;
             uint result;
@@ -316,13 +316,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe Nut* AllocateNut(std.NativeStructR* allocator, uint _Count)
+        internal static unsafe Nut* AllocateNut(std.NutAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             Nut* result = AllocateNuts(_Count, 0);
             return result;
         }
-        internal static unsafe uint NutMaxSize(std.NativeStructR* allocator)
+        internal static unsafe uint NutMaxSize(std.NutAllocator* allocator)
         {
             uint num = 42107522u;
             uint result;
@@ -337,13 +337,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_ballsegment* AllocateBallsegment(std.NativeStructS* allocator, uint _Count)
+        internal static unsafe qmd_ballsegment* AllocateBallsegment(std.BallSegmentAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_ballsegment* result = AllocateBallsegments(_Count, 0);
             return result;
         }
-        internal static unsafe uint BallsegmentMaxSize(std.NativeStructS* allocator)
+        internal static unsafe uint BallsegmentMaxSize(std.BallSegmentAllocator* allocator)
         {
             uint num = 35204649u;
             uint result;
@@ -358,13 +358,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_ball* AllocateBall(std.NativeStructT* allocator, uint _Count)
+        internal static unsafe qmd_ball* AllocateBall(std.BallAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_ball* result = AllocateBalls(_Count, 0);
             return result;
         }
-        internal static unsafe uint BallMaxSize(std.NativeStructT* allocator)
+        internal static unsafe uint BallMaxSize(std.BallAllocator* allocator)
         {
             uint num = 102261126u;
             uint result;
@@ -379,13 +379,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_cpcollar* AllocateCpcollar(std.NativeStructU* allocator, uint _Count)
+        internal static unsafe qmd_cpcollar* AllocateCpcollar(std.CpCollarAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_cpcollar* result = AllocateCpcollars(_Count, 0);
             return result;
         }
-        internal static unsafe uint CpcollarMaxSize(std.NativeStructU* allocator)
+        internal static unsafe uint CpcollarMaxSize(std.CpCollarAllocator* allocator)
         {
             uint num = 37675151u;
             uint result;
@@ -400,13 +400,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_torus* AllocateTorus(std.NativeStructV* allocator, uint _Count)
+        internal static unsafe qmd_torus* AllocateTorus(std.TorusAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_torus* result = AllocateTori(_Count, 0);
             return result;
         }
-        internal static unsafe uint TorusMaxSize(std.NativeStructV* allocator)
+        internal static unsafe uint TorusMaxSize(std.TorusAllocator* allocator)
         {
             uint num = 58040098u;
             uint result;
@@ -421,13 +421,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_polyline* AllocatePolyline(std.NativeStructW* allocator, uint _Count)
+        internal static unsafe qmd_polyline* AllocatePolyline(std.PolylineAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_polyline* result = AllocatePolylines(_Count, 0);
             return result;
         }
-        internal static unsafe uint PolylineMaxSize(std.NativeStructW* allocator)
+        internal static unsafe uint PolylineMaxSize(std.PolylineAllocator* allocator)
         {
             uint num = 143165576u;
             uint result;
@@ -443,13 +443,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_circular_arc* AllocateCircularArc(std.NativeStructX* allocator, uint _Count)
+        internal static unsafe qmd_circular_arc* AllocateCircularArc(std.CircularArcAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_circular_arc* result = AllocateCircularArcs(_Count, 0);
             return result;
         }
-        internal static unsafe uint CircularArcMaxSize(std.NativeStructX* allocator)
+        internal static unsafe uint CircularArcMaxSize(std.CircularArcAllocator* allocator)
         {
             uint num = 22605091u;
             uint result;
@@ -464,13 +464,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_circle* AllocateCircle(std.NativeStructY* allocator, uint _Count)
+        internal static unsafe qmd_circle* AllocateCircle(std.CircleAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_circle* result = AllocateCircles(_Count, 0);
             return result;
         }
-        internal static unsafe uint CircleMaxSize(std.NativeStructY* allocator)
+        internal static unsafe uint CircleMaxSize(std.CircleAllocator* allocator)
         {
             uint num = 61356675u;
             uint result;
@@ -485,13 +485,13 @@ internal partial class Module1
             }
             return result;
         }
-        internal static unsafe qmd_elliptical_arc* AllocateEllipticalArc(std.NativeStructZ* allocator, uint _Count)
+        internal static unsafe qmd_elliptical_arc* AllocateEllipticalArc(std.EllipticalArcAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
             qmd_elliptical_arc* result = AllocateEllipticalArcs(_Count, 0);
             return result;
         }
-        internal static unsafe uint EllipticalArcMaxSize(std.NativeStructZ* allocator)
+        internal static unsafe uint EllipticalArcMaxSize(std.EllipticalArcAllocator* allocator)
         {
             uint num = 34087042u;
             uint result;
@@ -524,12 +524,12 @@ internal partial class Module1
             qmd_sectface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructSectfaceCopy(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
+        internal static unsafe void ConstructSectfaceCopy(std.SectFaceAllocator* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
         {
             // The copy path goes through the pass-through, which leaves _Src as it was.
             ConstructSectfaceCopyAt(_Alval, _Pdest, PassThroughSectface(_Src));
         }
-        internal static unsafe void ConstructSectfaceMove(std.NativeStructD* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
+        internal static unsafe void ConstructSectfaceMove(std.SectFaceAllocator* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
         {
             // The move path goes through the pass-through too. After it, _Src may no longer hold
             // its resources and should only be destroyed or reassigned.
@@ -540,12 +540,12 @@ internal partial class Module1
             qmd_segface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructSegfaceCopy(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
+        internal static unsafe void ConstructSegfaceCopy(std.SegFaceAllocator* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
         {
             // Copy construction is used here, so _Src keeps its contents.
             ConstructSegfaceCopyAt(_Alval, _Pdest, PassThroughSegface(_Src));
         }
-        internal static unsafe void ConstructSegfaceMove(std.NativeStructE* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
+        internal static unsafe void ConstructSegfaceMove(std.SegFaceAllocator* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
         {
             // The move form hands over _Src's contents. Only destroy or reassign _Src afterwards.
             ConstructSegfaceAt(_Alval, _Pdest, PassThroughSegface(_Src));
@@ -555,12 +555,12 @@ internal partial class Module1
             qmd_ringsectface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructRingSectfaceCopy(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
+        internal static unsafe void ConstructRingSectfaceCopy(std.RingSectFaceAllocator* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
         {
             // This copies into raw storage at _Pdest.
             ConstructRingSectfaceCopyAt(_Alval, _Pdest, PassThroughRingSectface(_Src));
         }
-        internal static unsafe void ConstructRingSectfaceMove(std.NativeStructF* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
+        internal static unsafe void ConstructRingSectfaceMove(std.RingSectFaceAllocator* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
             ConstructRingSectfaceAt(_Alval, _Pdest, PassThroughRingSectface(_Src));
@@ -570,12 +570,12 @@ internal partial class Module1
             qmd_arcface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructArcfaceCopy(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
+        internal static unsafe void ConstructArcfaceCopy(std.ArcFaceAllocator* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
         {
             // This copies into raw storage at _Pdest.
             ConstructArcfaceCopyAt(_Alval, _Pdest, PassThroughArcface(_Src));
         }
-        internal static unsafe void ConstructArcfaceMove(std.NativeStructG* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
+        internal static unsafe void ConstructArcfaceMove(std.ArcFaceAllocator* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
             ConstructArcfaceAt(_Alval, _Pdest, PassThroughArcface(_Src));
@@ -585,12 +585,12 @@ internal partial class Module1
             qmd_circface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCircfaceCopy(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
+        internal static unsafe void ConstructCircfaceCopy(std.CircFaceAllocator* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
         {
             // This copies into raw storage at _Pdest.
             ConstructCircfaceCopyAt(_Alval, _Pdest, PassThroughCircface(_Src));
         }
-        internal static unsafe void ConstructCircfaceMove(std.NativeStructH* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
+        internal static unsafe void ConstructCircfaceMove(std.CircFaceAllocator* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
             ConstructCircfaceAt(_Alval, _Pdest, PassThroughCircface(_Src));
@@ -600,12 +600,12 @@ internal partial class Module1
             qmd_polyface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructPolyfaceCopy(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
+        internal static unsafe void ConstructPolyfaceCopy(std.PolyFaceAllocator* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
         {
             // This copies into raw storage at _Pdest.
             ConstructPolyfaceCopyAt(_Alval, _Pdest, PassThroughPolyface(_Src));
         }
-        internal static unsafe void ConstructPolyfaceMove(std.NativeStructI* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
+        internal static unsafe void ConstructPolyfaceMove(std.PolyFaceAllocator* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
             ConstructPolyfaceAt(_Alval, _Pdest, PassThroughPolyface(_Src));
@@ -615,11 +615,11 @@ internal partial class Module1
             qmd_cccollar* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCccollarCopy(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
+        internal static unsafe void ConstructCccollarCopy(std.CcCollarAllocator* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
         {
             ConstructCccollarCopyAt(_Alval, _Pdest, PassThroughCccollar(_Src));
         }
-        internal static unsafe void ConstructCccollarMove(std.NativeStructJ* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
+        internal static unsafe void ConstructCccollarMove(std.CcCollarAllocator* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
         {
             ConstructCccollarAt(_Alval, _Pdest, PassThroughCccollar(_Src));
         }
@@ -628,11 +628,11 @@ internal partial class Module1
             Cylinder* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCylCopy(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
+        internal static unsafe void ConstructCylCopy(std.CylAllocator* _Alval, Cylinder* _Pdest, Cylinder* _Src)
         {
             ConstructCylCopyAt(_Alval, _Pdest, PassThroughCyl(_Src));
         }
-        internal static unsafe void ConstructCylMove(std.NativeStructK* _Alval, Cylinder* _Pdest, Cylinder* _Src)
+        internal static unsafe void ConstructCylMove(std.CylAllocator* _Alval, Cylinder* _Pdest, Cylinder* _Src)
         {
             ConstructCylAt(_Alval, _Pdest, PassThroughCyl(_Src));
         }
@@ -641,11 +641,11 @@ internal partial class Module1
             qmd_cone* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructConeCopy(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
+        internal static unsafe void ConstructConeCopy(std.ConeAllocator* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
         {
             ConstructConeCopyAt(_Alval, _Pdest, PassThroughCone(_Src));
         }
-        internal static unsafe void ConstructConeMove(std.NativeStructL* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
+        internal static unsafe void ConstructConeMove(std.ConeAllocator* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
         {
             ConstructConeAt(_Alval, _Pdest, PassThroughCone(_Src));
         }
@@ -654,11 +654,11 @@ internal partial class Module1
             qmd_Cir_Rect_Reduction* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCirRectReductionCopy(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
+        internal static unsafe void ConstructCirRectReductionCopy(std.CirRectReductionAllocator* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
         {
             ConstructCirRectReductionCopyAt(_Alval, _Pdest, PassThroughCirRectReduction(_Src));
         }
-        internal static unsafe void ConstructCirRectReductionMove(std.NativeStructM* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
+        internal static unsafe void ConstructCirRectReductionMove(std.CirRectReductionAllocator* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
         {
             ConstructCirRectReductionAt(_Alval, _Pdest, PassThroughCirRectReduction(_Src));
         }
@@ -667,11 +667,11 @@ internal partial class Module1
             qmd_box* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructBoxCopy(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
+        internal static unsafe void ConstructBoxCopy(std.BoxAllocator* _Alval, qmd_box* _Pdest, qmd_box* _Src)
         {
             ConstructBoxCopyAt(_Alval, _Pdest, PassThroughBox(_Src));
         }
-        internal static unsafe void ConstructBoxMove(std.NativeStructN* _Alval, qmd_box* _Pdest, qmd_box* _Src)
+        internal static unsafe void ConstructBoxMove(std.BoxAllocator* _Alval, qmd_box* _Pdest, qmd_box* _Src)
         {
             ConstructBoxAt(_Alval, _Pdest, PassThroughBox(_Src));
         }
@@ -680,11 +680,11 @@ internal partial class Module1
             qmd_paface* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructPafaceCopy(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
+        internal static unsafe void ConstructPafaceCopy(std.PaFaceAllocator* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
         {
             ConstructPafaceCopyAt(_Alval, _Pdest, PassThroughPaface(_Src));
         }
-        internal static unsafe void ConstructPafaceMove(std.NativeStructO* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
+        internal static unsafe void ConstructPafaceMove(std.PaFaceAllocator* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
         {
             ConstructPafaceAt(_Alval, _Pdest, PassThroughPaface(_Src));
         }
@@ -693,11 +693,11 @@ internal partial class Module1
             qmd_paface_zero_width* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructPafaceZeroWidthCopy(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
+        internal static unsafe void ConstructPafaceZeroWidthCopy(std.PaFaceZeroWidthAllocator* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
         {
             ConstructPafaceZeroWidthCopyAt(_Alval, _Pdest, PassThroughPafaceZeroWidth(_Src));
         }
-        internal static unsafe void ConstructPafaceZeroWidthMove(std.NativeStructP* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
+        internal static unsafe void ConstructPafaceZeroWidthMove(std.PaFaceZeroWidthAllocator* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
         {
             ConstructPafaceZeroWidthAt(_Alval, _Pdest, PassThroughPafaceZeroWidth(_Src));
         }
@@ -706,11 +706,11 @@ internal partial class Module1
             qmd_elbow* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructElbowCopy(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
+        internal static unsafe void ConstructElbowCopy(std.ElbowAllocator* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
         {
             ConstructElbowCopyAt(_Alval, _Pdest, PassThroughElbow(_Src));
         }
-        internal static unsafe void ConstructElbowMove(std.NativeStructQ* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
+        internal static unsafe void ConstructElbowMove(std.ElbowAllocator* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
         {
             ConstructElbowAt(_Alval, _Pdest, PassThroughElbow(_Src));
         }
@@ -719,11 +719,11 @@ internal partial class Module1
             Nut* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructNutCopy(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
+        internal static unsafe void ConstructNutCopy(std.NutAllocator* _Alval, Nut* _Pdest, Nut* _Src)
         {
             ConstructNutCopyAt(_Alval, _Pdest, PassThroughNut(_Src));
         }
-        internal static unsafe void ConstructNutMove(std.NativeStructR* _Alval, Nut* _Pdest, Nut* _Src)
+        internal static unsafe void ConstructNutMove(std.NutAllocator* _Alval, Nut* _Pdest, Nut* _Src)
         {
             ConstructNutAt(_Alval, _Pdest, PassThroughNut(_Src));
         }
@@ -732,11 +732,11 @@ internal partial class Module1
             qmd_ballsegment* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructBallsegmentCopy(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
+        internal static unsafe void ConstructBallsegmentCopy(std.BallSegmentAllocator* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
         {
             ConstructBallsegmentCopyAt(_Alval, _Pdest, PassThroughBallsegment(_Src));
         }
-        internal static unsafe void ConstructBallsegmentMove(std.NativeStructS* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
+        internal static unsafe void ConstructBallsegmentMove(std.BallSegmentAllocator* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
         {
             ConstructBallsegmentAt(_Alval, _Pdest, PassThroughBallsegment(_Src));
         }
@@ -745,11 +745,11 @@ internal partial class Module1
             qmd_ball* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructBallCopy(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
+        internal static unsafe void ConstructBallCopy(std.BallAllocator* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
         {
             ConstructBallCopyAt(_Alval, _Pdest, PassThroughBall(_Src));
         }
-        internal static unsafe void ConstructBallMove(std.NativeStructT* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
+        internal static unsafe void ConstructBallMove(std.BallAllocator* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
         {
             ConstructBallAt(_Alval, _Pdest, PassThroughBall(_Src));
         }
@@ -758,11 +758,11 @@ internal partial class Module1
             qmd_cpcollar* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCpcollarCopy(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
+        internal static unsafe void ConstructCpcollarCopy(std.CpCollarAllocator* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
         {
             ConstructCpcollarCopyAt(_Alval, _Pdest, PassThroughCpcollar(_Src));
         }
-        internal static unsafe void ConstructCpcollarMove(std.NativeStructU* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
+        internal static unsafe void ConstructCpcollarMove(std.CpCollarAllocator* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
         {
             ConstructCpcollarAt(_Alval, _Pdest, PassThroughCpcollar(_Src));
         }
@@ -771,11 +771,11 @@ internal partial class Module1
             qmd_torus* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructTorusCopy(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
+        internal static unsafe void ConstructTorusCopy(std.TorusAllocator* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
         {
             ConstructTorusCopyAt(_Alval, _Pdest, PassThroughTorus(_Src));
         }
-        internal static unsafe void ConstructTorusMove(std.NativeStructV* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
+        internal static unsafe void ConstructTorusMove(std.TorusAllocator* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
         {
             ConstructTorusAt(_Alval, _Pdest, PassThroughTorus(_Src));
         }
@@ -784,13 +784,13 @@ internal partial class Module1
             qmd_connectionpoint* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructConnectionPointCopy(std.NativeStructA* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
+        internal static unsafe void ConstructConnectionPointCopy(std.ConnectionPointAllocator* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
         {
             // Connection points use the allocator type NativeStructA, which has no allocate or
             // max-size helper in this file.
             ConstructConnectionPointCopyAt(_Alval, _Pdest, PassThroughConnectionPoint(_Src));
         }
-        internal static unsafe void ConstructConnectionPointMove(std.NativeStructA* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
+        internal static unsafe void ConstructConnectionPointMove(std.ConnectionPointAllocator* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
         {
             // This moves from _Src. Only destroy or reassign _Src afterwards.
             ConstructConnectionPointAt(_Alval, _Pdest, PassThroughConnectionPoint(_Src));
@@ -800,11 +800,11 @@ internal partial class Module1
             qmd_polyline* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructPolylineCopy(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
+        internal static unsafe void ConstructPolylineCopy(std.PolylineAllocator* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
         {
             ConstructPolylineCopyAt(_Alval, _Pdest, PassThroughPolyline(_Src));
         }
-        internal static unsafe void ConstructPolylineMove(std.NativeStructW* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
+        internal static unsafe void ConstructPolylineMove(std.PolylineAllocator* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
         {
             ConstructPolylineAt(_Alval, _Pdest, PassThroughPolyline(_Src));
         }
@@ -813,11 +813,11 @@ internal partial class Module1
             qmd_circular_arc* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCircularArcCopy(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
+        internal static unsafe void ConstructCircularArcCopy(std.CircularArcAllocator* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
         {
             ConstructCircularArcCopyAt(_Alval, _Pdest, PassThroughCircularArc(_Src));
         }
-        internal static unsafe void ConstructCircularArcMove(std.NativeStructX* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
+        internal static unsafe void ConstructCircularArcMove(std.CircularArcAllocator* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
         {
             ConstructCircularArcAt(_Alval, _Pdest, PassThroughCircularArc(_Src));
         }
@@ -826,11 +826,11 @@ internal partial class Module1
             qmd_circle* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructCircleCopy(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
+        internal static unsafe void ConstructCircleCopy(std.CircleAllocator* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
         {
             ConstructCircleCopyAt(_Alval, _Pdest, PassThroughCircle(_Src));
         }
-        internal static unsafe void ConstructCircleMove(std.NativeStructY* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
+        internal static unsafe void ConstructCircleMove(std.CircleAllocator* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
         {
             ConstructCircleAt(_Alval, _Pdest, PassThroughCircle(_Src));
         }
@@ -839,11 +839,11 @@ internal partial class Module1
             qmd_elliptical_arc* result = _Val;
             return result;
         }
-        internal static unsafe void ConstructEllipticalArcCopy(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
+        internal static unsafe void ConstructEllipticalArcCopy(std.EllipticalArcAllocator* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
         {
             ConstructEllipticalArcCopyAt(_Alval, _Pdest, PassThroughEllipticalArc(_Src));
         }
-        internal static unsafe void ConstructEllipticalArcMove(std.NativeStructZ* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
+        internal static unsafe void ConstructEllipticalArcMove(std.EllipticalArcAllocator* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
         {
             ConstructEllipticalArcAt(_Alval, _Pdest, PassThroughEllipticalArc(_Src));
         }
@@ -861,10 +861,10 @@ internal partial class Module1
             // The allocator is read at byte offset 12 of the sectface vector, so it depends on the
             // same fixed layout as the point container. Elements are copy-constructed from
             // [_First, _Last) into raw storage starting at _Ptr.
-            qmd_sectface* result = UninitializedCopySectface(_First, _Last, _Ptr, (std.NativeStructD*)((byte*)container + 12));
+            qmd_sectface* result = UninitializedCopySectface(_First, _Last, _Ptr, (std.SectFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.NativeStructD* _Al)
+        internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.SectFaceAllocator* _Al)
         {
             // The iterator tag chooses which destroy overload runs. The range is [_First, _Last),
             // and an empty range destroys nothing. Elements must not be used after this call, and
@@ -876,10 +876,10 @@ internal partial class Module1
         {
             // The allocator comes from byte offset 12 of the segface vector. The returned pointer
             // is one past the last element constructed, so callers can use it as the new end.
-            qmd_segface* result = UninitializedCopySegface(_First, _Last, _Ptr, (std.NativeStructE*)((byte*)container + 12));
+            qmd_segface* result = UninitializedCopySegface(_First, _Last, _Ptr, (std.SegFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.NativeStructE* _Al)
+        internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.SegFaceAllocator* _Al)
         {
             // The tag selects the overload that walks the range element by element. The memory
             // itself stays allocated.
@@ -891,10 +891,10 @@ internal partial class Module1
             // The allocator is taken at byte offset 12 of the ring-sectface list. Storage at _Ptr
             // must be allocated but not yet constructed, because constructing over live elements
             // would leak what they already own.
-            qmd_ringsectface* result = UninitializedCopyRingSectface(_First, _Last, _Ptr, (std.NativeStructF*)((byte*)container + 12));
+            qmd_ringsectface* result = UninitializedCopyRingSectface(_First, _Last, _Ptr, (std.RingSectFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.NativeStructF* _Al)
+        internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.RingSectFaceAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for ring-sectfaces. Storage is
             // released separately.
@@ -905,10 +905,10 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the arcface list. If _First equals _Last,
             // nothing is constructed and the result is the start of the empty range, _Ptr.
-            qmd_arcface* result = UninitializedCopyArcface(_First, _Last, _Ptr, (std.NativeStructG*)((byte*)container + 12));
+            qmd_arcface* result = UninitializedCopyArcface(_First, _Last, _Ptr, (std.ArcFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.NativeStructG* _Al)
+        internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.ArcFaceAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for arcfaces.
             std._Nonscalar_ptr_iterator_tag tag = GetArcfaceIteratorTag(_First, _Last);
@@ -918,10 +918,10 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the circface list. The destination must
             // hold at least _Last - _First elements.
-            qmd_circface* result = UninitializedCopyCircface(_First, _Last, _Ptr, (std.NativeStructH*)((byte*)container + 12));
+            qmd_circface* result = UninitializedCopyCircface(_First, _Last, _Ptr, (std.CircFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.NativeStructH* _Al)
+        internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.CircFaceAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for circfaces.
             std._Nonscalar_ptr_iterator_tag tag = GetCircfaceIteratorTag(_First, _Last);
@@ -931,10 +931,10 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the polyface list. The returned end
             // pointer is _Ptr plus the number of copied elements.
-            qmd_polyface* result = UninitializedCopyPolyface(_First, _Last, _Ptr, (std.NativeStructI*)((byte*)container + 12));
+            qmd_polyface* result = UninitializedCopyPolyface(_First, _Last, _Ptr, (std.PolyFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.NativeStructI* _Al)
+        internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.PolyFaceAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for polyfaces.
             std._Nonscalar_ptr_iterator_tag tag = GetPolyfaceIteratorTag(_First, _Last);
@@ -943,10 +943,10 @@ internal partial class Module1
         internal static unsafe qmd_cccollar* ConstructCccollarRange(std.CcCollarList* container, qmd_cccollar* _First, qmd_cccollar* _Last, qmd_cccollar* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cccollar list.
-            qmd_cccollar* result = UninitializedCopyCccollar(_First, _Last, _Ptr, (std.NativeStructJ*)((byte*)container + 12));
+            qmd_cccollar* result = UninitializedCopyCccollar(_First, _Last, _Ptr, (std.CcCollarAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.NativeStructJ* _Al)
+        internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.CcCollarAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for cccollars.
             std._Nonscalar_ptr_iterator_tag tag = GetCccollarIteratorTag(_First, _Last);
@@ -955,10 +955,10 @@ internal partial class Module1
         internal static unsafe Cylinder* ConstructCylRange(std.CylContainer* container, Cylinder* _First, Cylinder* _Last, Cylinder* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cylinder container.
-            Cylinder* result = UninitializedCopyCyl(_First, _Last, _Ptr, (std.NativeStructK*)((byte*)container + 12));
+            Cylinder* result = UninitializedCopyCyl(_First, _Last, _Ptr, (std.CylAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.NativeStructK* _Al)
+        internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.CylAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for cylinders.
             std._Nonscalar_ptr_iterator_tag tag = GetCylIteratorTag(_First, _Last);
@@ -967,10 +967,10 @@ internal partial class Module1
         internal static unsafe qmd_cone* ConstructConeRange(std.ConeContainer* container, qmd_cone* _First, qmd_cone* _Last, qmd_cone* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cone container.
-            qmd_cone* result = UninitializedCopyCone(_First, _Last, _Ptr, (std.NativeStructL*)((byte*)container + 12));
+            qmd_cone* result = UninitializedCopyCone(_First, _Last, _Ptr, (std.ConeAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.NativeStructL* _Al)
+        internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.ConeAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for cones.
             std._Nonscalar_ptr_iterator_tag tag = GetConeIteratorTag(_First, _Last);
@@ -980,10 +980,10 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the circle-to-rectangle reduction
             // container.
-            qmd_Cir_Rect_Reduction* result = UninitializedCopyCirRectReduction(_First, _Last, _Ptr, (std.NativeStructM*)((byte*)container + 12));
+            qmd_Cir_Rect_Reduction* result = UninitializedCopyCirRectReduction(_First, _Last, _Ptr, (std.CirRectReductionAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.NativeStructM* _Al)
+        internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.CirRectReductionAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for reductions.
             std._Nonscalar_ptr_iterator_tag tag = GetCirRectReductionIteratorTag(_First, _Last);
@@ -992,10 +992,10 @@ internal partial class Module1
         internal static unsafe qmd_box* ConstructBoxRange(std.BoxContainer* container, qmd_box* _First, qmd_box* _Last, qmd_box* _Ptr)
         {
             // The allocator is read at byte offset 12 of the box container.
-            qmd_box* result = UninitializedCopyBox(_First, _Last, _Ptr, (std.NativeStructN*)((byte*)container + 12));
+            qmd_box* result = UninitializedCopyBox(_First, _Last, _Ptr, (std.BoxAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.NativeStructN* _Al)
+        internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.BoxAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for boxes.
             std._Nonscalar_ptr_iterator_tag tag = GetBoxIteratorTag(_First, _Last);
@@ -1004,10 +1004,10 @@ internal partial class Module1
         internal static unsafe qmd_paface* ConstructPafaceRange(std.PaFaceList* container, qmd_paface* _First, qmd_paface* _Last, qmd_paface* _Ptr)
         {
             // The allocator is read at byte offset 12 of the paface list.
-            qmd_paface* result = UninitializedCopyPaface(_First, _Last, _Ptr, (std.NativeStructO*)((byte*)container + 12));
+            qmd_paface* result = UninitializedCopyPaface(_First, _Last, _Ptr, (std.PaFaceAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.NativeStructO* _Al)
+        internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.PaFaceAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for pafaces.
             std._Nonscalar_ptr_iterator_tag tag = GetPafaceIteratorTag(_First, _Last);
@@ -1016,10 +1016,10 @@ internal partial class Module1
         internal static unsafe qmd_paface_zero_width* ConstructPafaceZeroWidthRange(std.PaFaceZeroWidthList* container, qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, qmd_paface_zero_width* _Ptr)
         {
             // The allocator is read at byte offset 12 of the zero-width paface list.
-            qmd_paface_zero_width* result = UninitializedCopyPafaceZeroWidth(_First, _Last, _Ptr, (std.NativeStructP*)((byte*)container + 12));
+            qmd_paface_zero_width* result = UninitializedCopyPafaceZeroWidth(_First, _Last, _Ptr, (std.PaFaceZeroWidthAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.NativeStructP* _Al)
+        internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.PaFaceZeroWidthAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for zero-width pafaces.
             std._Nonscalar_ptr_iterator_tag tag = GetPafaceZeroWidthIteratorTag(_First, _Last);
@@ -1028,10 +1028,10 @@ internal partial class Module1
         internal static unsafe qmd_elbow* ConstructElbowRange(std.ElbowContainer* container, qmd_elbow* _First, qmd_elbow* _Last, qmd_elbow* _Ptr)
         {
             // The allocator is read at byte offset 12 of the elbow container.
-            qmd_elbow* result = UninitializedCopyElbow(_First, _Last, _Ptr, (std.NativeStructQ*)((byte*)container + 12));
+            qmd_elbow* result = UninitializedCopyElbow(_First, _Last, _Ptr, (std.ElbowAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.NativeStructQ* _Al)
+        internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.ElbowAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for elbows.
             std._Nonscalar_ptr_iterator_tag tag = GetElbowIteratorTag(_First, _Last);
@@ -1040,10 +1040,10 @@ internal partial class Module1
         internal static unsafe Nut* ConstructNutRange(std.NutContainer* container, Nut* _First, Nut* _Last, Nut* _Ptr)
         {
             // The allocator is read at byte offset 12 of the nut container.
-            Nut* result = UninitializedCopyNut(_First, _Last, _Ptr, (std.NativeStructR*)((byte*)container + 12));
+            Nut* result = UninitializedCopyNut(_First, _Last, _Ptr, (std.NutAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NativeStructR* _Al)
+        internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NutAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for nuts.
             std._Nonscalar_ptr_iterator_tag tag = GetNutIteratorTag(_First, _Last);
@@ -1052,10 +1052,10 @@ internal partial class Module1
         internal static unsafe qmd_ballsegment* ConstructBallsegmentRange(std.BallSegmentList* container, qmd_ballsegment* _First, qmd_ballsegment* _Last, qmd_ballsegment* _Ptr)
         {
             // The allocator is read at byte offset 12 of the ball-segment list.
-            qmd_ballsegment* result = UninitializedCopyBallsegment(_First, _Last, _Ptr, (std.NativeStructS*)((byte*)container + 12));
+            qmd_ballsegment* result = UninitializedCopyBallsegment(_First, _Last, _Ptr, (std.BallSegmentAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.NativeStructS* _Al)
+        internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.BallSegmentAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for ball segments.
             std._Nonscalar_ptr_iterator_tag tag = GetBallsegmentIteratorTag(_First, _Last);
@@ -1064,10 +1064,10 @@ internal partial class Module1
         internal static unsafe qmd_ball* ConstructBallRange(std.BallContainer* container, qmd_ball* _First, qmd_ball* _Last, qmd_ball* _Ptr)
         {
             // The allocator is read at byte offset 12 of the ball container.
-            qmd_ball* result = UninitializedCopyBall(_First, _Last, _Ptr, (std.NativeStructT*)((byte*)container + 12));
+            qmd_ball* result = UninitializedCopyBall(_First, _Last, _Ptr, (std.BallAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.NativeStructT* _Al)
+        internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.BallAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for balls.
             std._Nonscalar_ptr_iterator_tag tag = GetBallIteratorTag(_First, _Last);
@@ -1076,10 +1076,10 @@ internal partial class Module1
         internal static unsafe qmd_cpcollar* ConstructCpcollarRange(std.CpCollarList* container, qmd_cpcollar* _First, qmd_cpcollar* _Last, qmd_cpcollar* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cpcollar list.
-            qmd_cpcollar* result = UninitializedCopyCpcollar(_First, _Last, _Ptr, (std.NativeStructU*)((byte*)container + 12));
+            qmd_cpcollar* result = UninitializedCopyCpcollar(_First, _Last, _Ptr, (std.CpCollarAllocator*)((byte*)container + 12));
             return result;
         }
-        internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.NativeStructU* _Al)
+        internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.CpCollarAllocator* _Al)
         {
             // The tag picks the per-element destroy overload for cpcollars.
             std._Nonscalar_ptr_iterator_tag tag = GetCpcollarIteratorTag(_First, _Last);
@@ -1088,7 +1088,7 @@ internal partial class Module1
         internal static unsafe qmd_torus* ConstructTorusRange(std.TorusContainer* container, qmd_torus* _First, qmd_torus* _Last, qmd_torus* _Ptr)
         {
             // The allocator is read at byte offset 12 of the torus container.
-            qmd_torus* result = UninitializedCopyTorus(_First, _Last, _Ptr, (std.NativeStructV*)((byte*)container + 12));
+            qmd_torus* result = UninitializedCopyTorus(_First, _Last, _Ptr, (std.TorusAllocator*)((byte*)container + 12));
             return result;
         }
 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 // comes from the unmanaged heap and goes back through delete; model elements are plain blocks of their size.
 internal sealed partial class Module1
 {
-    internal static readonly uint sn = uint.MaxValue;
+    internal static readonly uint npos = uint.MaxValue;
 
     private static unsafe T* Allocate<T>(uint count) where T : unmanaged
     {
@@ -56,13 +56,13 @@ internal sealed partial class Module1
     }
 
     // iterator assignment: the iterator takes the proxy of the one it copies
-    internal static unsafe void afk(std._Iterator_base12* a, std._Iterator_base12* _Right)
+    internal static unsafe void AssignIterator(std._Iterator_base12* a, std._Iterator_base12* _Right)
     {
         a->_Myproxy = _Right->_Myproxy;
     }
 
     // exception destructor: frees the message it owns
-    internal static unsafe void cgf(std.exception* a)
+    internal static unsafe void ReleaseException(std.exception* a)
     {
         if (a->_Mydofree)
         {
@@ -71,13 +71,13 @@ internal sealed partial class Module1
     }
 
     // one more holder of the locale implementation
-    internal static unsafe void cfu(int locimp)
+    internal static unsafe void AddLocaleReference(int locimp)
     {
         ((std.locale._Locimp*)locimp)->_Refs++;
     }
 
     // destructor of the geometry model: it owns its node and triangle arrays
-    internal static unsafe void cfw(CGmModel* a)
+    internal static unsafe void ReleaseModel(CGmModel* a)
     {
         delete(a->nodes);
         delete(a->triangles);
@@ -85,12 +85,12 @@ internal sealed partial class Module1
 
     // destructor of the reader; it owns no memory beyond its own block
 
-    internal static unsafe void arn(CReadQmd* a)
+    internal static unsafe void ReleaseReader(CReadQmd* a)
     {
     }
 
     // scalar deleting destructor of the 2D symbol model, as DestroyModel: freed when bit 0 of c is set
-    internal static unsafe void* alw(CMcSymbolModel* a, uint c)
+    internal static unsafe void* DestroySymbolModel(CMcSymbolModel* a, uint c)
     {
         if ((c & 1u) != 0u)
         {
@@ -105,7 +105,7 @@ internal sealed partial class Module1
     }
 
     // the design plane of the model with the given id, null when there is none
-    internal static unsafe CQmrDsgPlane* cnz(CQmodelRfa* a, int plnId)
+    internal static unsafe CQmrDsgPlane* getDesignPlane(CQmodelRfa* a, int plnId)
     {
         for (int i = 0; i < a->designPlaneCount; i++)
         {
@@ -117,7 +117,7 @@ internal sealed partial class Module1
         return null;
     }
 
-    internal static unsafe char* clq(CQmrDsgPlane* a)
+    internal static unsafe char* getOffsetVariable(CQmrDsgPlane* a)
     {
         return a->offsetVariable;
     }
@@ -126,97 +126,97 @@ internal sealed partial class Module1
     internal static extern unsafe WindowHandle* GetActiveWindow();
 
     // trace scope entered: one trace line under its trace id
-    internal static unsafe void agx(MTraceInternal.CTraceScope* a)
+    internal static unsafe void EnterTraceScope(MTraceInternal.CTraceScope* a)
     {
         a->entered = 1;
         Trace.WriteLine("enter " + new string(a->name) + " (level " + a->level + ")", new string(a->traceId));
     }
 
     // wstring: data pointer (inline while the capacity is 7), its const form, end of string, growth
-    internal static unsafe char* cvz(std.NativeValueBlock* a)
+    internal static unsafe char* GetChars(std.wstring* a)
     {
         return a->_Myres < 8u ? a->_Buf : *(char**)a->_Buf;
     }
 
-    internal static unsafe char* age(std.NativeValueBlock* a)
+    internal static unsafe char* GetConstChars(std.wstring* a)
     {
-        return cvz(a);
+        return GetChars(a);
     }
 
-    internal static unsafe void agj(std.NativeValueBlock* a, uint _Newsize)
+    internal static unsafe void SetEndOfString(std.wstring* a, uint _Newsize)
     {
         a->_Mysize = _Newsize;
-        cvz(a)[_Newsize] = '\0';
+        GetChars(a)[_Newsize] = '\0';
     }
 
     // new heap buffer for _Newsize chars keeping the first _Oldlen
-    internal static unsafe void ago(std.NativeValueBlock* a, uint _Newsize, uint _Oldlen)
+    internal static unsafe void GrowBuffer(std.wstring* a, uint _Newsize, uint _Oldlen)
     {
         char* ptr = AllocateChars(&a->_Alval, _Newsize + 1u);
         if (0u < _Oldlen)
         {
-            CopyWideChars(ptr, cvz(a), _Oldlen);
+            CopyWideChars(ptr, GetChars(a), _Oldlen);
         }
         if (8u <= a->_Myres)
         {
-            FreeBuffer(&a->_Alval, cvz(a), a->_Myres + 1u);
+            FreeBuffer(&a->_Alval, GetChars(a), a->_Myres + 1u);
         }
         *(char**)a->_Buf = ptr;
         a->_Myres = _Newsize;
-        agj(a, _Oldlen);
+        SetEndOfString(a, _Oldlen);
     }
 
-    internal static unsafe char* ags(uint _Count, int hint)
+    internal static unsafe char* AllocateWideChars(uint _Count, int hint)
     {
         return Allocate<char>(_Count);
     }
 
     // append and assign _Count chars at _Ptr, which may lie inside the string itself
-    internal static unsafe std.NativeValueBlock* aha(std.NativeValueBlock* a, char* _Ptr, uint _Count)
+    internal static unsafe std.wstring* AppendChars(std.wstring* a, char* _Ptr, uint _Count)
     {
         if (IsPointerInside(a, _Ptr))
         {
-            return Append(a, a, (uint)(_Ptr - cvz(a)), _Count);
+            return Append(a, a, (uint)(_Ptr - GetChars(a)), _Count);
         }
-        if (sn - a->_Mysize <= _Count)
+        if (npos - a->_Mysize <= _Count)
         {
-            agp(a);
+            ThrowLengthError(a);
         }
         uint num = a->_Mysize + _Count;
         if (0u < _Count && ResizeStorage(a, num, false))
         {
-            CopyWideChars(cvz(a) + a->_Mysize, _Ptr, _Count);
-            agj(a, num);
+            CopyWideChars(GetChars(a) + a->_Mysize, _Ptr, _Count);
+            SetEndOfString(a, num);
         }
         return a;
     }
 
-    internal static unsafe std.NativeValueBlock* agb(std.NativeValueBlock* a, char* _Ptr, uint _Count)
+    internal static unsafe std.wstring* AssignChars(std.wstring* a, char* _Ptr, uint _Count)
     {
         if (IsPointerInside(a, _Ptr))
         {
-            return Assign(a, a, (uint)(_Ptr - cvz(a)), _Count);
+            return Assign(a, a, (uint)(_Ptr - GetChars(a)), _Count);
         }
         if (ResizeStorage(a, _Count, false))
         {
-            CopyWideChars(cvz(a), _Ptr, _Count);
-            agj(a, _Count);
+            CopyWideChars(GetChars(a), _Ptr, _Count);
+            SetEndOfString(a, _Count);
         }
         return a;
     }
 
     // out_of_range and length_error of strings and vectors
-    internal static unsafe void agl(std.NativeValueBlock* a)
+    internal static unsafe void ThrowOutOfRange(std.wstring* a)
     {
         throw new ArgumentOutOfRangeException("_Off", "invalid string position");
     }
 
-    internal static unsafe void agp(std.NativeValueBlock* a)
+    internal static unsafe void ThrowLengthError(std.wstring* a)
     {
         throw new ArgumentException("string too long");
     }
 
-    internal static unsafe void aky(std.PointContainer* a)
+    internal static unsafe void ThrowVectorTooLong(std.PointContainer* a)
     {
         throw new ArgumentException("vector<T> too long");
     }
@@ -226,53 +226,53 @@ internal sealed partial class Module1
         return new ArgumentOutOfRangeException("_Pos", "invalid vector<T> subscript");
     }
 
-    internal static unsafe void aiw(std.PointContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajb(std.SectFaceVector* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajd(std.SegFaceVector* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajf(std.RingSectFaceList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajh(std.ArcFaceList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajj(std.CircFaceList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajl(std.PolyFaceList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajn(std.CcCollarList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajp(std.CylContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajr(std.ConeContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajt(std.CirRectReductionContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajv(std.BoxContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajx(std.PaFaceList* a) { throw InvalidSubscript(); }
-    internal static unsafe void ajz(std.PaFaceZeroWidthList* a) { throw InvalidSubscript(); }
-    internal static unsafe void akb(std.ElbowContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void akd(std.NutContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void akf(std.BallSegmentList* a) { throw InvalidSubscript(); }
-    internal static unsafe void akh(std.BallContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void akj(std.CpCollarList* a) { throw InvalidSubscript(); }
-    internal static unsafe void akl(std.TorusContainer* a) { throw InvalidSubscript(); }
-    internal static unsafe void akn(std.je* a) { throw InvalidSubscript(); }
-    internal static unsafe void akp(std.jf* a) { throw InvalidSubscript(); }
-    internal static unsafe void akr(std.jg* a) { throw InvalidSubscript(); }
-    internal static unsafe void akt(std.jh* a) { throw InvalidSubscript(); }
-    internal static unsafe void akv(std.ji* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.PointContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.SectFaceVector* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.SegFaceVector* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.RingSectFaceList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.ArcFaceList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CircFaceList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.PolyFaceList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CcCollarList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CylContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.ConeContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CirRectReductionContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.BoxContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.PaFaceList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.PaFaceZeroWidthList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.ElbowContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.NutContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.BallSegmentList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.BallContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CpCollarList* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.TorusContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.ConnectionPointContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.PolylineContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CircularArcContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.CircleContainer* a) { throw InvalidSubscript(); }
+    internal static unsafe void ThrowInvalidSubscript(std.EllipticalArcContainer* a) { throw InvalidSubscript(); }
 
     // vector<qmd_point>: destructor, orphaning of iterators (none without debugging), allocation, copy, destroy
-    internal static unsafe void ahq(std.PointContainer* a)
+    internal static unsafe void ReleasePointContainer(std.PointContainer* a)
     {
         ReleaseStorage(a);
     }
 
-    internal static unsafe void cjc(std._Container_base0* a)
+    internal static unsafe void OrphanAll(std._Container_base0* a)
     {
     }
 
-    internal static unsafe qmd_point* alf(uint _Count, int hint)
+    internal static unsafe qmd_point* AllocatePoints(uint _Count, int hint)
     {
         return Allocate<qmd_point>(_Count);
     }
 
-    internal static unsafe qmd_point* alg(std.PointIterator _First, std.PointIterator _Last, qmd_point* _Dest, std.PointAllocator* _Al)
+    internal static unsafe qmd_point* UninitializedCopyPoint(std.PointIterator _First, std.PointIterator _Last, qmd_point* _Dest, std.PointAllocator* _Al)
     {
         return UninitializedCopy(_First._Ptr, _Last._Ptr, _Dest);
     }
 
-    internal static unsafe void all(std.PointAllocator* _Al, qmd_point* _Ptr)
+    internal static unsafe void DestroyPoint(std.PointAllocator* _Al, qmd_point* _Ptr)
     {
     }
 
@@ -304,112 +304,112 @@ internal sealed partial class Module1
 
     // construction in place by copy and by move: an element is a plain block, both copy it
     internal static unsafe void ConstructPointCopyAt(std.PointAllocator* _Al, qmd_point* _Pdest, qmd_point* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructSectfaceCopyAt(std.NativeStructD* _Al, qmd_sectface* _Pdest, qmd_sectface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructSectfaceAt(std.NativeStructD* _Al, qmd_sectface* _Pdest, qmd_sectface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructSegfaceCopyAt(std.NativeStructE* _Al, qmd_segface* _Pdest, qmd_segface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructSegfaceAt(std.NativeStructE* _Al, qmd_segface* _Pdest, qmd_segface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructRingSectfaceCopyAt(std.NativeStructF* _Al, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructRingSectfaceAt(std.NativeStructF* _Al, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructArcfaceCopyAt(std.NativeStructG* _Al, qmd_arcface* _Pdest, qmd_arcface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructArcfaceAt(std.NativeStructG* _Al, qmd_arcface* _Pdest, qmd_arcface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircfaceCopyAt(std.NativeStructH* _Al, qmd_circface* _Pdest, qmd_circface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircfaceAt(std.NativeStructH* _Al, qmd_circface* _Pdest, qmd_circface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPolyfaceCopyAt(std.NativeStructI* _Al, qmd_polyface* _Pdest, qmd_polyface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPolyfaceAt(std.NativeStructI* _Al, qmd_polyface* _Pdest, qmd_polyface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCccollarCopyAt(std.NativeStructJ* _Al, qmd_cccollar* _Pdest, qmd_cccollar* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCccollarAt(std.NativeStructJ* _Al, qmd_cccollar* _Pdest, qmd_cccollar* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCylCopyAt(std.NativeStructK* _Al, Cylinder* _Pdest, Cylinder* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCylAt(std.NativeStructK* _Al, Cylinder* _Pdest, Cylinder* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructConeCopyAt(std.NativeStructL* _Al, qmd_cone* _Pdest, qmd_cone* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructConeAt(std.NativeStructL* _Al, qmd_cone* _Pdest, qmd_cone* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCirRectReductionCopyAt(std.NativeStructM* _Al, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCirRectReductionAt(std.NativeStructM* _Al, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBoxCopyAt(std.NativeStructN* _Al, qmd_box* _Pdest, qmd_box* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBoxAt(std.NativeStructN* _Al, qmd_box* _Pdest, qmd_box* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPafaceCopyAt(std.NativeStructO* _Al, qmd_paface* _Pdest, qmd_paface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPafaceAt(std.NativeStructO* _Al, qmd_paface* _Pdest, qmd_paface* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPafaceZeroWidthCopyAt(std.NativeStructP* _Al, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPafaceZeroWidthAt(std.NativeStructP* _Al, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructElbowCopyAt(std.NativeStructQ* _Al, qmd_elbow* _Pdest, qmd_elbow* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructElbowAt(std.NativeStructQ* _Al, qmd_elbow* _Pdest, qmd_elbow* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructNutCopyAt(std.NativeStructR* _Al, Nut* _Pdest, Nut* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructNutAt(std.NativeStructR* _Al, Nut* _Pdest, Nut* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBallsegmentCopyAt(std.NativeStructS* _Al, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBallsegmentAt(std.NativeStructS* _Al, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBallCopyAt(std.NativeStructT* _Al, qmd_ball* _Pdest, qmd_ball* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructBallAt(std.NativeStructT* _Al, qmd_ball* _Pdest, qmd_ball* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCpcollarCopyAt(std.NativeStructU* _Al, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCpcollarAt(std.NativeStructU* _Al, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructTorusCopyAt(std.NativeStructV* _Al, qmd_torus* _Pdest, qmd_torus* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructTorusAt(std.NativeStructV* _Al, qmd_torus* _Pdest, qmd_torus* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructConnectionPointCopyAt(std.NativeStructA* _Al, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructConnectionPointAt(std.NativeStructA* _Al, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPolylineCopyAt(std.NativeStructW* _Al, qmd_polyline* _Pdest, qmd_polyline* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructPolylineAt(std.NativeStructW* _Al, qmd_polyline* _Pdest, qmd_polyline* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircularArcCopyAt(std.NativeStructX* _Al, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircularArcAt(std.NativeStructX* _Al, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircleCopyAt(std.NativeStructY* _Al, qmd_circle* _Pdest, qmd_circle* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructCircleAt(std.NativeStructY* _Al, qmd_circle* _Pdest, qmd_circle* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructEllipticalArcCopyAt(std.NativeStructZ* _Al, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src) { *_Pdest = *_Src; }
-    internal static unsafe void ConstructEllipticalArcAt(std.NativeStructZ* _Al, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructSectfaceCopyAt(std.SectFaceAllocator* _Al, qmd_sectface* _Pdest, qmd_sectface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructSectfaceAt(std.SectFaceAllocator* _Al, qmd_sectface* _Pdest, qmd_sectface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructSegfaceCopyAt(std.SegFaceAllocator* _Al, qmd_segface* _Pdest, qmd_segface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructSegfaceAt(std.SegFaceAllocator* _Al, qmd_segface* _Pdest, qmd_segface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructRingSectfaceCopyAt(std.RingSectFaceAllocator* _Al, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructRingSectfaceAt(std.RingSectFaceAllocator* _Al, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructArcfaceCopyAt(std.ArcFaceAllocator* _Al, qmd_arcface* _Pdest, qmd_arcface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructArcfaceAt(std.ArcFaceAllocator* _Al, qmd_arcface* _Pdest, qmd_arcface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircfaceCopyAt(std.CircFaceAllocator* _Al, qmd_circface* _Pdest, qmd_circface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircfaceAt(std.CircFaceAllocator* _Al, qmd_circface* _Pdest, qmd_circface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPolyfaceCopyAt(std.PolyFaceAllocator* _Al, qmd_polyface* _Pdest, qmd_polyface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPolyfaceAt(std.PolyFaceAllocator* _Al, qmd_polyface* _Pdest, qmd_polyface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCccollarCopyAt(std.CcCollarAllocator* _Al, qmd_cccollar* _Pdest, qmd_cccollar* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCccollarAt(std.CcCollarAllocator* _Al, qmd_cccollar* _Pdest, qmd_cccollar* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCylCopyAt(std.CylAllocator* _Al, Cylinder* _Pdest, Cylinder* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCylAt(std.CylAllocator* _Al, Cylinder* _Pdest, Cylinder* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructConeCopyAt(std.ConeAllocator* _Al, qmd_cone* _Pdest, qmd_cone* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructConeAt(std.ConeAllocator* _Al, qmd_cone* _Pdest, qmd_cone* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCirRectReductionCopyAt(std.CirRectReductionAllocator* _Al, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCirRectReductionAt(std.CirRectReductionAllocator* _Al, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBoxCopyAt(std.BoxAllocator* _Al, qmd_box* _Pdest, qmd_box* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBoxAt(std.BoxAllocator* _Al, qmd_box* _Pdest, qmd_box* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPafaceCopyAt(std.PaFaceAllocator* _Al, qmd_paface* _Pdest, qmd_paface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPafaceAt(std.PaFaceAllocator* _Al, qmd_paface* _Pdest, qmd_paface* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPafaceZeroWidthCopyAt(std.PaFaceZeroWidthAllocator* _Al, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPafaceZeroWidthAt(std.PaFaceZeroWidthAllocator* _Al, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructElbowCopyAt(std.ElbowAllocator* _Al, qmd_elbow* _Pdest, qmd_elbow* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructElbowAt(std.ElbowAllocator* _Al, qmd_elbow* _Pdest, qmd_elbow* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructNutCopyAt(std.NutAllocator* _Al, Nut* _Pdest, Nut* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructNutAt(std.NutAllocator* _Al, Nut* _Pdest, Nut* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBallsegmentCopyAt(std.BallSegmentAllocator* _Al, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBallsegmentAt(std.BallSegmentAllocator* _Al, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBallCopyAt(std.BallAllocator* _Al, qmd_ball* _Pdest, qmd_ball* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructBallAt(std.BallAllocator* _Al, qmd_ball* _Pdest, qmd_ball* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCpcollarCopyAt(std.CpCollarAllocator* _Al, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCpcollarAt(std.CpCollarAllocator* _Al, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructTorusCopyAt(std.TorusAllocator* _Al, qmd_torus* _Pdest, qmd_torus* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructTorusAt(std.TorusAllocator* _Al, qmd_torus* _Pdest, qmd_torus* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructConnectionPointCopyAt(std.ConnectionPointAllocator* _Al, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructConnectionPointAt(std.ConnectionPointAllocator* _Al, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPolylineCopyAt(std.PolylineAllocator* _Al, qmd_polyline* _Pdest, qmd_polyline* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructPolylineAt(std.PolylineAllocator* _Al, qmd_polyline* _Pdest, qmd_polyline* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircularArcCopyAt(std.CircularArcAllocator* _Al, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircularArcAt(std.CircularArcAllocator* _Al, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircleCopyAt(std.CircleAllocator* _Al, qmd_circle* _Pdest, qmd_circle* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructCircleAt(std.CircleAllocator* _Al, qmd_circle* _Pdest, qmd_circle* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructEllipticalArcCopyAt(std.EllipticalArcAllocator* _Al, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src) { *_Pdest = *_Src; }
+    internal static unsafe void ConstructEllipticalArcAt(std.EllipticalArcAllocator* _Al, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src) { *_Pdest = *_Src; }
 
     // copies into raw storage, returning the end of the copy
     internal static unsafe qmd_point* UninitializedCopyPoint(qmd_point* _First, qmd_point* _Last, qmd_point* _Dest, std.PointAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_sectface* UninitializedCopySectface(qmd_sectface* _First, qmd_sectface* _Last, qmd_sectface* _Dest, std.NativeStructD* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_segface* UninitializedCopySegface(qmd_segface* _First, qmd_segface* _Last, qmd_segface* _Dest, std.NativeStructE* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_ringsectface* UninitializedCopyRingSectface(qmd_ringsectface* _First, qmd_ringsectface* _Last, qmd_ringsectface* _Dest, std.NativeStructF* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_arcface* UninitializedCopyArcface(qmd_arcface* _First, qmd_arcface* _Last, qmd_arcface* _Dest, std.NativeStructG* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_circface* UninitializedCopyCircface(qmd_circface* _First, qmd_circface* _Last, qmd_circface* _Dest, std.NativeStructH* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_polyface* UninitializedCopyPolyface(qmd_polyface* _First, qmd_polyface* _Last, qmd_polyface* _Dest, std.NativeStructI* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_cccollar* UninitializedCopyCccollar(qmd_cccollar* _First, qmd_cccollar* _Last, qmd_cccollar* _Dest, std.NativeStructJ* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe Cylinder* UninitializedCopyCyl(Cylinder* _First, Cylinder* _Last, Cylinder* _Dest, std.NativeStructK* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_cone* UninitializedCopyCone(qmd_cone* _First, qmd_cone* _Last, qmd_cone* _Dest, std.NativeStructL* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_Cir_Rect_Reduction* UninitializedCopyCirRectReduction(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, qmd_Cir_Rect_Reduction* _Dest, std.NativeStructM* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_box* UninitializedCopyBox(qmd_box* _First, qmd_box* _Last, qmd_box* _Dest, std.NativeStructN* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_paface* UninitializedCopyPaface(qmd_paface* _First, qmd_paface* _Last, qmd_paface* _Dest, std.NativeStructO* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_paface_zero_width* UninitializedCopyPafaceZeroWidth(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, qmd_paface_zero_width* _Dest, std.NativeStructP* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_elbow* UninitializedCopyElbow(qmd_elbow* _First, qmd_elbow* _Last, qmd_elbow* _Dest, std.NativeStructQ* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe Nut* UninitializedCopyNut(Nut* _First, Nut* _Last, Nut* _Dest, std.NativeStructR* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_ballsegment* UninitializedCopyBallsegment(qmd_ballsegment* _First, qmd_ballsegment* _Last, qmd_ballsegment* _Dest, std.NativeStructS* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_ball* UninitializedCopyBall(qmd_ball* _First, qmd_ball* _Last, qmd_ball* _Dest, std.NativeStructT* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_cpcollar* UninitializedCopyCpcollar(qmd_cpcollar* _First, qmd_cpcollar* _Last, qmd_cpcollar* _Dest, std.NativeStructU* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
-    internal static unsafe qmd_torus* UninitializedCopyTorus(qmd_torus* _First, qmd_torus* _Last, qmd_torus* _Dest, std.NativeStructV* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_sectface* UninitializedCopySectface(qmd_sectface* _First, qmd_sectface* _Last, qmd_sectface* _Dest, std.SectFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_segface* UninitializedCopySegface(qmd_segface* _First, qmd_segface* _Last, qmd_segface* _Dest, std.SegFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_ringsectface* UninitializedCopyRingSectface(qmd_ringsectface* _First, qmd_ringsectface* _Last, qmd_ringsectface* _Dest, std.RingSectFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_arcface* UninitializedCopyArcface(qmd_arcface* _First, qmd_arcface* _Last, qmd_arcface* _Dest, std.ArcFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_circface* UninitializedCopyCircface(qmd_circface* _First, qmd_circface* _Last, qmd_circface* _Dest, std.CircFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_polyface* UninitializedCopyPolyface(qmd_polyface* _First, qmd_polyface* _Last, qmd_polyface* _Dest, std.PolyFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_cccollar* UninitializedCopyCccollar(qmd_cccollar* _First, qmd_cccollar* _Last, qmd_cccollar* _Dest, std.CcCollarAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe Cylinder* UninitializedCopyCyl(Cylinder* _First, Cylinder* _Last, Cylinder* _Dest, std.CylAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_cone* UninitializedCopyCone(qmd_cone* _First, qmd_cone* _Last, qmd_cone* _Dest, std.ConeAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_Cir_Rect_Reduction* UninitializedCopyCirRectReduction(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, qmd_Cir_Rect_Reduction* _Dest, std.CirRectReductionAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_box* UninitializedCopyBox(qmd_box* _First, qmd_box* _Last, qmd_box* _Dest, std.BoxAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_paface* UninitializedCopyPaface(qmd_paface* _First, qmd_paface* _Last, qmd_paface* _Dest, std.PaFaceAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_paface_zero_width* UninitializedCopyPafaceZeroWidth(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, qmd_paface_zero_width* _Dest, std.PaFaceZeroWidthAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_elbow* UninitializedCopyElbow(qmd_elbow* _First, qmd_elbow* _Last, qmd_elbow* _Dest, std.ElbowAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe Nut* UninitializedCopyNut(Nut* _First, Nut* _Last, Nut* _Dest, std.NutAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_ballsegment* UninitializedCopyBallsegment(qmd_ballsegment* _First, qmd_ballsegment* _Last, qmd_ballsegment* _Dest, std.BallSegmentAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_ball* UninitializedCopyBall(qmd_ball* _First, qmd_ball* _Last, qmd_ball* _Dest, std.BallAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_cpcollar* UninitializedCopyCpcollar(qmd_cpcollar* _First, qmd_cpcollar* _Last, qmd_cpcollar* _Dest, std.CpCollarAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
+    internal static unsafe qmd_torus* UninitializedCopyTorus(qmd_torus* _First, qmd_torus* _Last, qmd_torus* _Dest, std.TorusAllocator* _Al) { return UninitializedCopy(_First, _Last, _Dest); }
 
     // destruction of a range: a plain block holds nothing to release
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetSectfaceIteratorTag(qmd_sectface* _First, qmd_sectface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.NativeStructD* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.SectFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetSegfaceIteratorTag(qmd_segface* _First, qmd_segface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.NativeStructE* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.SegFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetRingSectfaceIteratorTag(qmd_ringsectface* _First, qmd_ringsectface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.NativeStructF* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.RingSectFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetArcfaceIteratorTag(qmd_arcface* _First, qmd_arcface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.NativeStructG* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.ArcFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetCircfaceIteratorTag(qmd_circface* _First, qmd_circface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.NativeStructH* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.CircFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetPolyfaceIteratorTag(qmd_polyface* _First, qmd_polyface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.NativeStructI* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.PolyFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetCccollarIteratorTag(qmd_cccollar* _First, qmd_cccollar* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.NativeStructJ* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.CcCollarAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetCylIteratorTag(Cylinder* _First, Cylinder* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.NativeStructK* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.CylAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetConeIteratorTag(qmd_cone* _First, qmd_cone* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.NativeStructL* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.ConeAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetCirRectReductionIteratorTag(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.NativeStructM* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.CirRectReductionAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetBoxIteratorTag(qmd_box* _First, qmd_box* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.NativeStructN* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.BoxAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetPafaceIteratorTag(qmd_paface* _First, qmd_paface* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.NativeStructO* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.PaFaceAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetPafaceZeroWidthIteratorTag(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.NativeStructP* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.PaFaceZeroWidthAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetElbowIteratorTag(qmd_elbow* _First, qmd_elbow* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.NativeStructQ* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.ElbowAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetNutIteratorTag(Nut* _First, Nut* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NativeStructR* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NutAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetBallsegmentIteratorTag(qmd_ballsegment* _First, qmd_ballsegment* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.NativeStructS* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.BallSegmentAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetBallIteratorTag(qmd_ball* _First, qmd_ball* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.NativeStructT* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.BallAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetCpcollarIteratorTag(qmd_cpcollar* _First, qmd_cpcollar* _Last) { return default(std._Nonscalar_ptr_iterator_tag); }
-    internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.NativeStructU* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
+    internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.CpCollarAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag) { }
 }

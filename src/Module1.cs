@@ -60,9 +60,9 @@ internal sealed partial class Module1
 	{
 		*(int*)a = 0;
 		*(int*)((int)a + 4) = 0;
-		// Both link words are cleared before afk runs, so the target never keeps links from an old
+		// Both link words are cleared before AssignIterator runs, so the target never keeps links from an old
 		// container.
-		Module1.afk(a, _Right);
+		Module1.AssignIterator(a, _Right);
 		return a;
 	}
 
@@ -85,15 +85,15 @@ internal sealed partial class Module1
 
 	internal static unsafe void ReleaseRuntimeError(std.runtime_error* a)
 	{
-		Module1.cgf((std.exception*)a);
+		Module1.ReleaseException((std.exception*)a);
 	}
 
 	[SpecialName]
 	internal static unsafe std.locale* AssignLocale(std.locale* a, std.locale* _Right)
 	{
 		*(int*)a = *(int*)_Right;
-		// Both locale objects now refer to the same implementation word, and cfu is called on it.
-		Module1.cfu(*(int*)a);
+		// Both locale objects now refer to the same implementation word, and AddLocaleReference is called on it.
+		Module1.AddLocaleReference(*(int*)a);
 		return a;
 	}
 
@@ -108,12 +108,12 @@ internal sealed partial class Module1
 	}
 
 	/// <summary>
-	/// cfw always runs. The memory is freed only when bit 0 of c is set, so a caller destroying an
+	/// ReleaseModel always runs. The memory is freed only when bit 0 of c is set, so a caller destroying an
 	/// embedded object passes 0.
 	/// </summary>
 	internal static unsafe void* DestroyModel(CGmModel* a, uint c)
 	{
-		Module1.cfw(a);
+		Module1.ReleaseModel(a);
 		if ((c & 1u) != 0u)
 		{
 			Module1.delete((void*)a);
@@ -130,14 +130,14 @@ internal sealed partial class Module1
 
 	/// <summary>
 	/// Copies up to _Count wide chars of _Right, starting at _Roff, into a. _Roff beyond the source
-	/// length goes to agl. The copied count is clamped to what remains, so with source length 10,
+	/// length goes to ThrowOutOfRange. The copied count is clamped to what remains, so with source length 10,
 	/// _Roff 3 and _Count 4 exactly 4 chars are copied.
 	/// </summary>
-	internal static unsafe std.NativeValueBlock* Assign(std.NativeValueBlock* a, std.NativeValueBlock* _Right, uint _Roff, uint _Count)
+	internal static unsafe std.wstring* Assign(std.wstring* a, std.wstring* _Right, uint _Roff, uint _Count)
 	{
 		if (Module1.GetStringLength(_Right) < _Roff)
 		{
-			Module1.agl(a);
+			Module1.ThrowOutOfRange(a);
 		}
 		uint num = Module1.GetStringLength(_Right) - _Roff;
 		if (_Count < num)
@@ -149,19 +149,19 @@ internal sealed partial class Module1
 		// valid. Reversing this order would shift the tail offsets.
 		if ((int)a == (int)_Right)
 		{
-			Module1.EraseRange(a, _Roff + num, Module1.sn);
+			Module1.EraseRange(a, _Roff + num, Module1.npos);
 			Module1.EraseRange(a, 0u, _Roff);
 		}
 		else if (Module1.ResizeStorage(a, num, false))
 		{
-			Module1.CopyWideChars(Module1.cvz(a), (char*)((int)Module1.age(_Right) + (int)(_Roff * 2u)), num);
-			Module1.agj(a, num);
+			Module1.CopyWideChars(Module1.GetChars(a), (char*)((int)Module1.GetConstChars(_Right) + (int)(_Roff * 2u)), num);
+			Module1.SetEndOfString(a, num);
 		}
-		std.NativeValueBlock* result = a;
+		std.wstring* result = a;
 		return result;
 	}
 
-	internal static unsafe uint GetStringLength(std.NativeValueBlock* a)
+	internal static unsafe uint GetStringLength(std.wstring* a)
 	{
 		uint result = (uint)(*(int*)((int)a + 16));
 		return result;
@@ -173,7 +173,7 @@ internal sealed partial class Module1
 	/// case the first _Newsize chars are copied back inline and the heap block is freed with
 	/// capacity + 1 for the terminator.
 	/// </summary>
-	internal static unsafe void ResetBuffer(std.NativeValueBlock* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+	internal static unsafe void ResetBuffer(std.wstring* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
 	{
 		if (_Built && 8u <= (uint)(*(int*)((int)a + 20)))
 		{
@@ -182,15 +182,15 @@ internal sealed partial class Module1
 			{
 				Module1.CopyWideChars((char*)a, ptr, _Newsize);
 			}
-			Module1.FreeBuffer((std.NativeHandle*)((int)a + 24), ptr, (uint)(*(int*)((int)a + 20) + 1));
+			Module1.FreeBuffer((std.CharAllocator*)((int)a + 24), ptr, (uint)(*(int*)((int)a + 20) + 1));
 		}
 		*(int*)((int)a + 20) = 7;
-		Module1.agj(a, _Newsize);
+		Module1.SetEndOfString(a, _Newsize);
 	}
 
-	internal static unsafe std.WideStringHolder* InitAllocatorHolder(std.WideStringHolder* a, std.NativeHandle* _Al)
+	internal static unsafe std.WideStringHolder* InitAllocatorHolder(std.WideStringHolder* a, std.CharAllocator* _Al)
 	{
-		Module1.CopyAllocator((std.NativeHandle*)((int)a + 24), _Al);
+		Module1.CopyAllocator((std.CharAllocator*)((int)a + 24), _Al);
 		return a;
 	}
 
@@ -199,33 +199,33 @@ internal sealed partial class Module1
 	}
 
 	[SpecialName]
-	internal static unsafe std.NativeHandle* CopyAllocator(std.NativeHandle* a, std.NativeHandle* c)
+	internal static unsafe std.CharAllocator* CopyAllocator(std.CharAllocator* a, std.CharAllocator* c)
 	{
 		return a;
 	}
 
 	/// <summary>
 	/// Removes up to _Count chars at _Off and moves the tail down over them. _Off beyond the length
-	/// goes to agl. _Count is clamped so it never runs past the end, so erasing 5 at offset 8 of a
+	/// goes to ThrowOutOfRange. _Count is clamped so it never runs past the end, so erasing 5 at offset 8 of a
 	/// 10-char string removes 2.
 	/// </summary>
-	internal static unsafe std.NativeValueBlock* EraseRange(std.NativeValueBlock* a, uint _Off, uint _Count)
+	internal static unsafe std.wstring* EraseRange(std.wstring* a, uint _Off, uint _Count)
 	{
 		if ((uint)(*(int*)((int)a + 16)) < _Off)
 		{
-			Module1.agl(a);
+			Module1.ThrowOutOfRange(a);
 		}
 		if ((uint)(*(int*)((int)a + 16) - (int)_Off) < _Count)
 		{
 			_Count = (uint)(*(int*)((int)a + 16)) - _Off;
 		}
-		std.NativeValueBlock* result;
+		std.wstring* result;
 		if (0u < _Count)
 		{
 			// The source and destination overlap, so a move is required here rather than a copy.
-			Module1.MoveWideChars((char*)((int)Module1.cvz(a) + (int)(_Off * 2u)), (char*)((int)Module1.cvz(a) + (int)(_Off * 2u) + (int)(_Count * 2u)), (uint)(*(int*)((int)a + 16)) - _Off - _Count);
+			Module1.MoveWideChars((char*)((int)Module1.GetChars(a) + (int)(_Off * 2u)), (char*)((int)Module1.GetChars(a) + (int)(_Off * 2u) + (int)(_Count * 2u)), (uint)(*(int*)((int)a + 16)) - _Off - _Count);
 			uint bzBuffer0 = (uint)(*(int*)((int)a + 16)) - _Count;
-			Module1.agj(a, bzBuffer0);
+			Module1.SetEndOfString(a, bzBuffer0);
 		}
 		result = a;
 		return result;
@@ -236,17 +236,17 @@ internal sealed partial class Module1
 	/// use this to decide whether to write data.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ResizeStorage(std.NativeValueBlock* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
+	internal static unsafe bool ResizeStorage(std.wstring* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
 	{
-		// Sizes above GetMaxSize go to agp before any allocation.
+		// Sizes above GetMaxSize go to ThrowLengthError before any allocation.
 		if (Module1.GetMaxSize(a) < _Newsize)
 		{
-			Module1.agp(a);
+			Module1.ThrowLengthError(a);
 		}
 		int num;
 		if ((uint)(*(int*)((int)a + 20)) < _Newsize)
 		{
-			Module1.ago(a, _Newsize, (uint)(*(int*)((int)a + 16)));
+			Module1.GrowBuffer(a, _Newsize, (uint)(*(int*)((int)a + 16)));
 		}
 		else if (_Trim && _Newsize < 8u)
 		{
@@ -255,32 +255,32 @@ internal sealed partial class Module1
 		}
 		else if (_Newsize == 0u)
 		{
-			Module1.agj(a, 0u);
+			Module1.SetEndOfString(a, 0u);
 		}
 		num = ((_Newsize > 0u) ? 1 : 0);
 		return num != 0;
 	}
 
-	internal static unsafe void FreeBuffer(std.NativeHandle* a, char* _Ptr, uint __unnamed001)
+	internal static unsafe void FreeBuffer(std.CharAllocator* a, char* _Ptr, uint __unnamed001)
 	{
 		Module1.delete(_Ptr);
 	}
 
-	internal static unsafe uint GetMaxSize(std.NativeValueBlock* a)
+	internal static unsafe uint GetMaxSize(std.wstring* a)
 	{
-		uint num = Module1.GetMaxAllocCount((std.NativeHandle*)((int)a + 24));
+		uint num = Module1.GetMaxAllocCount((std.CharAllocator*)((int)a + 24));
 		// One slot is held back for the terminator. A maximum of 1 or less still yields 1.
 		uint result = ((num <= 1u) ? 1u : (num - 1u));
 		return result;
 	}
 
-	internal static unsafe char* AllocateChars(std.NativeHandle* a, uint _Count)
+	internal static unsafe char* AllocateChars(std.CharAllocator* a, uint _Count)
 	{
-		char* result = Module1.ags(_Count, 0);
+		char* result = Module1.AllocateWideChars(_Count, 0);
 		return result;
 	}
 
-	internal static unsafe uint GetMaxAllocCount(std.NativeHandle* a)
+	internal static unsafe uint GetMaxAllocCount(std.CharAllocator* a)
 	{
 		uint num = 2147483647u;
 		uint result = ((num <= 0u) ? 1u : num);
@@ -299,76 +299,76 @@ internal sealed partial class Module1
 		*(int*)((int)a + 4) = (int)level;
 		*(int*)((int)a + 8) = 0;
 		*(int*)((int)a + 12) = (int)name;
-		Module1.agx(a);
+		Module1.EnterTraceScope(a);
 		return a;
 	}
 
-	internal static unsafe std.NativeValueBlock* AppendOperator(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	internal static unsafe std.wstring* AppendOperator(std.wstring* a, std.wstring* _Right)
 	{
-		std.NativeValueBlock* result = Module1.Append(a, _Right);
+		std.wstring* result = Module1.Append(a, _Right);
 		return result;
 	}
 
-	internal static unsafe std.NativeValueBlock* AppendOperator(std.NativeValueBlock* a, char* _Ptr)
+	internal static unsafe std.wstring* AppendOperator(std.wstring* a, char* _Ptr)
 	{
-		std.NativeValueBlock* result = Module1.Append(a, _Ptr);
+		std.wstring* result = Module1.Append(a, _Ptr);
 		return result;
 	}
 
-	internal static unsafe char* GetDataPointer(std.NativeValueBlock* a)
+	internal static unsafe char* GetDataPointer(std.wstring* a)
 	{
-		char* result = Module1.age(a);
+		char* result = Module1.GetConstChars(a);
 		return result;
 	}
 
-	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	internal static unsafe std.wstring* Append(std.wstring* a, std.wstring* _Right)
 	{
-		std.NativeValueBlock* result = Module1.Append(a, _Right, 0u, Module1.sn);
+		std.wstring* result = Module1.Append(a, _Right, 0u, Module1.npos);
 		return result;
 	}
 
-	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, char* _Ptr)
+	internal static unsafe std.wstring* Append(std.wstring* a, char* _Ptr)
 	{
-		std.NativeValueBlock* result = Module1.aha(a, _Ptr, Module1.GetWideLength(_Ptr));
+		std.wstring* result = Module1.AppendChars(a, _Ptr, Module1.GetWideLength(_Ptr));
 		return result;
 	}
 
-	internal static unsafe std.NativeValueBlock* Assign(std.NativeValueBlock* a, char* _Ptr)
+	internal static unsafe std.wstring* Assign(std.wstring* a, char* _Ptr)
 	{
-		std.NativeValueBlock* result = Module1.agb(a, _Ptr, Module1.GetWideLength(_Ptr));
+		std.wstring* result = Module1.AssignChars(a, _Ptr, Module1.GetWideLength(_Ptr));
 		return result;
 	}
 
-	internal static unsafe std.NativeHandle* CopyAllocator(std.NativeHandle* a)
+	internal static unsafe std.CharAllocator* CopyAllocator(std.CharAllocator* a)
 	{
 		return a;
 	}
 
-	internal static unsafe std.NativeValueBlock* AssignStringCopy(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	internal static unsafe std.wstring* AssignStringCopy(std.wstring* a, std.wstring* _Right)
 	{
-		std.NativeValueBlock* result = Module1.AssignAll(a, _Right);
+		std.wstring* result = Module1.AssignAll(a, _Right);
 		return result;
 	}
 
 	/// <summary>
 	/// Appends up to _Count chars of _Right starting at _Roff. The count is clamped to the source
-	/// remainder. If the resulting length would reach Module1.sn, the call goes to agp before
+	/// remainder. If the resulting length would reach Module1.npos, the call goes to ThrowLengthError before
 	/// anything is written.
 	/// </summary>
-	internal static unsafe std.NativeValueBlock* Append(std.NativeValueBlock* a, std.NativeValueBlock* _Right, uint _Roff, uint _Count)
+	internal static unsafe std.wstring* Append(std.wstring* a, std.wstring* _Right, uint _Roff, uint _Count)
 	{
 		if (Module1.GetStringLength(_Right) < _Roff)
 		{
-			Module1.agl(a);
+			Module1.ThrowOutOfRange(a);
 		}
 		uint num = Module1.GetStringLength(_Right) - _Roff;
 		if (num < _Count)
 		{
 			_Count = num;
 		}
-		if ((uint)((int)Module1.sn - *(int*)((int)a + 16)) <= _Count)
+		if ((uint)((int)Module1.npos - *(int*)((int)a + 16)) <= _Count)
 		{
-			Module1.agp(a);
+			Module1.ThrowLengthError(a);
 		}
 		if (0u < _Count)
 		{
@@ -377,57 +377,57 @@ internal sealed partial class Module1
 			{
 				// The chars are written right after the current length, and the new length is set
 				// only after the copy.
-				Module1.CopyWideChars((char*)((int)Module1.cvz(a) + *(int*)((int)a + 16) * 2), (char*)((int)Module1.age(_Right) + (int)(_Roff * 2u)), _Count);
-				Module1.agj(a, num);
+				Module1.CopyWideChars((char*)((int)Module1.GetChars(a) + *(int*)((int)a + 16) * 2), (char*)((int)Module1.GetConstChars(_Right) + (int)(_Roff * 2u)), _Count);
+				Module1.SetEndOfString(a, num);
 			}
 		}
-		std.NativeValueBlock* result = a;
+		std.wstring* result = a;
 		return result;
 	}
 
-	internal static unsafe std.NativeHandle* CopyAllocatorOut(std.NativeValueBlock* a, std.NativeHandle* c)
+	internal static unsafe std.CharAllocator* CopyAllocatorOut(std.wstring* a, std.CharAllocator* c)
 	{
-		Module1.CopyAllocator(c, (std.NativeHandle*)((int)a + 24));
-		std.NativeHandle* result = c;
+		Module1.CopyAllocator(c, (std.CharAllocator*)((int)a + 24));
+		std.CharAllocator* result = c;
 		return result;
 	}
 
-	internal static unsafe std.NativeValueBlock* AssignAll(std.NativeValueBlock* a, std.NativeValueBlock* _Right)
+	internal static unsafe std.wstring* AssignAll(std.wstring* a, std.wstring* _Right)
 	{
-		std.NativeValueBlock* result = Module1.Assign(a, _Right, 0u, Module1.sn);
+		std.wstring* result = Module1.Assign(a, _Right, 0u, Module1.npos);
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsPointerInside(std.NativeValueBlock* a, char* _Ptr)
+	internal static unsafe bool IsPointerInside(std.wstring* a, char* _Ptr)
 	{
 		// True when _Ptr lies within the live chars, that is, data <= _Ptr < data + length * 2
 		// bytes. A null pointer is never inside.
-		bool result = (!(_Ptr == null) && (uint)_Ptr >= (uint)Module1.cvz(a) && (uint)_Ptr < (uint)((int)Module1.cvz(a) + *(int*)((int)a + 16) * 2)) ? true : false;
+		bool result = (!(_Ptr == null) && (uint)_Ptr >= (uint)Module1.GetChars(a) && (uint)_Ptr < (uint)((int)Module1.GetChars(a) + *(int*)((int)a + 16) * 2)) ? true : false;
 		return result;
 	}
 
-	internal static unsafe std.NativeHandle* ForwardAllocator(std.NativeHandle* _Arg)
+	internal static unsafe std.CharAllocator* ForwardAllocator(std.CharAllocator* _Arg)
 	{
-		std.NativeHandle* arg = _Arg;
+		std.CharAllocator* arg = _Arg;
 		return arg;
 	}
 
-	internal static unsafe std.NativeValueBlock* ForwardString(std.NativeValueBlock* _Arg)
+	internal static unsafe std.wstring* ForwardString(std.wstring* _Arg)
 	{
-		std.NativeValueBlock* arg = _Arg;
+		std.wstring* arg = _Arg;
 		return arg;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool NotEqualAllocator(std.NativeHandle* _Left, std.NativeHandle* _Right)
+	internal static unsafe bool NotEqualAllocator(std.CharAllocator* _Left, std.CharAllocator* _Right)
 	{
 		bool result = (Module1.EqualAllocator(_Left, _Right) ? false : true);
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool EqualAllocator(std.NativeHandle* a, std.NativeHandle* c)
+	internal static unsafe bool EqualAllocator(std.CharAllocator* a, std.CharAllocator* c)
 	{
 		bool result = true;
 		return result;
@@ -618,12 +618,12 @@ internal sealed partial class Module1
 	}
 
 	/// <summary>
-	/// Follows the same flag rule as DestroyModel: arn always runs, and delete only when bit 0 of c
+	/// Follows the same flag rule as DestroyModel: ReleaseReader always runs, and delete only when bit 0 of c
 	/// is set.
 	/// </summary>
 	internal static unsafe void* DestroyReader(CReadQmd* a, uint c)
 	{
-		Module1.arn(a);
+		Module1.ReleaseReader(a);
 		if ((c & 1u) != 0u)
 		{
 			Module1.delete((void*)a);
@@ -634,7 +634,7 @@ internal sealed partial class Module1
 
 	internal static unsafe void ReleasePolyline(qmd_polyline* a)
 	{
-		Module1.ahq((std.PointContainer*)((int)a + 4));
+		Module1.ReleasePointContainer((std.PointContainer*)((int)a + 4));
 	}
 
 	internal static unsafe uint GetPolylinePointCount(std.PointContainer* a)
@@ -652,7 +652,7 @@ internal sealed partial class Module1
 		// The other indexed accessors follow the same pattern.
 		if (Module1.GetPolylinePointCount(a) <= _Pos)
 		{
-			Module1.aiw(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_point* result = (qmd_point*)(*(int*)a + (int)(_Pos * 24u));
 		return result;
@@ -662,7 +662,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetSectFaceCount(a) <= _Pos)
 		{
-			Module1.ajb(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_sectface* result = (qmd_sectface*)(*(int*)a + (int)(_Pos * 146u));
 		return result;
@@ -672,7 +672,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetSegFaceCount(a) <= _Pos)
 		{
-			Module1.ajd(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_segface* result = (qmd_segface*)(*(int*)a + (int)(_Pos * 146u));
 		return result;
@@ -682,7 +682,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetRingSectFaceCount(a) <= _Pos)
 		{
-			Module1.ajf(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_ringsectface* result = (qmd_ringsectface*)(*(int*)a + (int)(_Pos * 226u));
 		return result;
@@ -692,7 +692,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetArcFaceCount(a) <= _Pos)
 		{
-			Module1.ajh(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_arcface* result = (qmd_arcface*)(*(int*)a + (int)(_Pos * 154u));
 		return result;
@@ -702,7 +702,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetCircFaceCount(a) <= _Pos)
 		{
-			Module1.ajj(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_circface* result = (qmd_circface*)(*(int*)a + (int)(_Pos * 74u));
 		return result;
@@ -712,7 +712,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetPolyFaceCount(a) <= _Pos)
 		{
-			Module1.ajl(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_polyface* result = (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
 		return result;
@@ -731,7 +731,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetCollarCount(a) <= _Pos)
 		{
-			Module1.ajn(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_cccollar* result = (qmd_cccollar*)(*(int*)a + (int)(_Pos * 122u));
 		return result;
@@ -741,7 +741,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetCylinderCount(a) <= _Pos)
 		{
-			Module1.ajp(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		Cylinder* result = (Cylinder*)(*(int*)a + (int)(_Pos * 108u));
 		return result;
@@ -751,7 +751,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetConeCount(a) <= _Pos)
 		{
-			Module1.ajr(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_cone* result = (qmd_cone*)(*(int*)a + (int)(_Pos * 170u));
 		return result;
@@ -761,7 +761,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetCirRectReductionCount(a) <= _Pos)
 		{
-			Module1.ajt(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_Cir_Rect_Reduction* result = (qmd_Cir_Rect_Reduction*)(*(int*)a + (int)(_Pos * 170u));
 		return result;
@@ -771,7 +771,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetBoxCount(a) <= _Pos)
 		{
-			Module1.ajv(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_box* result = (qmd_box*)(*(int*)a + (int)(_Pos * 210u));
 		return result;
@@ -781,7 +781,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetPaFaceCount(a) <= _Pos)
 		{
-			Module1.ajx(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_paface* result = (qmd_paface*)(*(int*)a + (int)(_Pos * 154u));
 		return result;
@@ -791,7 +791,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetPaFaceZeroWidthCount(a) <= _Pos)
 		{
-			Module1.ajz(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_paface_zero_width* result = (qmd_paface_zero_width*)(*(int*)a + (int)(_Pos * 106u));
 		return result;
@@ -801,7 +801,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetElbowCount(a) <= _Pos)
 		{
-			Module1.akb(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_elbow* result = (qmd_elbow*)(*(int*)a + (int)(_Pos * 114u));
 		return result;
@@ -811,7 +811,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetNutCount(a) <= _Pos)
 		{
-			Module1.akd(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		Nut* result = (Nut*)(*(int*)a + (int)(_Pos * 102u));
 		return result;
@@ -821,7 +821,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetBallSegmentCount(a) <= _Pos)
 		{
-			Module1.akf(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_ballsegment* result = (qmd_ballsegment*)(*(int*)a + (int)(_Pos * 122u));
 		return result;
@@ -831,7 +831,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetBallCount(a) <= _Pos)
 		{
-			Module1.akh(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_ball* result = (qmd_ball*)(*(int*)a + (int)(_Pos * 42u));
 		return result;
@@ -841,7 +841,7 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetCpCollarCount(a) <= _Pos)
 		{
-			Module1.akj(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_cpcollar* result = (qmd_cpcollar*)(*(int*)a + (int)(_Pos * 114u));
 		return result;
@@ -851,57 +851,57 @@ internal sealed partial class Module1
 	{
 		if (Module1.GetTorusCount(a) <= _Pos)
 		{
-			Module1.akl(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_torus* result = (qmd_torus*)(*(int*)a + (int)(_Pos * 74u));
 		return result;
 	}
 
-	internal static unsafe qmd_connectionpoint* GetConnectionPointAt(std.je* a, uint _Pos)
+	internal static unsafe qmd_connectionpoint* GetConnectionPointAt(std.ConnectionPointContainer* a, uint _Pos)
 	{
 		if (Module1.GetConnectionPointCount(a) <= _Pos)
 		{
-			Module1.akn(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_connectionpoint* result = (qmd_connectionpoint*)(*(int*)a + (int)(_Pos * 164u));
 		return result;
 	}
 
-	internal static unsafe qmd_polyline* GetPolylineAt(std.jf* a, uint _Pos)
+	internal static unsafe qmd_polyline* GetPolylineAt(std.PolylineContainer* a, uint _Pos)
 	{
 		if (Module1.GetPolylineCount(a) <= _Pos)
 		{
-			Module1.akp(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_polyline* result = (qmd_polyline*)(*(int*)a + (int)(_Pos * 30u));
 		return result;
 	}
 
-	internal static unsafe qmd_circular_arc* GetCircularArcAt(std.jg* a, uint _Pos)
+	internal static unsafe qmd_circular_arc* GetCircularArcAt(std.CircularArcContainer* a, uint _Pos)
 	{
 		if (Module1.GetCircularArcCount(a) <= _Pos)
 		{
-			Module1.akr(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_circular_arc* result = (qmd_circular_arc*)(*(int*)a + (int)(_Pos * 190u));
 		return result;
 	}
 
-	internal static unsafe qmd_circle* GetCircleAt(std.jh* a, uint _Pos)
+	internal static unsafe qmd_circle* GetCircleAt(std.CircleContainer* a, uint _Pos)
 	{
 		if (Module1.GetCircleCount(a) <= _Pos)
 		{
-			Module1.akt(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_circle* result = (qmd_circle*)(*(int*)a + (int)(_Pos * 70u));
 		return result;
 	}
 
-	internal static unsafe qmd_elliptical_arc* GetEllipticalArcAt(std.ji* a, uint _Pos)
+	internal static unsafe qmd_elliptical_arc* GetEllipticalArcAt(std.EllipticalArcContainer* a, uint _Pos)
 	{
 		if (Module1.GetEllipticalArcCount(a) <= _Pos)
 		{
-			Module1.akv(a);
+			Module1.ThrowInvalidSubscript(a);
 		}
 		qmd_elliptical_arc* result = (qmd_elliptical_arc*)(*(int*)a + (int)(_Pos * 126u));
 		return result;
@@ -938,11 +938,11 @@ internal sealed partial class Module1
 		}
 		else
 		{
-			// Requests above the allocator maximum go to aky. Otherwise begin equals end and the
+			// Requests above the allocator maximum go to ThrowVectorTooLong. Otherwise begin equals end and the
 			// capacity end sits _Capacity * 24 bytes further on.
 			if (Module1.GetCapacity(a) < _Capacity)
 			{
-				Module1.aky(a);
+				Module1.ThrowVectorTooLong(a);
 			}
 			else
 			{
@@ -961,7 +961,7 @@ internal sealed partial class Module1
 		// pointers are then cleared, so a second call does nothing.
 		if (*(int*)a != 0)
 		{
-			Module1.cjc((std._Container_base0*)a);
+			Module1.OrphanAll((std._Container_base0*)a);
 			Module1.DestroyRange(a, (qmd_point*)(*(int*)a), (qmd_point*)(*(int*)((int)a + 4)));
 			// The capacity passed on is the allocated span divided by 24, not the live count.
 			Module1.FreeStorage((std.PointAllocator*)((int)a + 12), (qmd_point*)(*(int*)a), (uint)((*(int*)((int)a + 8) - *(int*)a) / 24));
@@ -1104,31 +1104,31 @@ internal sealed partial class Module1
 		return result;
 	}
 
-	internal static unsafe uint GetConnectionPointCount(std.je* a)
+	internal static unsafe uint GetConnectionPointCount(std.ConnectionPointContainer* a)
 	{
 		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 164);
 		return result;
 	}
 
-	internal static unsafe uint GetPolylineCount(std.jf* a)
+	internal static unsafe uint GetPolylineCount(std.PolylineContainer* a)
 	{
 		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 30);
 		return result;
 	}
 
-	internal static unsafe uint GetCircularArcCount(std.jg* a)
+	internal static unsafe uint GetCircularArcCount(std.CircularArcContainer* a)
 	{
 		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 190);
 		return result;
 	}
 
-	internal static unsafe uint GetCircleCount(std.jh* a)
+	internal static unsafe uint GetCircleCount(std.CircleContainer* a)
 	{
 		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 70);
 		return result;
 	}
 
-	internal static unsafe uint GetEllipticalArcCount(std.ji* a)
+	internal static unsafe uint GetEllipticalArcCount(std.EllipticalArcContainer* a)
 	{
 		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 126);
 		return result;
@@ -1152,7 +1152,7 @@ internal sealed partial class Module1
 
 	internal static unsafe qmd_point* AllocatePoints(std.PointAllocator* a, uint _Count)
 	{
-		qmd_point* result = Module1.alf(_Count, 0);
+		qmd_point* result = Module1.AllocatePoints(_Count, 0);
 		return result;
 	}
 
@@ -1174,7 +1174,7 @@ internal sealed partial class Module1
 
 	internal static unsafe qmd_point* UninitializedCopyRange(std.PointContainer* a, std.PointIterator _First, std.PointIterator _Last, qmd_point* _Ptr)
 	{
-		qmd_point* result = Module1.alg(_First, _Last, _Ptr, (std.PointAllocator*)((int)a + 12));
+		qmd_point* result = Module1.UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((int)a + 12));
 		return result;
 	}
 
@@ -1196,7 +1196,7 @@ internal sealed partial class Module1
 		// nothing.
 		while (_First != _Last)
 		{
-			Module1.ConstructAt(_Al, _First);
+			Module1.DestroyAt(_Al, _First);
 			_First = (qmd_point*)((int)_First + 24);
 		}
 	}
@@ -1207,8 +1207,8 @@ internal sealed partial class Module1
 		return result;
 	}
 
-	internal static unsafe void ConstructAt(std.PointAllocator* _Alval, qmd_point* _Pdest)
+	internal static unsafe void DestroyAt(std.PointAllocator* _Alval, qmd_point* _Pdest)
 	{
-		Module1.all(_Alval, _Pdest);
+		Module1.DestroyPoint(_Alval, _Pdest);
 	}
 }

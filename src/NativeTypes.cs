@@ -7,16 +7,16 @@ namespace std
 {
     // wstring: 8 inline chars or the heap pointer, length, capacity (7 while inline), allocator
     [StructLayout(LayoutKind.Sequential)]
-    public unsafe struct NativeValueBlock
+    public unsafe struct wstring
     {
         public fixed char _Buf[8];
         public uint _Mysize;
         public uint _Myres;
-        public NativeHandle _Alval;
+        public CharAllocator _Alval;
     }
 
     public struct WideStringHolder { }
-    public struct NativeHandle { }
+    public struct CharAllocator { }
     public struct NativeCopyBlock { }
     public struct bw { }
 
@@ -46,37 +46,37 @@ namespace std
     public struct BallContainer { }
     public struct CpCollarList { }
     public struct TorusContainer { }
-    public struct je { }
-    public struct jf { }
-    public struct jg { }
-    public struct jh { }
-    public struct ji { }
+    public struct ConnectionPointContainer { }
+    public struct PolylineContainer { }
+    public struct CircularArcContainer { }
+    public struct CircleContainer { }
+    public struct EllipticalArcContainer { }
 
     // allocators of the model elements
-    public struct NativeStructA { }
-    public struct NativeStructD { }
-    public struct NativeStructE { }
-    public struct NativeStructF { }
-    public struct NativeStructG { }
-    public struct NativeStructH { }
-    public struct NativeStructI { }
-    public struct NativeStructJ { }
-    public struct NativeStructK { }
-    public struct NativeStructL { }
-    public struct NativeStructM { }
-    public struct NativeStructN { }
-    public struct NativeStructO { }
-    public struct NativeStructP { }
-    public struct NativeStructQ { }
-    public struct NativeStructR { }
-    public struct NativeStructS { }
-    public struct NativeStructT { }
-    public struct NativeStructU { }
-    public struct NativeStructV { }
-    public struct NativeStructW { }
-    public struct NativeStructX { }
-    public struct NativeStructY { }
-    public struct NativeStructZ { }
+    public struct ConnectionPointAllocator { }
+    public struct SectFaceAllocator { }
+    public struct SegFaceAllocator { }
+    public struct RingSectFaceAllocator { }
+    public struct ArcFaceAllocator { }
+    public struct CircFaceAllocator { }
+    public struct PolyFaceAllocator { }
+    public struct CcCollarAllocator { }
+    public struct CylAllocator { }
+    public struct ConeAllocator { }
+    public struct CirRectReductionAllocator { }
+    public struct BoxAllocator { }
+    public struct PaFaceAllocator { }
+    public struct PaFaceZeroWidthAllocator { }
+    public struct ElbowAllocator { }
+    public struct NutAllocator { }
+    public struct BallSegmentAllocator { }
+    public struct BallAllocator { }
+    public struct CpCollarAllocator { }
+    public struct TorusAllocator { }
+    public struct PolylineAllocator { }
+    public struct CircularArcAllocator { }
+    public struct CircleAllocator { }
+    public struct EllipticalArcAllocator { }
 
     public struct _Container_base0 { }
     public struct _Iterator_base0 { }
@@ -122,7 +122,7 @@ namespace MTraceInternal
 }
 
 // A product's geometry as a triangle mesh: nNodes points (millimetres) and nTriangles triples of node indices, in
-// blocks of the unmanaged heap that Module1.cfw gives back
+// blocks of the unmanaged heap that Module1.ReleaseModel gives back
 public unsafe struct CGmModel
 {
     public int nNodes;

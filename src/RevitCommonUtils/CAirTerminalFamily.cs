@@ -34,7 +34,7 @@ namespace Welvidor.RevitCommonUtils
 				Module1.delete((void*)this.m_ductSize);
 				this.m_ductSize = null;
 			}
-			// The arrow symbol is released through Module1.alw with flag 1, not Module1.delete as
+			// The arrow symbol is released through Module1.DestroySymbolModel with flag 1, not Module1.delete as
 			// the size is.
 			if (this.m_airArrowSymbol != null)
 			{
@@ -42,7 +42,7 @@ namespace Welvidor.RevitCommonUtils
 				void* deleted;
 				if (airArrowSymbol != null)
 				{
-					deleted = Module1.alw(airArrowSymbol, 1u);
+					deleted = Module1.DestroySymbolModel(airArrowSymbol, 1u);
 				}
 				else
 				{

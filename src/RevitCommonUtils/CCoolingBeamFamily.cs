@@ -51,9 +51,9 @@ namespace Welvidor.RevitCommonUtils
                 CMcSymbolModel* airArrowSymbol = this.m_airArrowSymbol;
                 if (airArrowSymbol != null)
                 {
-                    // The symbol is released through alw with flag 1, not delete, unlike the duct
+                    // The symbol is released through DestroySymbolModel with flag 1, not delete, unlike the duct
                     // size.
-                    Module1.alw(airArrowSymbol, 1u);
+                    Module1.DestroySymbolModel(airArrowSymbol, 1u);
                 }
                 this.m_airArrowSymbol = null;
             }

@@ -94,7 +94,7 @@ namespace Welvidor.RevitCommonUtils
                 CMcSymbolModel* c = m_mcs2Dsymbol;
                 if (c != null)
                 {
-                    Module1.alw(c, 1u);
+                    Module1.DestroySymbolModel(c, 1u);
                 }
                 m_mcs2Dsymbol = null;
             }
@@ -512,7 +512,7 @@ namespace Welvidor.RevitCommonUtils
                 default:
                     if (symbol != null)
                     {
-                        Module1.alw(symbol, 1u);
+                        Module1.DestroySymbolModel(symbol, 1u);
                     }
                     return null;
             }

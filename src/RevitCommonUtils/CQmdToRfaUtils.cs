@@ -167,8 +167,8 @@ namespace Welvidor.RevitCommonUtils
             string s = null;
             string result;
 
-            CQmrDsgPlane* dsgPln = Module1.cnz(qmdRfaMdl, plnId);
-            s = new string(Module1.clq(dsgPln));
+            CQmrDsgPlane* dsgPln = Module1.getDesignPlane(qmdRfaMdl, plnId);
+            s = new string(Module1.getOffsetVariable(dsgPln));
 
             result = s;
 

@@ -292,7 +292,7 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
-        /// The 2D symbol model of a symbol element, null for none; its owner frees it with Module1.alw.
+        /// The 2D symbol model of a symbol element, null for none; its owner frees it with Module1.DestroySymbolModel.
         /// </summary>
         internal static unsafe CMcSymbolModel* symbolModel(XmlElement symbol)
         {
