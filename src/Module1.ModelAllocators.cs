@@ -13,8 +13,7 @@ internal partial class Module1
             // The allocator argument is not used, and the request goes straight to the shared
             // sectface allocator with a second argument of 0. The storage comes back
             // unconstructed, so elements must be built in place before they are read.
-            qmd_sectface* result = AllocateSectfaces(_Count, 0);
-            return result;
+            return AllocateSectfaces(_Count, 0);
         }
         internal static unsafe uint SectfaceMaxSize(std.SectFaceAllocator* allocator)
         {
@@ -40,8 +39,7 @@ internal partial class Module1
         internal static unsafe qmd_segface* AllocateSegface(std.SegFaceAllocator* allocator, uint _Count)
         {
             // The allocator is not used here either, and the storage comes back unconstructed.
-            qmd_segface* result = AllocateSegfaces(_Count, 0);
-            return result;
+            return AllocateSegfaces(_Count, 0);
         }
         internal static unsafe uint SegfaceMaxSize(std.SegFaceAllocator* allocator)
         {
@@ -62,8 +60,7 @@ internal partial class Module1
         internal static unsafe qmd_ringsectface* AllocateRingSectface(std.RingSectFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_ringsectface* result = AllocateRingSectfaces(_Count, 0);
-            return result;
+            return AllocateRingSectfaces(_Count, 0);
         }
         internal static unsafe uint RingSectfaceMaxSize(std.RingSectFaceAllocator* allocator)
         {
@@ -83,8 +80,7 @@ internal partial class Module1
         internal static unsafe qmd_arcface* AllocateArcface(std.ArcFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_arcface* result = AllocateArcfaces(_Count, 0);
-            return result;
+            return AllocateArcfaces(_Count, 0);
         }
         internal static unsafe uint ArcfaceMaxSize(std.ArcFaceAllocator* allocator)
         {
@@ -105,8 +101,7 @@ internal partial class Module1
         internal static unsafe qmd_circface* AllocateCircface(std.CircFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_circface* result = AllocateCircfaces(_Count, 0);
-            return result;
+            return AllocateCircfaces(_Count, 0);
         }
         internal static unsafe uint CircfaceMaxSize(std.CircFaceAllocator* allocator)
         {
@@ -127,8 +122,7 @@ internal partial class Module1
         internal static unsafe qmd_polyface* AllocatePolyface(std.PolyFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_polyface* result = AllocatePolyfaces(_Count, 0);
-            return result;
+            return AllocatePolyfaces(_Count, 0);
         }
         internal static unsafe uint PolyfaceMaxSize(std.PolyFaceAllocator* allocator)
         {
@@ -148,8 +142,7 @@ internal partial class Module1
         internal static unsafe qmd_cccollar* AllocateCccollar(std.CcCollarAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_cccollar* result = AllocateCccollars(_Count, 0);
-            return result;
+            return AllocateCccollars(_Count, 0);
         }
         internal static unsafe uint CccollarMaxSize(std.CcCollarAllocator* allocator)
         {
@@ -170,8 +163,7 @@ internal partial class Module1
         internal static unsafe Cylinder* AllocateCyl(std.CylAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            Cylinder* result = AllocateCyls(_Count, 0);
-            return result;
+            return AllocateCyls(_Count, 0);
         }
         internal static unsafe uint CylMaxSize(std.CylAllocator* allocator)
         {
@@ -191,8 +183,7 @@ internal partial class Module1
         internal static unsafe qmd_cone* AllocateCone(std.ConeAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_cone* result = AllocateCones(_Count, 0);
-            return result;
+            return AllocateCones(_Count, 0);
         }
         internal static unsafe uint ConeMaxSize(std.ConeAllocator* allocator)
         {
@@ -213,8 +204,7 @@ internal partial class Module1
         internal static unsafe qmd_Cir_Rect_Reduction* AllocateCirRectReduction(std.CirRectReductionAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_Cir_Rect_Reduction* result = AllocateCirRectReductions(_Count, 0);
-            return result;
+            return AllocateCirRectReductions(_Count, 0);
         }
         internal static unsafe uint CirRectReductionMaxSize(std.CirRectReductionAllocator* allocator)
         {
@@ -234,8 +224,7 @@ internal partial class Module1
         internal static unsafe qmd_box* AllocateBox(std.BoxAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_box* result = AllocateBoxes(_Count, 0);
-            return result;
+            return AllocateBoxes(_Count, 0);
         }
         internal static unsafe uint BoxMaxSize(std.BoxAllocator* allocator)
         {
@@ -255,8 +244,7 @@ internal partial class Module1
         internal static unsafe qmd_paface* AllocatePaface(std.PaFaceAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_paface* result = AllocatePafaces(_Count, 0);
-            return result;
+            return AllocatePafaces(_Count, 0);
         }
         internal static unsafe uint PafaceMaxSize(std.PaFaceAllocator* allocator)
         {
@@ -276,8 +264,7 @@ internal partial class Module1
         internal static unsafe qmd_paface_zero_width* AllocatePafaceZeroWidth(std.PaFaceZeroWidthAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_paface_zero_width* result = AllocatePafacesZeroWidth(_Count, 0);
-            return result;
+            return AllocatePafacesZeroWidth(_Count, 0);
         }
         internal static unsafe uint PafaceZeroWidthMaxSize(std.PaFaceZeroWidthAllocator* allocator)
         {
@@ -297,8 +284,7 @@ internal partial class Module1
         internal static unsafe qmd_elbow* AllocateElbow(std.ElbowAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_elbow* result = AllocateElbows(_Count, 0);
-            return result;
+            return AllocateElbows(_Count, 0);
         }
         internal static unsafe uint ElbowMaxSize(std.ElbowAllocator* allocator)
         {
@@ -319,8 +305,7 @@ internal partial class Module1
         internal static unsafe Nut* AllocateNut(std.NutAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            Nut* result = AllocateNuts(_Count, 0);
-            return result;
+            return AllocateNuts(_Count, 0);
         }
         internal static unsafe uint NutMaxSize(std.NutAllocator* allocator)
         {
@@ -340,8 +325,7 @@ internal partial class Module1
         internal static unsafe qmd_ballsegment* AllocateBallsegment(std.BallSegmentAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_ballsegment* result = AllocateBallsegments(_Count, 0);
-            return result;
+            return AllocateBallsegments(_Count, 0);
         }
         internal static unsafe uint BallsegmentMaxSize(std.BallSegmentAllocator* allocator)
         {
@@ -361,8 +345,7 @@ internal partial class Module1
         internal static unsafe qmd_ball* AllocateBall(std.BallAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_ball* result = AllocateBalls(_Count, 0);
-            return result;
+            return AllocateBalls(_Count, 0);
         }
         internal static unsafe uint BallMaxSize(std.BallAllocator* allocator)
         {
@@ -382,8 +365,7 @@ internal partial class Module1
         internal static unsafe qmd_cpcollar* AllocateCpcollar(std.CpCollarAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_cpcollar* result = AllocateCpcollars(_Count, 0);
-            return result;
+            return AllocateCpcollars(_Count, 0);
         }
         internal static unsafe uint CpcollarMaxSize(std.CpCollarAllocator* allocator)
         {
@@ -403,8 +385,7 @@ internal partial class Module1
         internal static unsafe qmd_torus* AllocateTorus(std.TorusAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_torus* result = AllocateTori(_Count, 0);
-            return result;
+            return AllocateTori(_Count, 0);
         }
         internal static unsafe uint TorusMaxSize(std.TorusAllocator* allocator)
         {
@@ -424,8 +405,7 @@ internal partial class Module1
         internal static unsafe qmd_polyline* AllocatePolyline(std.PolylineAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_polyline* result = AllocatePolylines(_Count, 0);
-            return result;
+            return AllocatePolylines(_Count, 0);
         }
         internal static unsafe uint PolylineMaxSize(std.PolylineAllocator* allocator)
         {
@@ -446,8 +426,7 @@ internal partial class Module1
         internal static unsafe qmd_circular_arc* AllocateCircularArc(std.CircularArcAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_circular_arc* result = AllocateCircularArcs(_Count, 0);
-            return result;
+            return AllocateCircularArcs(_Count, 0);
         }
         internal static unsafe uint CircularArcMaxSize(std.CircularArcAllocator* allocator)
         {
@@ -467,8 +446,7 @@ internal partial class Module1
         internal static unsafe qmd_circle* AllocateCircle(std.CircleAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_circle* result = AllocateCircles(_Count, 0);
-            return result;
+            return AllocateCircles(_Count, 0);
         }
         internal static unsafe uint CircleMaxSize(std.CircleAllocator* allocator)
         {
@@ -488,8 +466,7 @@ internal partial class Module1
         internal static unsafe qmd_elliptical_arc* AllocateEllipticalArc(std.EllipticalArcAllocator* allocator, uint _Count)
         {
             // This forwards the count with 0. The elements are not constructed.
-            qmd_elliptical_arc* result = AllocateEllipticalArcs(_Count, 0);
-            return result;
+            return AllocateEllipticalArcs(_Count, 0);
         }
         internal static unsafe uint EllipticalArcMaxSize(std.EllipticalArcAllocator* allocator)
         {
@@ -510,8 +487,7 @@ internal partial class Module1
         {
             // This is an identity pass-through that returns the pointer it was given. It keeps the
             // call shape uniform with the other element types.
-            qmd_point* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructPointCopy(std.PointAllocator* _Alval, qmd_point* _Pdest, qmd_point* _Src)
         {
@@ -521,8 +497,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_sectface* PassThroughSectface(qmd_sectface* _Val)
         {
-            qmd_sectface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructSectfaceCopy(std.SectFaceAllocator* _Alval, qmd_sectface* _Pdest, qmd_sectface* _Src)
         {
@@ -537,8 +512,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_segface* PassThroughSegface(qmd_segface* _Val)
         {
-            qmd_segface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructSegfaceCopy(std.SegFaceAllocator* _Alval, qmd_segface* _Pdest, qmd_segface* _Src)
         {
@@ -552,8 +526,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_ringsectface* PassThroughRingSectface(qmd_ringsectface* _Val)
         {
-            qmd_ringsectface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructRingSectfaceCopy(std.RingSectFaceAllocator* _Alval, qmd_ringsectface* _Pdest, qmd_ringsectface* _Src)
         {
@@ -567,8 +540,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_arcface* PassThroughArcface(qmd_arcface* _Val)
         {
-            qmd_arcface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructArcfaceCopy(std.ArcFaceAllocator* _Alval, qmd_arcface* _Pdest, qmd_arcface* _Src)
         {
@@ -582,8 +554,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_circface* PassThroughCircface(qmd_circface* _Val)
         {
-            qmd_circface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCircfaceCopy(std.CircFaceAllocator* _Alval, qmd_circface* _Pdest, qmd_circface* _Src)
         {
@@ -597,8 +568,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_polyface* PassThroughPolyface(qmd_polyface* _Val)
         {
-            qmd_polyface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructPolyfaceCopy(std.PolyFaceAllocator* _Alval, qmd_polyface* _Pdest, qmd_polyface* _Src)
         {
@@ -612,8 +582,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_cccollar* PassThroughCccollar(qmd_cccollar* _Val)
         {
-            qmd_cccollar* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCccollarCopy(std.CcCollarAllocator* _Alval, qmd_cccollar* _Pdest, qmd_cccollar* _Src)
         {
@@ -625,8 +594,7 @@ internal partial class Module1
         }
         internal static unsafe Cylinder* PassThroughCyl(Cylinder* _Val)
         {
-            Cylinder* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCylCopy(std.CylAllocator* _Alval, Cylinder* _Pdest, Cylinder* _Src)
         {
@@ -638,8 +606,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_cone* PassThroughCone(qmd_cone* _Val)
         {
-            qmd_cone* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructConeCopy(std.ConeAllocator* _Alval, qmd_cone* _Pdest, qmd_cone* _Src)
         {
@@ -651,8 +618,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_Cir_Rect_Reduction* PassThroughCirRectReduction(qmd_Cir_Rect_Reduction* _Val)
         {
-            qmd_Cir_Rect_Reduction* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCirRectReductionCopy(std.CirRectReductionAllocator* _Alval, qmd_Cir_Rect_Reduction* _Pdest, qmd_Cir_Rect_Reduction* _Src)
         {
@@ -664,8 +630,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_box* PassThroughBox(qmd_box* _Val)
         {
-            qmd_box* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructBoxCopy(std.BoxAllocator* _Alval, qmd_box* _Pdest, qmd_box* _Src)
         {
@@ -677,8 +642,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_paface* PassThroughPaface(qmd_paface* _Val)
         {
-            qmd_paface* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructPafaceCopy(std.PaFaceAllocator* _Alval, qmd_paface* _Pdest, qmd_paface* _Src)
         {
@@ -690,8 +654,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_paface_zero_width* PassThroughPafaceZeroWidth(qmd_paface_zero_width* _Val)
         {
-            qmd_paface_zero_width* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructPafaceZeroWidthCopy(std.PaFaceZeroWidthAllocator* _Alval, qmd_paface_zero_width* _Pdest, qmd_paface_zero_width* _Src)
         {
@@ -703,8 +666,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_elbow* PassThroughElbow(qmd_elbow* _Val)
         {
-            qmd_elbow* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructElbowCopy(std.ElbowAllocator* _Alval, qmd_elbow* _Pdest, qmd_elbow* _Src)
         {
@@ -716,8 +678,7 @@ internal partial class Module1
         }
         internal static unsafe Nut* PassThroughNut(Nut* _Val)
         {
-            Nut* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructNutCopy(std.NutAllocator* _Alval, Nut* _Pdest, Nut* _Src)
         {
@@ -729,8 +690,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_ballsegment* PassThroughBallsegment(qmd_ballsegment* _Val)
         {
-            qmd_ballsegment* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructBallsegmentCopy(std.BallSegmentAllocator* _Alval, qmd_ballsegment* _Pdest, qmd_ballsegment* _Src)
         {
@@ -742,8 +702,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_ball* PassThroughBall(qmd_ball* _Val)
         {
-            qmd_ball* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructBallCopy(std.BallAllocator* _Alval, qmd_ball* _Pdest, qmd_ball* _Src)
         {
@@ -755,8 +714,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_cpcollar* PassThroughCpcollar(qmd_cpcollar* _Val)
         {
-            qmd_cpcollar* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCpcollarCopy(std.CpCollarAllocator* _Alval, qmd_cpcollar* _Pdest, qmd_cpcollar* _Src)
         {
@@ -768,8 +726,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_torus* PassThroughTorus(qmd_torus* _Val)
         {
-            qmd_torus* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructTorusCopy(std.TorusAllocator* _Alval, qmd_torus* _Pdest, qmd_torus* _Src)
         {
@@ -781,8 +738,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_connectionpoint* PassThroughConnectionPoint(qmd_connectionpoint* _Val)
         {
-            qmd_connectionpoint* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructConnectionPointCopy(std.ConnectionPointAllocator* _Alval, qmd_connectionpoint* _Pdest, qmd_connectionpoint* _Src)
         {
@@ -797,8 +753,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_polyline* PassThroughPolyline(qmd_polyline* _Val)
         {
-            qmd_polyline* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructPolylineCopy(std.PolylineAllocator* _Alval, qmd_polyline* _Pdest, qmd_polyline* _Src)
         {
@@ -810,8 +765,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_circular_arc* PassThroughCircularArc(qmd_circular_arc* _Val)
         {
-            qmd_circular_arc* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCircularArcCopy(std.CircularArcAllocator* _Alval, qmd_circular_arc* _Pdest, qmd_circular_arc* _Src)
         {
@@ -823,8 +777,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_circle* PassThroughCircle(qmd_circle* _Val)
         {
-            qmd_circle* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructCircleCopy(std.CircleAllocator* _Alval, qmd_circle* _Pdest, qmd_circle* _Src)
         {
@@ -836,8 +789,7 @@ internal partial class Module1
         }
         internal static unsafe qmd_elliptical_arc* PassThroughEllipticalArc(qmd_elliptical_arc* _Val)
         {
-            qmd_elliptical_arc* result = _Val;
-            return result;
+            return _Val;
         }
         internal static unsafe void ConstructEllipticalArcCopy(std.EllipticalArcAllocator* _Alval, qmd_elliptical_arc* _Pdest, qmd_elliptical_arc* _Src)
         {
@@ -853,16 +805,14 @@ internal partial class Module1
             // offset 12 inside the container. This ties the method to the container's memory
             // layout, so any field added or reordered ahead of that offset makes the cast point at
             // the wrong data.
-            qmd_point* result = UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((byte*)container + 12));
         }
         internal static unsafe qmd_sectface* ConstructSectfaceRange(std.SectFaceVector* container, qmd_sectface* _First, qmd_sectface* _Last, qmd_sectface* _Ptr)
         {
             // The allocator is read at byte offset 12 of the sectface vector, so it depends on the
             // same fixed layout as the point container. Elements are copy-constructed from
             // [_First, _Last) into raw storage starting at _Ptr.
-            qmd_sectface* result = UninitializedCopySectface(_First, _Last, _Ptr, (std.SectFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopySectface(_First, _Last, _Ptr, (std.SectFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroySectfaceRange(qmd_sectface* _First, qmd_sectface* _Last, std.SectFaceAllocator* _Al)
         {
@@ -876,8 +826,7 @@ internal partial class Module1
         {
             // The allocator comes from byte offset 12 of the segface vector. The returned pointer
             // is one past the last element constructed, so callers can use it as the new end.
-            qmd_segface* result = UninitializedCopySegface(_First, _Last, _Ptr, (std.SegFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopySegface(_First, _Last, _Ptr, (std.SegFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroySegfaceRange(qmd_segface* _First, qmd_segface* _Last, std.SegFaceAllocator* _Al)
         {
@@ -891,8 +840,7 @@ internal partial class Module1
             // The allocator is taken at byte offset 12 of the ring-sectface list. Storage at _Ptr
             // must be allocated but not yet constructed, because constructing over live elements
             // would leak what they already own.
-            qmd_ringsectface* result = UninitializedCopyRingSectface(_First, _Last, _Ptr, (std.RingSectFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyRingSectface(_First, _Last, _Ptr, (std.RingSectFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyRingSectfaceRange(qmd_ringsectface* _First, qmd_ringsectface* _Last, std.RingSectFaceAllocator* _Al)
         {
@@ -905,8 +853,7 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the arcface list. If _First equals _Last,
             // nothing is constructed and the result is the start of the empty range, _Ptr.
-            qmd_arcface* result = UninitializedCopyArcface(_First, _Last, _Ptr, (std.ArcFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyArcface(_First, _Last, _Ptr, (std.ArcFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyArcfaceRange(qmd_arcface* _First, qmd_arcface* _Last, std.ArcFaceAllocator* _Al)
         {
@@ -918,8 +865,7 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the circface list. The destination must
             // hold at least _Last - _First elements.
-            qmd_circface* result = UninitializedCopyCircface(_First, _Last, _Ptr, (std.CircFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCircface(_First, _Last, _Ptr, (std.CircFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyCircfaceRange(qmd_circface* _First, qmd_circface* _Last, std.CircFaceAllocator* _Al)
         {
@@ -931,8 +877,7 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the polyface list. The returned end
             // pointer is _Ptr plus the number of copied elements.
-            qmd_polyface* result = UninitializedCopyPolyface(_First, _Last, _Ptr, (std.PolyFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyPolyface(_First, _Last, _Ptr, (std.PolyFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyPolyfaceRange(qmd_polyface* _First, qmd_polyface* _Last, std.PolyFaceAllocator* _Al)
         {
@@ -943,8 +888,7 @@ internal partial class Module1
         internal static unsafe qmd_cccollar* ConstructCccollarRange(std.CcCollarList* container, qmd_cccollar* _First, qmd_cccollar* _Last, qmd_cccollar* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cccollar list.
-            qmd_cccollar* result = UninitializedCopyCccollar(_First, _Last, _Ptr, (std.CcCollarAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCccollar(_First, _Last, _Ptr, (std.CcCollarAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyCccollarRange(qmd_cccollar* _First, qmd_cccollar* _Last, std.CcCollarAllocator* _Al)
         {
@@ -955,8 +899,7 @@ internal partial class Module1
         internal static unsafe Cylinder* ConstructCylRange(std.CylContainer* container, Cylinder* _First, Cylinder* _Last, Cylinder* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cylinder container.
-            Cylinder* result = UninitializedCopyCyl(_First, _Last, _Ptr, (std.CylAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCyl(_First, _Last, _Ptr, (std.CylAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyCylRange(Cylinder* _First, Cylinder* _Last, std.CylAllocator* _Al)
         {
@@ -967,8 +910,7 @@ internal partial class Module1
         internal static unsafe qmd_cone* ConstructConeRange(std.ConeContainer* container, qmd_cone* _First, qmd_cone* _Last, qmd_cone* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cone container.
-            qmd_cone* result = UninitializedCopyCone(_First, _Last, _Ptr, (std.ConeAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCone(_First, _Last, _Ptr, (std.ConeAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyConeRange(qmd_cone* _First, qmd_cone* _Last, std.ConeAllocator* _Al)
         {
@@ -980,8 +922,7 @@ internal partial class Module1
         {
             // The allocator is read at byte offset 12 of the circle-to-rectangle reduction
             // container.
-            qmd_Cir_Rect_Reduction* result = UninitializedCopyCirRectReduction(_First, _Last, _Ptr, (std.CirRectReductionAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCirRectReduction(_First, _Last, _Ptr, (std.CirRectReductionAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyCirRectReductionRange(qmd_Cir_Rect_Reduction* _First, qmd_Cir_Rect_Reduction* _Last, std.CirRectReductionAllocator* _Al)
         {
@@ -992,8 +933,7 @@ internal partial class Module1
         internal static unsafe qmd_box* ConstructBoxRange(std.BoxContainer* container, qmd_box* _First, qmd_box* _Last, qmd_box* _Ptr)
         {
             // The allocator is read at byte offset 12 of the box container.
-            qmd_box* result = UninitializedCopyBox(_First, _Last, _Ptr, (std.BoxAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyBox(_First, _Last, _Ptr, (std.BoxAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyBoxRange(qmd_box* _First, qmd_box* _Last, std.BoxAllocator* _Al)
         {
@@ -1004,8 +944,7 @@ internal partial class Module1
         internal static unsafe qmd_paface* ConstructPafaceRange(std.PaFaceList* container, qmd_paface* _First, qmd_paface* _Last, qmd_paface* _Ptr)
         {
             // The allocator is read at byte offset 12 of the paface list.
-            qmd_paface* result = UninitializedCopyPaface(_First, _Last, _Ptr, (std.PaFaceAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyPaface(_First, _Last, _Ptr, (std.PaFaceAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyPafaceRange(qmd_paface* _First, qmd_paface* _Last, std.PaFaceAllocator* _Al)
         {
@@ -1016,8 +955,7 @@ internal partial class Module1
         internal static unsafe qmd_paface_zero_width* ConstructPafaceZeroWidthRange(std.PaFaceZeroWidthList* container, qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, qmd_paface_zero_width* _Ptr)
         {
             // The allocator is read at byte offset 12 of the zero-width paface list.
-            qmd_paface_zero_width* result = UninitializedCopyPafaceZeroWidth(_First, _Last, _Ptr, (std.PaFaceZeroWidthAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyPafaceZeroWidth(_First, _Last, _Ptr, (std.PaFaceZeroWidthAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyPafaceZeroWidthRange(qmd_paface_zero_width* _First, qmd_paface_zero_width* _Last, std.PaFaceZeroWidthAllocator* _Al)
         {
@@ -1028,8 +966,7 @@ internal partial class Module1
         internal static unsafe qmd_elbow* ConstructElbowRange(std.ElbowContainer* container, qmd_elbow* _First, qmd_elbow* _Last, qmd_elbow* _Ptr)
         {
             // The allocator is read at byte offset 12 of the elbow container.
-            qmd_elbow* result = UninitializedCopyElbow(_First, _Last, _Ptr, (std.ElbowAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyElbow(_First, _Last, _Ptr, (std.ElbowAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyElbowRange(qmd_elbow* _First, qmd_elbow* _Last, std.ElbowAllocator* _Al)
         {
@@ -1040,8 +977,7 @@ internal partial class Module1
         internal static unsafe Nut* ConstructNutRange(std.NutContainer* container, Nut* _First, Nut* _Last, Nut* _Ptr)
         {
             // The allocator is read at byte offset 12 of the nut container.
-            Nut* result = UninitializedCopyNut(_First, _Last, _Ptr, (std.NutAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyNut(_First, _Last, _Ptr, (std.NutAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyNutRange(Nut* _First, Nut* _Last, std.NutAllocator* _Al)
         {
@@ -1052,8 +988,7 @@ internal partial class Module1
         internal static unsafe qmd_ballsegment* ConstructBallsegmentRange(std.BallSegmentList* container, qmd_ballsegment* _First, qmd_ballsegment* _Last, qmd_ballsegment* _Ptr)
         {
             // The allocator is read at byte offset 12 of the ball-segment list.
-            qmd_ballsegment* result = UninitializedCopyBallsegment(_First, _Last, _Ptr, (std.BallSegmentAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyBallsegment(_First, _Last, _Ptr, (std.BallSegmentAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyBallsegmentRange(qmd_ballsegment* _First, qmd_ballsegment* _Last, std.BallSegmentAllocator* _Al)
         {
@@ -1064,8 +999,7 @@ internal partial class Module1
         internal static unsafe qmd_ball* ConstructBallRange(std.BallContainer* container, qmd_ball* _First, qmd_ball* _Last, qmd_ball* _Ptr)
         {
             // The allocator is read at byte offset 12 of the ball container.
-            qmd_ball* result = UninitializedCopyBall(_First, _Last, _Ptr, (std.BallAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyBall(_First, _Last, _Ptr, (std.BallAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyBallRange(qmd_ball* _First, qmd_ball* _Last, std.BallAllocator* _Al)
         {
@@ -1076,8 +1010,7 @@ internal partial class Module1
         internal static unsafe qmd_cpcollar* ConstructCpcollarRange(std.CpCollarList* container, qmd_cpcollar* _First, qmd_cpcollar* _Last, qmd_cpcollar* _Ptr)
         {
             // The allocator is read at byte offset 12 of the cpcollar list.
-            qmd_cpcollar* result = UninitializedCopyCpcollar(_First, _Last, _Ptr, (std.CpCollarAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyCpcollar(_First, _Last, _Ptr, (std.CpCollarAllocator*)((byte*)container + 12));
         }
         internal static unsafe void DestroyCpcollarRange(qmd_cpcollar* _First, qmd_cpcollar* _Last, std.CpCollarAllocator* _Al)
         {
@@ -1088,7 +1021,6 @@ internal partial class Module1
         internal static unsafe qmd_torus* ConstructTorusRange(std.TorusContainer* container, qmd_torus* _First, qmd_torus* _Last, qmd_torus* _Ptr)
         {
             // The allocator is read at byte offset 12 of the torus container.
-            qmd_torus* result = UninitializedCopyTorus(_First, _Last, _Ptr, (std.TorusAllocator*)((byte*)container + 12));
-            return result;
+            return UninitializedCopyTorus(_First, _Last, _Ptr, (std.TorusAllocator*)((byte*)container + 12));
         }
 }

@@ -20,7 +20,7 @@ internal sealed partial class Module1
 	[SpecialName]
 	internal static unsafe std._Exception_ptr* AssignExceptionPtr(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
 	{
-		__ExceptionPtrCopy((void*)a, (void*)_Rhs);
+		__ExceptionPtrCopy(a, _Rhs);
 		return a;
 	}
 
@@ -28,26 +28,22 @@ internal sealed partial class Module1
 	{
 		// _N counts wide chars, so the byte count is twice that. Use wmemmove when the ranges may
 		// overlap.
-		char* destination = (char*)memcpy((void*)_S1, (void*)_S2, _N * 2u);
-		return destination;
+		return (char*)memcpy(_S1, _S2, _N * 2u);
 	}
 
 	internal static unsafe char* wmemmove(char* _S1, char* _S2, uint _N)
 	{
-		char* destination = (char*)memmove((void*)_S1, (void*)_S2, _N * 2u);
-		return destination;
+		return (char*)memmove(_S1, _S2, _N * 2u);
 	}
 
 	internal static unsafe char* CopyWideChars(char* _First1, char* _First2, uint _Count)
 	{
-		char* result = Module1.wmemcpy(_First1, _First2, _Count);
-		return result;
+		return Module1.wmemcpy(_First1, _First2, _Count);
 	}
 
 	internal static unsafe char* MoveWideChars(char* _First1, char* _First2, uint _Count)
 	{
-		char* result = Module1.wmemmove(_First1, _First2, _Count);
-		return result;
+		return Module1.wmemmove(_First1, _First2, _Count);
 	}
 
 	internal static unsafe void CopyWideChar(char* _Left, char* _Right)
@@ -116,10 +112,9 @@ internal sealed partial class Module1
 		Module1.ReleaseModel(a);
 		if ((c & 1u) != 0u)
 		{
-			Module1.delete((void*)a);
+			Module1.delete(a);
 		}
-		void* result = (void*)a;
-		return result;
+		return a;
 	}
 
 	[SpecialName]
@@ -157,14 +152,12 @@ internal sealed partial class Module1
 			Module1.CopyWideChars(Module1.GetChars(a), (char*)((int)Module1.GetConstChars(_Right) + (int)(_Roff * 2u)), num);
 			Module1.SetEndOfString(a, num);
 		}
-		std.wstring* result = a;
-		return result;
+		return a;
 	}
 
 	internal static unsafe uint GetStringLength(std.wstring* a)
 	{
-		uint result = (uint)(*(int*)((int)a + 16));
-		return result;
+		return (uint)(*(int*)((int)a + 16));
 	}
 
 	/// <summary>
@@ -219,16 +212,13 @@ internal sealed partial class Module1
 		{
 			_Count = (uint)(*(int*)((int)a + 16)) - _Off;
 		}
-		std.wstring* result;
 		if (0u < _Count)
 		{
 			// The source and destination overlap, so a move is required here rather than a copy.
 			Module1.MoveWideChars((char*)((int)Module1.GetChars(a) + (int)(_Off * 2u)), (char*)((int)Module1.GetChars(a) + (int)(_Off * 2u) + (int)(_Count * 2u)), (uint)(*(int*)((int)a + 16)) - _Off - _Count);
-			uint bzBuffer0 = (uint)(*(int*)((int)a + 16)) - _Count;
-			Module1.SetEndOfString(a, bzBuffer0);
+			Module1.SetEndOfString(a, (uint)(*(int*)((int)a + 16)) - _Count);
 		}
-		result = a;
-		return result;
+		return a;
 	}
 
 	/// <summary>
@@ -261,7 +251,7 @@ internal sealed partial class Module1
 		return num != 0;
 	}
 
-	internal static unsafe void FreeBuffer(std.CharAllocator* a, char* _Ptr, uint __unnamed001)
+	internal static unsafe void FreeBuffer(std.CharAllocator* a, char* _Ptr, uint _Count)
 	{
 		Module1.delete(_Ptr);
 	}
@@ -270,27 +260,23 @@ internal sealed partial class Module1
 	{
 		uint num = Module1.GetMaxAllocCount((std.CharAllocator*)((int)a + 24));
 		// One slot is held back for the terminator. A maximum of 1 or less still yields 1.
-		uint result = ((num <= 1u) ? 1u : (num - 1u));
-		return result;
+		return ((num <= 1u) ? 1u : (num - 1u));
 	}
 
 	internal static unsafe char* AllocateChars(std.CharAllocator* a, uint _Count)
 	{
-		char* result = Module1.AllocateWideChars(_Count, 0);
-		return result;
+		return Module1.AllocateWideChars(_Count, 0);
 	}
 
 	internal static unsafe uint GetMaxAllocCount(std.CharAllocator* a)
 	{
 		uint num = 2147483647u;
-		uint result = ((num <= 0u) ? 1u : num);
-		return result;
+		return ((num <= 0u) ? 1u : num);
 	}
 
 	internal static unsafe uint GetWideLength(char* _First)
 	{
-		uint result = (uint)Module1.wcslen(_First);
-		return result;
+		return (uint)Module1.wcslen(_First);
 	}
 
 	internal static unsafe MTraceInternal.CTraceScope* InitTraceScope(MTraceInternal.CTraceScope* a, char* traceId, uint level, sbyte* name)
@@ -305,38 +291,32 @@ internal sealed partial class Module1
 
 	internal static unsafe std.wstring* AppendOperator(std.wstring* a, std.wstring* _Right)
 	{
-		std.wstring* result = Module1.Append(a, _Right);
-		return result;
+		return Module1.Append(a, _Right);
 	}
 
 	internal static unsafe std.wstring* AppendOperator(std.wstring* a, char* _Ptr)
 	{
-		std.wstring* result = Module1.Append(a, _Ptr);
-		return result;
+		return Module1.Append(a, _Ptr);
 	}
 
 	internal static unsafe char* GetDataPointer(std.wstring* a)
 	{
-		char* result = Module1.GetConstChars(a);
-		return result;
+		return Module1.GetConstChars(a);
 	}
 
 	internal static unsafe std.wstring* Append(std.wstring* a, std.wstring* _Right)
 	{
-		std.wstring* result = Module1.Append(a, _Right, 0u, Module1.npos);
-		return result;
+		return Module1.Append(a, _Right, 0u, Module1.npos);
 	}
 
 	internal static unsafe std.wstring* Append(std.wstring* a, char* _Ptr)
 	{
-		std.wstring* result = Module1.AppendChars(a, _Ptr, Module1.GetWideLength(_Ptr));
-		return result;
+		return Module1.AppendChars(a, _Ptr, Module1.GetWideLength(_Ptr));
 	}
 
 	internal static unsafe std.wstring* Assign(std.wstring* a, char* _Ptr)
 	{
-		std.wstring* result = Module1.AssignChars(a, _Ptr, Module1.GetWideLength(_Ptr));
-		return result;
+		return Module1.AssignChars(a, _Ptr, Module1.GetWideLength(_Ptr));
 	}
 
 	internal static unsafe std.CharAllocator* CopyAllocator(std.CharAllocator* a)
@@ -346,8 +326,7 @@ internal sealed partial class Module1
 
 	internal static unsafe std.wstring* AssignStringCopy(std.wstring* a, std.wstring* _Right)
 	{
-		std.wstring* result = Module1.AssignAll(a, _Right);
-		return result;
+		return Module1.AssignAll(a, _Right);
 	}
 
 	/// <summary>
@@ -381,21 +360,18 @@ internal sealed partial class Module1
 				Module1.SetEndOfString(a, num);
 			}
 		}
-		std.wstring* result = a;
-		return result;
+		return a;
 	}
 
 	internal static unsafe std.CharAllocator* CopyAllocatorOut(std.wstring* a, std.CharAllocator* c)
 	{
 		Module1.CopyAllocator(c, (std.CharAllocator*)((int)a + 24));
-		std.CharAllocator* result = c;
-		return result;
+		return c;
 	}
 
 	internal static unsafe std.wstring* AssignAll(std.wstring* a, std.wstring* _Right)
 	{
-		std.wstring* result = Module1.Assign(a, _Right, 0u, Module1.npos);
-		return result;
+		return Module1.Assign(a, _Right, 0u, Module1.npos);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -403,34 +379,29 @@ internal sealed partial class Module1
 	{
 		// True when _Ptr lies within the live chars, that is, data <= _Ptr < data + length * 2
 		// bytes. A null pointer is never inside.
-		bool result = (!(_Ptr == null) && (uint)_Ptr >= (uint)Module1.GetChars(a) && (uint)_Ptr < (uint)((int)Module1.GetChars(a) + *(int*)((int)a + 16) * 2)) ? true : false;
-		return result;
+		return (!(_Ptr == null) && (uint)_Ptr >= (uint)Module1.GetChars(a) && (uint)_Ptr < (uint)((int)Module1.GetChars(a) + *(int*)((int)a + 16) * 2));
 	}
 
 	internal static unsafe std.CharAllocator* ForwardAllocator(std.CharAllocator* _Arg)
 	{
-		std.CharAllocator* arg = _Arg;
-		return arg;
+		return _Arg;
 	}
 
 	internal static unsafe std.wstring* ForwardString(std.wstring* _Arg)
 	{
-		std.wstring* arg = _Arg;
-		return arg;
+		return _Arg;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool NotEqualAllocator(std.CharAllocator* _Left, std.CharAllocator* _Right)
 	{
-		bool result = (Module1.EqualAllocator(_Left, _Right) ? false : true);
-		return result;
+		return !Module1.EqualAllocator(_Left, _Right);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool EqualAllocator(std.CharAllocator* a, std.CharAllocator* c)
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 
 	/// <summary>
@@ -442,57 +413,37 @@ internal sealed partial class Module1
 	internal static unsafe Arc OffsetArcOutward(Autodesk.Revit.ApplicationServices.Application m_revit, Arc sourceArc, XYZ pntOnSourceArc, double offsetPostvNegtv, int* iErr)
 	{
 		Arc result;
-		XYZ xYZ = null;
-		double num = 0.0;
-		XYZ xYZ4 = null;
-		XYZ xYZ5 = null;
-		XYZ xYZ6 = null;
-		XYZ xYZ7 = null;
-		XYZ xYZ8 = null;
-		XYZ xYZ9 = null;
-		XYZ xYZ10 = null;
-		Arc arc = null;
-		xYZ = new XYZ();
-		xYZ5 = new XYZ();
-		xYZ6 = new XYZ();
-		xYZ8 = new XYZ();
-		xYZ9 = new XYZ();
-		xYZ10 = new XYZ();
-		xYZ7 = new XYZ();
-		xYZ4 = new XYZ();
 		// Example: radius 5 with offset -2 gives 3. With offset -5 the result is 0, which is
 		// rejected below.
-		num = sourceArc.Radius + offsetPostvNegtv;
+		double radius = sourceArc.Radius + offsetPostvNegtv;
 		// A zero or negative radius cannot form an arc, so *iErr is set to -1 and the source arc
 		// is returned unchanged. On success *iErr is not written, so callers must preset it.
-		if (num < 0.0 || num == 0.0)
+		if (radius < 0.0 || radius == 0.0)
 		{
 			*iErr = -1;
 			result = sourceArc;
 		}
 		else
 		{
-			xYZ = sourceArc.Center;
-			xYZ5 = ((Curve)sourceArc).get_EndPoint(0);
-			xYZ6 = ((Curve)sourceArc).get_EndPoint(1);
-			xYZ4 = xYZ5.Subtract(xYZ);
-			// The vector is normalised before scaling, so the new point lies exactly num from the
-			// centre whatever the source radius is.
-			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
-			xYZ8 = xYZ.Add(xYZ4.Multiply(num));
-			xYZ4 = xYZ6.Subtract(xYZ);
-			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
-			xYZ10 = xYZ.Add(xYZ4.Multiply(num));
-			xYZ4 = pntOnSourceArc.Subtract(xYZ);
-			xYZ4 = xYZ4.Divide(xYZ4.GetLength());
-			xYZ9 = xYZ.Add(xYZ4.Multiply(num));
-			Arc arc2;
+			XYZ center = sourceArc.Center;
+			XYZ end0 = sourceArc.get_EndPoint(0);
+			XYZ end1 = sourceArc.get_EndPoint(1);
+			XYZ direction = end0.Subtract(center);
+			// The vector is normalised before scaling, so the new point lies exactly radius from
+			// the centre whatever the source radius is.
+			direction = direction.Divide(direction.GetLength());
+			XYZ newEnd0 = center.Add(direction.Multiply(radius));
+			direction = end1.Subtract(center);
+			direction = direction.Divide(direction.GetLength());
+			XYZ newEnd1 = center.Add(direction.Multiply(radius));
+			direction = pntOnSourceArc.Subtract(center);
+			direction = direction.Divide(direction.GetLength());
+			XYZ newPointOnArc = center.Add(direction.Multiply(radius));
 			// The projected end 1 is passed as the first end and the projected end 0 as the
 			// second. The third point is the projection of pntOnSourceArc, which picks which side
 			// of the chord the arc takes. pntOnSourceArc must not coincide with the centre, or its
 			// normalisation divides by zero.
-			arc = (arc2 = Arc.Create(xYZ10, xYZ8, xYZ9));
-			result = arc2;
+			result = Arc.Create(newEnd1, newEnd0, newPointOnArc);
 		}
 		return result;
 	}
@@ -504,57 +455,42 @@ internal sealed partial class Module1
 	internal static unsafe XYZ ComputeArcCenter(Autodesk.Revit.ApplicationServices.Application m_revit, Arc sourceArc, int* iErr)
 	{
 		XYZ result;
-		XYZ xYZ = null;
-		XYZ xYZ2 = null;
-		XYZ xYZ3 = null;
-		XYZ xYZ4 = null;
-		XYZ xYZ5 = null;
-		XYZ xYZ6 = null;
 		double radius = sourceArc.Radius;
 		// Gives the swept angle in radians, because arc length equals radius times angle.
-		double num = ((Curve)sourceArc).Length / radius;
-		xYZ = new XYZ();
-		xYZ2 = new XYZ();
-		xYZ3 = new XYZ();
-		xYZ4 = new XYZ();
-		xYZ5 = new XYZ();
-		xYZ6 = new XYZ();
-		xYZ = sourceArc.Center;
+		double angle = sourceArc.Length / radius;
+		XYZ center = sourceArc.Center;
 		// Example: a 90 degree arc of radius 2 gives 2 / cos(45 degrees), about 2.83. As the sweep
 		// nears 180 degrees the cosine nears zero, the distance grows without bound and the
 		// tangents become parallel.
-		double num2 = Math.Abs(radius / Math.Cos(num / 2.0));
-		xYZ2 = ((Curve)sourceArc).get_EndPoint(0);
-		xYZ3 = ((Curve)sourceArc).get_EndPoint(1);
-		xYZ6 = xYZ3.Subtract(xYZ2);
+		double distance = Math.Abs(radius / Math.Cos(angle / 2.0));
+		XYZ end0 = sourceArc.get_EndPoint(0);
+		XYZ end1 = sourceArc.get_EndPoint(1);
+		XYZ direction = end1.Subtract(end0);
 		// Coincident end points leave no chord direction, so *iErr is set to -1 and the centre is
 		// returned.
-		if (xYZ6.GetLength() == 0.0)
+		if (direction.GetLength() == 0.0)
 		{
 			*iErr = -1;
-			result = xYZ;
+			result = center;
 		}
 		else
 		{
-			xYZ6 = xYZ6.Divide(xYZ6.GetLength());
-			num = xYZ2.DistanceTo(xYZ3);
-			xYZ4 = xYZ2.Add(xYZ6.Multiply(num / 2.0));
-			xYZ6 = xYZ4.Subtract(xYZ);
+			direction = direction.Divide(direction.GetLength());
+			double chordLength = end0.DistanceTo(end1);
+			XYZ chordMidpoint = end0.Add(direction.Multiply(chordLength / 2.0));
+			direction = chordMidpoint.Subtract(center);
 			// A chord midpoint that coincides with the centre (a half circle) also leaves no
 			// direction, so the same error is reported.
-			if (xYZ6.GetLength() == 0.0)
+			if (direction.GetLength() == 0.0)
 			{
 				*iErr = -1;
-				result = xYZ;
+				result = center;
 			}
 			else
 			{
-				xYZ6 = xYZ6.Divide(xYZ6.GetLength());
-				xYZ5 = xYZ.Add(xYZ6.Multiply(num2));
+				direction = direction.Divide(direction.GetLength());
 				*iErr = 0;
-				XYZ xYZ8;
-				xYZ = (xYZ8 = xYZ5);
-				result = xYZ8;
+				result = center.Add(direction.Multiply(distance));
 			}
 		}
 		return result;
@@ -567,14 +503,12 @@ internal sealed partial class Module1
 	/// </summary>
 	internal static Ellipse TrimEllipseToLine(Ellipse _ellipse, Autodesk.Revit.ApplicationServices.Application _rvtApp, XYZ _dir)
 	{
-		Ellipse result;
-		double num = 0.0;
 		// Starts at a full turn (2 pi). If no intersection is found, the bound stays at the whole
 		// ellipse.
-		double num2 = 6.283185307179586;
+		double endParameter = 6.283185307179586;
 		Line line = Line.CreateUnbound(_ellipse.Center, _dir);
 		IntersectionResultArray intersectionResultArray = null;
-		((Curve)_ellipse).Intersect((Curve)line, out intersectionResultArray);
+		_ellipse.Intersect(line, out intersectionResultArray);
 		IEnumerator enumerator = (intersectionResultArray ?? new IntersectionResultArray()).GetEnumerator();
 		try
 		{
@@ -584,9 +518,9 @@ internal sealed partial class Module1
 				double u = intersectionResult.UVPoint.U;
 				// Keeping the minimum U takes the first crossing after parameter 0. A line through
 				// the centre normally crosses twice, about pi apart.
-				if (u < num2)
+				if (u < endParameter)
 				{
-					num2 = u;
+					endParameter = u;
 				}
 			}
 		}
@@ -597,16 +531,14 @@ internal sealed partial class Module1
 				(enumerator as IDisposable).Dispose();
 			}
 		}
-		((Curve)_ellipse).MakeBound(num, num2);
-		result = _ellipse;
-		return result;
+		_ellipse.MakeBound(0.0, endParameter);
+		return _ellipse;
 	}
 
 	[SpecialName]
-	internal static unsafe void* @new(uint __unnamed000, void* _Where)
+	internal static unsafe void* @new(uint _Size, void* _Where)
 	{
-		void* result = _Where;
-		return result;
+		return _Where;
 	}
 
 	internal static unsafe void delete(void* a, void* c)
@@ -626,10 +558,9 @@ internal sealed partial class Module1
 		Module1.ReleaseReader(a);
 		if ((c & 1u) != 0u)
 		{
-			Module1.delete((void*)a);
+			Module1.delete(a);
 		}
-		void* result = (void*)a;
-		return result;
+		return a;
 	}
 
 	internal static unsafe void ReleasePolyline(qmd_polyline* a)
@@ -642,8 +573,7 @@ internal sealed partial class Module1
 		// A container stores begin and end pointers at offsets 0 and 4, so the count is the byte
 		// span divided by the element size. Here the size is 24, so 72 bytes hold 3 points. Every
 		// count and index helper below uses the same rule with its own element size.
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 24);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 24);
 	}
 
 	internal static unsafe qmd_point* GetPointAt(std.PointContainer* a, uint _Pos)
@@ -654,8 +584,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_point* result = (qmd_point*)(*(int*)a + (int)(_Pos * 24u));
-		return result;
+		return (qmd_point*)(*(int*)a + (int)(_Pos * 24u));
 	}
 
 	internal static unsafe qmd_sectface* GetSectFaceAt(std.SectFaceVector* a, uint _Pos)
@@ -664,8 +593,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_sectface* result = (qmd_sectface*)(*(int*)a + (int)(_Pos * 146u));
-		return result;
+		return (qmd_sectface*)(*(int*)a + (int)(_Pos * 146u));
 	}
 
 	internal static unsafe qmd_segface* GetSegFaceAt(std.SegFaceVector* a, uint _Pos)
@@ -674,8 +602,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_segface* result = (qmd_segface*)(*(int*)a + (int)(_Pos * 146u));
-		return result;
+		return (qmd_segface*)(*(int*)a + (int)(_Pos * 146u));
 	}
 
 	internal static unsafe qmd_ringsectface* GetRingSectFaceAt(std.RingSectFaceList* a, uint _Pos)
@@ -684,8 +611,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_ringsectface* result = (qmd_ringsectface*)(*(int*)a + (int)(_Pos * 226u));
-		return result;
+		return (qmd_ringsectface*)(*(int*)a + (int)(_Pos * 226u));
 	}
 
 	internal static unsafe qmd_arcface* GetArcFaceAt(std.ArcFaceList* a, uint _Pos)
@@ -694,8 +620,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_arcface* result = (qmd_arcface*)(*(int*)a + (int)(_Pos * 154u));
-		return result;
+		return (qmd_arcface*)(*(int*)a + (int)(_Pos * 154u));
 	}
 
 	internal static unsafe qmd_circface* GetCircFaceAt(std.CircFaceList* a, uint _Pos)
@@ -704,8 +629,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_circface* result = (qmd_circface*)(*(int*)a + (int)(_Pos * 74u));
-		return result;
+		return (qmd_circface*)(*(int*)a + (int)(_Pos * 74u));
 	}
 
 	internal static unsafe qmd_polyface* GetPolyFaceAt(std.PolyFaceList* a, uint _Pos)
@@ -714,8 +638,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_polyface* result = (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
-		return result;
+		return (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
 	}
 
 	/// <summary>
@@ -723,8 +646,7 @@ internal sealed partial class Module1
 	/// </summary>
 	internal static unsafe qmd_polyface* GetPolyFaceAtUnchecked(std.PolyFaceList* a, uint _Pos)
 	{
-		qmd_polyface* result = (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
-		return result;
+		return (qmd_polyface*)(*(int*)a + (int)(_Pos * 278u));
 	}
 
 	internal static unsafe qmd_cccollar* GetCollarAt(std.CcCollarList* a, uint _Pos)
@@ -733,8 +655,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_cccollar* result = (qmd_cccollar*)(*(int*)a + (int)(_Pos * 122u));
-		return result;
+		return (qmd_cccollar*)(*(int*)a + (int)(_Pos * 122u));
 	}
 
 	internal static unsafe Cylinder* GetCylinderAt(std.CylContainer* a, uint _Pos)
@@ -743,8 +664,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		Cylinder* result = (Cylinder*)(*(int*)a + (int)(_Pos * 108u));
-		return result;
+		return (Cylinder*)(*(int*)a + (int)(_Pos * 108u));
 	}
 
 	internal static unsafe qmd_cone* GetConeAt(std.ConeContainer* a, uint _Pos)
@@ -753,8 +673,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_cone* result = (qmd_cone*)(*(int*)a + (int)(_Pos * 170u));
-		return result;
+		return (qmd_cone*)(*(int*)a + (int)(_Pos * 170u));
 	}
 
 	internal static unsafe qmd_Cir_Rect_Reduction* GetCirRectReductionAt(std.CirRectReductionContainer* a, uint _Pos)
@@ -763,8 +682,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_Cir_Rect_Reduction* result = (qmd_Cir_Rect_Reduction*)(*(int*)a + (int)(_Pos * 170u));
-		return result;
+		return (qmd_Cir_Rect_Reduction*)(*(int*)a + (int)(_Pos * 170u));
 	}
 
 	internal static unsafe qmd_box* GetBoxAt(std.BoxContainer* a, uint _Pos)
@@ -773,8 +691,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_box* result = (qmd_box*)(*(int*)a + (int)(_Pos * 210u));
-		return result;
+		return (qmd_box*)(*(int*)a + (int)(_Pos * 210u));
 	}
 
 	internal static unsafe qmd_paface* GetPaFaceAt(std.PaFaceList* a, uint _Pos)
@@ -783,8 +700,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_paface* result = (qmd_paface*)(*(int*)a + (int)(_Pos * 154u));
-		return result;
+		return (qmd_paface*)(*(int*)a + (int)(_Pos * 154u));
 	}
 
 	internal static unsafe qmd_paface_zero_width* GetPaFaceZeroWidthAt(std.PaFaceZeroWidthList* a, uint _Pos)
@@ -793,8 +709,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_paface_zero_width* result = (qmd_paface_zero_width*)(*(int*)a + (int)(_Pos * 106u));
-		return result;
+		return (qmd_paface_zero_width*)(*(int*)a + (int)(_Pos * 106u));
 	}
 
 	internal static unsafe qmd_elbow* GetElbowAt(std.ElbowContainer* a, uint _Pos)
@@ -803,8 +718,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_elbow* result = (qmd_elbow*)(*(int*)a + (int)(_Pos * 114u));
-		return result;
+		return (qmd_elbow*)(*(int*)a + (int)(_Pos * 114u));
 	}
 
 	internal static unsafe Nut* GetNutAt(std.NutContainer* a, uint _Pos)
@@ -813,8 +727,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		Nut* result = (Nut*)(*(int*)a + (int)(_Pos * 102u));
-		return result;
+		return (Nut*)(*(int*)a + (int)(_Pos * 102u));
 	}
 
 	internal static unsafe qmd_ballsegment* GetBallSegmentAt(std.BallSegmentList* a, uint _Pos)
@@ -823,8 +736,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_ballsegment* result = (qmd_ballsegment*)(*(int*)a + (int)(_Pos * 122u));
-		return result;
+		return (qmd_ballsegment*)(*(int*)a + (int)(_Pos * 122u));
 	}
 
 	internal static unsafe qmd_ball* GetBallAt(std.BallContainer* a, uint _Pos)
@@ -833,8 +745,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_ball* result = (qmd_ball*)(*(int*)a + (int)(_Pos * 42u));
-		return result;
+		return (qmd_ball*)(*(int*)a + (int)(_Pos * 42u));
 	}
 
 	internal static unsafe qmd_cpcollar* GetCpCollarAt(std.CpCollarList* a, uint _Pos)
@@ -843,8 +754,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_cpcollar* result = (qmd_cpcollar*)(*(int*)a + (int)(_Pos * 114u));
-		return result;
+		return (qmd_cpcollar*)(*(int*)a + (int)(_Pos * 114u));
 	}
 
 	internal static unsafe qmd_torus* GetTorusAt(std.TorusContainer* a, uint _Pos)
@@ -853,8 +763,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_torus* result = (qmd_torus*)(*(int*)a + (int)(_Pos * 74u));
-		return result;
+		return (qmd_torus*)(*(int*)a + (int)(_Pos * 74u));
 	}
 
 	internal static unsafe qmd_connectionpoint* GetConnectionPointAt(std.ConnectionPointContainer* a, uint _Pos)
@@ -863,8 +772,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_connectionpoint* result = (qmd_connectionpoint*)(*(int*)a + (int)(_Pos * 164u));
-		return result;
+		return (qmd_connectionpoint*)(*(int*)a + (int)(_Pos * 164u));
 	}
 
 	internal static unsafe qmd_polyline* GetPolylineAt(std.PolylineContainer* a, uint _Pos)
@@ -873,8 +781,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_polyline* result = (qmd_polyline*)(*(int*)a + (int)(_Pos * 30u));
-		return result;
+		return (qmd_polyline*)(*(int*)a + (int)(_Pos * 30u));
 	}
 
 	internal static unsafe qmd_circular_arc* GetCircularArcAt(std.CircularArcContainer* a, uint _Pos)
@@ -883,8 +790,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_circular_arc* result = (qmd_circular_arc*)(*(int*)a + (int)(_Pos * 190u));
-		return result;
+		return (qmd_circular_arc*)(*(int*)a + (int)(_Pos * 190u));
 	}
 
 	internal static unsafe qmd_circle* GetCircleAt(std.CircleContainer* a, uint _Pos)
@@ -893,8 +799,7 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_circle* result = (qmd_circle*)(*(int*)a + (int)(_Pos * 70u));
-		return result;
+		return (qmd_circle*)(*(int*)a + (int)(_Pos * 70u));
 	}
 
 	internal static unsafe qmd_elliptical_arc* GetEllipticalArcAt(std.EllipticalArcContainer* a, uint _Pos)
@@ -903,22 +808,19 @@ internal sealed partial class Module1
 		{
 			Module1.ThrowInvalidSubscript(a);
 		}
-		qmd_elliptical_arc* result = (qmd_elliptical_arc*)(*(int*)a + (int)(_Pos * 126u));
-		return result;
+		return (qmd_elliptical_arc*)(*(int*)a + (int)(_Pos * 126u));
 	}
 
 	internal static unsafe std.PointIterator* BeginOf(std.PointContainer* a, std.PointIterator* c)
 	{
 		Module1.InitIteratorAt(c, (qmd_point*)(*(int*)a), (std._Container_base0*)a);
-		std.PointIterator* result = c;
-		return result;
+		return c;
 	}
 
 	internal static unsafe std.PointIterator* EndOf(std.PointContainer* a, std.PointIterator* c)
 	{
 		Module1.InitIteratorAt(c, (qmd_point*)(*(int*)((int)a + 4)), (std._Container_base0*)a);
-		std.PointIterator* result = c;
-		return result;
+		return c;
 	}
 
 	/// <summary>
@@ -992,152 +894,127 @@ internal sealed partial class Module1
 
 	internal static unsafe uint GetSectFaceCount(std.SectFaceVector* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
 	}
 
 	internal static unsafe uint GetSegFaceCount(std.SegFaceVector* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 146);
 	}
 
 	internal static unsafe uint GetRingSectFaceCount(std.RingSectFaceList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 226);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 226);
 	}
 
 	internal static unsafe uint GetArcFaceCount(std.ArcFaceList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
 	}
 
 	internal static unsafe uint GetCircFaceCount(std.CircFaceList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
 	}
 
 	internal static unsafe uint GetPolyFaceCount(std.PolyFaceList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 278);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 278);
 	}
 
 	internal static unsafe uint GetCollarCount(std.CcCollarList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
 	}
 
 	internal static unsafe uint GetCylinderCount(std.CylContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 108);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 108);
 	}
 
 	internal static unsafe uint GetConeCount(std.ConeContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
 	}
 
 	internal static unsafe uint GetCirRectReductionCount(std.CirRectReductionContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 170);
 	}
 
 	internal static unsafe uint GetBoxCount(std.BoxContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 210);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 210);
 	}
 
 	internal static unsafe uint GetPaFaceCount(std.PaFaceList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 154);
 	}
 
 	internal static unsafe uint GetPaFaceZeroWidthCount(std.PaFaceZeroWidthList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 106);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 106);
 	}
 
 	internal static unsafe uint GetElbowCount(std.ElbowContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
 	}
 
 	internal static unsafe uint GetNutCount(std.NutContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 102);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 102);
 	}
 
 	internal static unsafe uint GetBallSegmentCount(std.BallSegmentList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 122);
 	}
 
 	internal static unsafe uint GetBallCount(std.BallContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 42);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 42);
 	}
 
 	internal static unsafe uint GetCpCollarCount(std.CpCollarList* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 114);
 	}
 
 	internal static unsafe uint GetTorusCount(std.TorusContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 74);
 	}
 
 	internal static unsafe uint GetConnectionPointCount(std.ConnectionPointContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 164);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 164);
 	}
 
 	internal static unsafe uint GetPolylineCount(std.PolylineContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 30);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 30);
 	}
 
 	internal static unsafe uint GetCircularArcCount(std.CircularArcContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 190);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 190);
 	}
 
 	internal static unsafe uint GetCircleCount(std.CircleContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 70);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 70);
 	}
 
 	internal static unsafe uint GetEllipticalArcCount(std.EllipticalArcContainer* a)
 	{
-		uint result = (uint)((*(int*)((int)a + 4) - *(int*)a) / 126);
-		return result;
+		return (uint)((*(int*)((int)a + 4) - *(int*)a) / 126);
 	}
 
 	internal static unsafe uint GetCapacity(std.PointContainer* a)
 	{
-		uint result = Module1.GetMaxAllocatorSize((std.PointAllocator*)((int)a + 12));
-		return result;
+		return Module1.GetMaxAllocatorSize((std.PointAllocator*)((int)a + 12));
 	}
 
 	internal static unsafe void DestroyRange(std.PointContainer* a, qmd_point* _First, qmd_point* _Last)
@@ -1145,21 +1022,20 @@ internal sealed partial class Module1
 		Module1.DestroyPoints(_First, _Last, (std.PointAllocator*)((int)a + 12));
 	}
 
-	internal static unsafe void FreeStorage(std.PointAllocator* a, qmd_point* _Ptr, uint __unnamed001)
+	internal static unsafe void FreeStorage(std.PointAllocator* a, qmd_point* _Ptr, uint _Count)
 	{
 		Module1.delete(_Ptr);
 	}
 
 	internal static unsafe qmd_point* AllocatePoints(std.PointAllocator* a, uint _Count)
 	{
-		qmd_point* result = Module1.AllocatePoints(_Count, 0);
-		return result;
+		return Module1.AllocatePoints(_Count, 0);
 	}
 
 	internal static unsafe std.PointIterator* InitIteratorAt(std.PointIterator* a, qmd_point* _Parg, std._Container_base0* _Pvector)
 	{
 		*(int*)a = (int)_Parg;
-		Module1.AdoptIterator((std._Iterator_base0*)a, (void*)_Pvector);
+		Module1.AdoptIterator((std._Iterator_base0*)a, _Pvector);
 		return a;
 	}
 
@@ -1168,29 +1044,25 @@ internal sealed partial class Module1
 		// This is the largest count whose 24-byte total fits in 32 bits: 4294967295 / 24 rounds
 		// down to 178956970.
 		uint num = 178956970u;
-		uint result = ((num <= 0u) ? 1u : num);
-		return result;
+		return ((num <= 0u) ? 1u : num);
 	}
 
 	internal static unsafe qmd_point* UninitializedCopyRange(std.PointContainer* a, std.PointIterator _First, std.PointIterator _Last, qmd_point* _Ptr)
 	{
-		qmd_point* result = Module1.UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((int)a + 12));
-		return result;
+		return Module1.UninitializedCopyPoint(_First, _Last, _Ptr, (std.PointAllocator*)((int)a + 12));
 	}
 
 	internal static unsafe void DestroyPoints(qmd_point* _First, qmd_point* _Last, std.PointAllocator* _Al)
 	{
-		std._Nonscalar_ptr_iterator_tag __unnamed1003 = Module1.SelectIteratorTag(_First, _Last);
-		Module1.DestroyPoints(_First, _Last, _Al, __unnamed1003);
+		Module1.DestroyPoints(_First, _Last, _Al, Module1.SelectIteratorTag(_First, _Last));
 	}
 
 	internal static unsafe std._Nonscalar_ptr_iterator_tag SelectIteratorTag(qmd_point* a, qmd_point* c)
 	{
-		std._Nonscalar_ptr_iterator_tag result = default(std._Nonscalar_ptr_iterator_tag);
-		return result;
+		return default(std._Nonscalar_ptr_iterator_tag);
 	}
 
-	internal static unsafe void DestroyPoints(qmd_point* _First, qmd_point* _Last, std.PointAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	internal static unsafe void DestroyPoints(qmd_point* _First, qmd_point* _Last, std.PointAllocator* _Al, std._Nonscalar_ptr_iterator_tag tag)
 	{
 		// Visits each 24-byte element from _First up to but not including _Last. Equal pointers do
 		// nothing.
@@ -1203,8 +1075,7 @@ internal sealed partial class Module1
 
 	internal static unsafe std._Nonscalar_ptr_iterator_tag GetIteratorTag(std.PointIterator* a, qmd_point** c)
 	{
-		std._Nonscalar_ptr_iterator_tag result = default(std._Nonscalar_ptr_iterator_tag);
-		return result;
+		return default(std._Nonscalar_ptr_iterator_tag);
 	}
 
 	internal static unsafe void DestroyAt(std.PointAllocator* _Alval, qmd_point* _Pdest)
