@@ -223,7 +223,7 @@ namespace Welvidor.RevitCommonUtils
             using (sharedParam = new CSharedParam(paramName))
             {
                 // Use each binding map iterator to examine all the definitions.
-                DefinitionBindingMapIterator bindingMapIter = (DefinitionBindingMapIterator)m_doc.ParameterBindings.ForwardIterator();
+                DefinitionBindingMapIterator bindingMapIter = m_doc.ParameterBindings.ForwardIterator();
                 bool found = false;
                 while (bindingMapIter.MoveNext())
                 {
@@ -323,7 +323,7 @@ namespace Welvidor.RevitCommonUtils
                 {
                     foreach (Definition definition in pGroup.Definitions)
                     {
-                        pDefinition = definition as Definition;
+                        pDefinition = definition;
                         if (pDefinition.Name == sharedParam.name)
                         {
                             if (sharedParam.isTypeParam)
