@@ -26,8 +26,7 @@ namespace Welvidor.RevitCommonUtils
         {
             get
             {
-                var paramDef = m_builtInParamDef;
-                return paramDef;
+                return m_builtInParamDef;
             }
         }   //  ~builtInParamDef()
 

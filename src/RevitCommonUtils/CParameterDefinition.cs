@@ -138,8 +138,7 @@ namespace Welvidor.RevitCommonUtils
             }
             set
             {
-                int x = value;
-                m_defaultValue = x.ToString();
+                m_defaultValue = value.ToString();
             }
         }
         public double defaultValueDouble

@@ -129,8 +129,7 @@ namespace Welvidor.RevitCommonUtils
                 }
             }
             // At this point we should have a valid finalParameter that contains the right info
-            bool valueSetted = finalParameter.Set(dvar);
-            return valueSetted;
+            return finalParameter.Set(dvar);
         }   // setParameter()
 
         /////////////////////////////////////////////////////////////////////////////
@@ -166,8 +165,7 @@ namespace Welvidor.RevitCommonUtils
                 }
             }
             // At this point we should have a valid finalParameter that contains the right info
-            bool valueSetted = finalParameter.Set(ivar);
-            return valueSetted;
+            return finalParameter.Set(ivar);
         }   //  setParameter()
 
 
@@ -204,8 +202,7 @@ namespace Welvidor.RevitCommonUtils
                 }
             }
             // At this point we should have a valid finalParameter that contains the right info
-            bool valueSetted = finalParameter.Set(szvar);
-            return valueSetted;
+            return finalParameter.Set(szvar);
         }   //  setParameter()
 
         /////////////////////////////////////////////////////////////////////////////
