@@ -44,8 +44,7 @@ namespace Welvidor.RevitCommonUtils
         {
             get
             {
-                var mappingParam = m_mappingEelemParam;
-                return mappingParam;
+                return m_mappingEelemParam;
             }
             set 
             {
@@ -60,7 +59,6 @@ namespace Welvidor.RevitCommonUtils
         public CFamilyParameter paramByDefinition(int partClassId)
         {
             CFamilyParameter param = null;
-            param = null;
             foreach(CPartClassBinding it in definition.partClassBinding)
             {
                 if (it.partClassId == partClassId)
@@ -79,7 +77,6 @@ namespace Welvidor.RevitCommonUtils
         public CFamilyParameter paramByDefinition(BuiltInCategory category)
         {
             CFamilyParameter param = null;
-            param = null;
             foreach(CCategoryBinding it in definition.categoryBinding)
             {
                 if (it.category == category)

@@ -299,9 +299,7 @@ namespace Welvidor.RevitCommonUtils
         private void readParam(XPathNavigator nav, ref CParameter param)
         {
             XPathNavigator childNav = null;
-            string tagValue; tagValue = "";
             childNav = nav.CreateNavigator();
-            tagValue = "";
             do
             {
                 if (childNav.LocalName.Equals("Name"))
@@ -423,7 +421,6 @@ namespace Welvidor.RevitCommonUtils
             XPathNavigator childNav = null;
             CPartClassBinding getPartClass = null;
             CCategoryBinding getCategory = null;
-            getPartClass = null;
             childNav = nav.CreateNavigator();
 
             if (childNav.MoveToFirstAttribute())
@@ -528,7 +525,6 @@ namespace Welvidor.RevitCommonUtils
         {
             CPartClassBinding cPartClass = null;
             CCategoryBinding cCategory = null;
-            cPartClass = null;
             string tagValue; 
 
             if (param.definition.categoryBinding.Count != 0)
