@@ -68,17 +68,17 @@ namespace Welvidor.RevitCommonUtils
         {
             List<CSharedParam> pars = new List<CSharedParam>();
             CSharedParam par = null;
-            CCategoryBinding cCategoryParam = null;
+            CCategoryBinding cCategoryBind = null;
 
             foreach (CSharedParam param in m_sharedParameters)
             {
                 par = param;
                 foreach (CCategoryBinding cat in param.definition.categoryBinding)
                 {
-                    cCategoryParam = cat;
-                    if (cCategoryParam.category == category && cCategoryParam.isProject == isProject)
+                    cCategoryBind = cat;
+                    if (cCategoryBind.category == category && cCategoryBind.isProject == isProject)
                     {
-                        par.applyBindingProperties(cCategoryParam);
+                        par.applyBindingProperties(cCategoryBind);
                         pars.Add(par);
                     }
                 }
@@ -95,17 +95,17 @@ namespace Welvidor.RevitCommonUtils
         {
             List<CFamilyParameter> pars = new List<CFamilyParameter>();
             CFamilyParameter par = null;
-            CPartClassBinding cPartClassParam = null;
+            CPartClassBinding cPartClassBind = null;
 
             foreach (CFamilyParameter param in m_familyParameters)
             {
                 par = param;
                 foreach (CPartClassBinding partClass in param.definition.partClassBinding)
                 {
-                    cPartClassParam = partClass;
-                    if (cPartClassParam.partClassId == partClassId && cPartClassParam.isProject == isProject)
+                    cPartClassBind = partClass;
+                    if (cPartClassBind.partClassId == partClassId && cPartClassBind.isProject == isProject)
                     {
-                        par.applyBindingProperties(cPartClassParam);
+                        par.applyBindingProperties(cPartClassBind);
                         pars.Add(par);
                     }
                 }
@@ -121,17 +121,17 @@ namespace Welvidor.RevitCommonUtils
         {
             List<CFamilyParameter> pars = new List<CFamilyParameter>();
             CFamilyParameter par = null;
-            CCategoryBinding cCategoryParam = null;
+            CCategoryBinding cCategoryBind = null;
 
             foreach (CFamilyParameter param in m_familyParameters)
             {
                 par = param;
                 foreach (CCategoryBinding cat in param.definition.categoryBinding)
                 {
-                    cCategoryParam = cat;
-                    if (cCategoryParam.category == category && cCategoryParam.isProject == isProject)
+                    cCategoryBind = cat;
+                    if (cCategoryBind.category == category && cCategoryBind.isProject == isProject)
                     {
-                        par.applyBindingProperties(cCategoryParam);
+                        par.applyBindingProperties(cCategoryBind);
                         pars.Add(par);
                     }
                 }
@@ -419,8 +419,8 @@ namespace Welvidor.RevitCommonUtils
         private void readCategoryDefinition(XPathNavigator nav, ref CParameterBinding binding)
         {
             XPathNavigator childNav = null;
-            CPartClassBinding getPartClass = null;
-            CCategoryBinding getCategory = null;
+            CPartClassBinding partClassBinding = null;
+            CCategoryBinding categoryBinding = null;
             childNav = nav.CreateNavigator();
 
             if (childNav.MoveToFirstAttribute())
@@ -429,19 +429,19 @@ namespace Welvidor.RevitCommonUtils
                 {
                     if (childNav.LocalName.Equals("BuiltInCategory"))
                     {
-                        getCategory = binding as CCategoryBinding;
-                        if (getCategory != null)
+                        categoryBinding = binding as CCategoryBinding;
+                        if (categoryBinding != null)
                         {
-                            getCategory.category =
+                            categoryBinding.category =
                                 (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), childNav.Value);
                         }
                     }
                     else if (childNav.LocalName.Equals("PartClassId"))
                     {
-                        getPartClass = binding as CPartClassBinding;
-                        if (getPartClass != null)
+                        partClassBinding = binding as CPartClassBinding;
+                        if (partClassBinding != null)
                         {
-                            getPartClass.partClassId = childNav.ValueAsInt;
+                            partClassBinding.partClassId = childNav.ValueAsInt;
                         }
                     }
                     else if (childNav.LocalName.Equals("IsProject"))
