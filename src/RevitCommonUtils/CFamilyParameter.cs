@@ -11,29 +11,29 @@ namespace Welvidor.RevitCommonUtils
     /// </summary>
     public class CFamilyParameter : CParameter, IDisposable
     {
-        CFamilyParameter m_mappingEelemParam;
+        CFamilyParameter m_mappingElemParam;
 
         /// <summary>
         /// The copy shares the same mapped parameter reference; it does not clone it.
         /// </summary>
         public CFamilyParameter(CFamilyParameter param) : base(param) 
         {
-            m_mappingEelemParam = param.m_mappingEelemParam;
+            m_mappingElemParam = param.m_mappingElemParam;
         }   //  ~CFamilyParamter()
 
         public CFamilyParameter(string name, ParameterType t, bool isTypeParam) : base(name, t, isTypeParam) 
         {
-            m_mappingEelemParam = null;
+            m_mappingElemParam = null;
         }   //  ~CFamilyParamter()
 
         public CFamilyParameter(string name, ParameterType t) : base(name, t) 
         {
-            m_mappingEelemParam = null;
+            m_mappingElemParam = null;
         }   //  ~CFamilyParamter()
 
         public CFamilyParameter() 
         {
-            m_mappingEelemParam = null;
+            m_mappingElemParam = null;
         }   //  ~CFamilyParamter()
 
         private void ReleaseResources()
@@ -44,11 +44,11 @@ namespace Welvidor.RevitCommonUtils
         {
             get
             {
-                return m_mappingEelemParam;
+                return m_mappingElemParam;
             }
             set 
             {
-                m_mappingEelemParam = value;
+                m_mappingElemParam = value;
             }
         }   //  ~mappingEelemParam()
 
