@@ -235,7 +235,6 @@ namespace Welvidor.RevitCommonUtils
         /// </summary>
         public bool writeXML(string filePath)
         {
-            bool result = true;
             // Exceptions during writing are reported in a message box and nothing is saved. Save
             // failures are reported the same way.
             System.Xml.XmlWriter paramXml;            
@@ -289,7 +288,7 @@ namespace Welvidor.RevitCommonUtils
                     return false;
                 }
             }
-            return result;
+            return true;
         }
         /// <summary>
         /// nav must already be positioned on the first child of the parameter element. Each sibling
