@@ -32,7 +32,7 @@ namespace Welvidor.SymbolUtils.Creation
 
         private CurveArray m_2DCurves;
         private List<CurveArrArray> m_2DShapes;
-        private Int16 m_scalFactor;
+        private Int16 m_scaleFactor;
 
         private bool m_isAirArrow;
 
@@ -44,7 +44,7 @@ namespace Welvidor.SymbolUtils.Creation
             {
             m_familyDocument = familyDocument;
             m_isAirArrow = isAirArrow;
-            m_scalFactor = scaleFactor;
+            m_scaleFactor = scaleFactor;
             m_util = new Welvidor.SymbolUtils.Utility.CSupport();
             }
 
@@ -85,7 +85,7 @@ namespace Welvidor.SymbolUtils.Creation
                 // A scale factor of 4 gives a factor of 0.25, shrinking every curve to a quarter;
                 // the factor is an Int16, so the division is done as double to avoid integer
                 // truncation to zero.
-                double midFactor = 1.0 / m_scalFactor;
+                double midFactor = 1.0 / m_scaleFactor;
 
                 curveArr = m_util.getScaledCurves(curveArr, midFactor, m_isAirArrow, false);
 
@@ -152,7 +152,7 @@ namespace Welvidor.SymbolUtils.Creation
                 Autodesk.Revit.DB.View dbView = null;
                 if (curveArrArr.Count > 0)
                     {
-                    double midFactor = 1.0 / m_scalFactor;
+                    double midFactor = 1.0 / m_scaleFactor;
 
                     trans.start();
 
@@ -167,7 +167,7 @@ namespace Welvidor.SymbolUtils.Creation
                         fillPatternElement = lstElement[0];
                         }
 
-                    bool isCreat = false;
+                    bool isCreated = false;
 
                     string errInfo = null;
                     foreach (CurveArrArray curveArray in curveArrArr)
@@ -197,13 +197,13 @@ namespace Welvidor.SymbolUtils.Creation
                             try
                                 {
                                 Autodesk.Revit.DB.FilledRegion filledRegion = Autodesk.Revit.DB.FilledRegion.Create(m_familyDocument, fillPatternElement.Id, dbView.Id, curveLoops);
-                                isCreat = true;
+                                isCreated = true;
                                 }
                             catch (Exception exc)
                                 {
                                 // The flag reflects only the last shape, so a failure on the final
                                 // shape rolls back the ones created before it.
-                                isCreat = false;
+                                isCreated = false;
                                 m_errorInfo = exc.Message;
                                 m_errCount++;
                                 }
@@ -215,7 +215,7 @@ namespace Welvidor.SymbolUtils.Creation
                             }
                         }
 
-                    if (isCreat == true)
+                    if (isCreated == true)
                         {
                         bool result2 = trans.commit();
                         return result2;
@@ -246,13 +246,13 @@ namespace Welvidor.SymbolUtils.Creation
                 Autodesk.Revit.DB.View dbView = null;
                 if (curveArrArr.Count > 0)
                     {
-                    double midFactor = 1.0 / m_scalFactor;
+                    double midFactor = 1.0 / m_scaleFactor;
 
                     trans.start();
 
                     dbView = getView();
 
-                    bool isCreat = false;
+                    bool isCreated = false;
 
                     foreach (CurveArray item in curveArrArr)
                         {
@@ -271,7 +271,7 @@ namespace Welvidor.SymbolUtils.Creation
                                 Parameter param = detailCurve.get_Parameter(BuiltInParameter.CURVE_IS_BOUNDARY);
                                 if (param != null)
                                     {
-                                    isCreat = param.Set(1);
+                                    isCreated = param.Set(1);
                                     }
 
                                 param = detailCurve.get_Parameter(BuiltInParameter.MATERIAL_ID_PARAM);
@@ -282,7 +282,7 @@ namespace Welvidor.SymbolUtils.Creation
 
                                 if (detailCurve is DetailLine)
                                     {
-                                    isCreat = true;
+                                    isCreated = true;
                                     }
                                 }
                             }
@@ -293,7 +293,7 @@ namespace Welvidor.SymbolUtils.Creation
                             }
                         }
 
-                    if (isCreat == true)
+                    if (isCreated == true)
                         {
                         bool result2 = trans.commit();
                         return result2;
