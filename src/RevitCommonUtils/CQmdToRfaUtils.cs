@@ -189,7 +189,7 @@ namespace Welvidor.RevitCommonUtils
 
             List<CRfaCurve> proLst;
             List<List<CRfaCurve>> crvLstLst;
-            CRfaSketch retrunSketch = null;
+            CRfaSketch returnSketch = null;
 
             rfaLine = null;
             tmpCurveLst = null;
@@ -198,7 +198,7 @@ namespace Welvidor.RevitCommonUtils
             rfaLine  = null;
             rfaCircle = null;
             proLst = null;
-            retrunSketch = null;
+            returnSketch = null;
 
             plane = rfaSketch.rfaSketch.SketchPlane.Plane;
             crvLstLst =  new List<List<CRfaCurve>>();
@@ -242,8 +242,8 @@ namespace Welvidor.RevitCommonUtils
                     
                 crvLstLst.Add(tmpCurveLst);
             }
-            retrunSketch = new CRfaSketch(rfaSketch.rfaSketch, crvLstLst, rfaSketch.curveLoopType, rfaSketch.isRotatable, rfaSketch.qmdSktPlnId);
-            return retrunSketch;
+            returnSketch = new CRfaSketch(rfaSketch.rfaSketch, crvLstLst, rfaSketch.curveLoopType, rfaSketch.isRotatable, rfaSketch.qmdSktPlnId);
+            return returnSketch;
         }
         /// <summary>
         /// The point is moved along the normal. Dividing by the squared length of the normal keeps
@@ -360,7 +360,7 @@ namespace Welvidor.RevitCommonUtils
         /// the matched curve has no element, the search stops with null rather than trying later
         /// matches.
         /// </summary>
-        public static ModelCurve getRfaSketchCurve(Document m_familyDoc, CRfaCurve curve, CurveArrArray  sktchCvArrArr)
+        public static ModelCurve getRfaSketchCurve(Document familyDoc, CRfaCurve curve, CurveArrArray  sktchCvArrArr)
         {
             CurveArray cvArr = null;
             IEnumerator iterArr = null;
@@ -386,7 +386,7 @@ namespace Welvidor.RevitCommonUtils
                     currentCurve = (Curve)iterCurv1.Current;
                     if (curve.isEqual(currentCurve) == true)
                     {
-                        crvElement = m_familyDoc.GetElement(currentCurve.Reference);
+                        crvElement = familyDoc.GetElement(currentCurve.Reference);
                         if (crvElement != null)
                         {
                             resultCurve = (ModelCurve) crvElement;
@@ -407,7 +407,7 @@ namespace Welvidor.RevitCommonUtils
         /// Only circles are looked up. For a matching circle, every curve element in the same loop
         /// is returned, since a circle is stored as more than one piece.
         /// </summary>
-        public static List<ModelCurve> getRfaSketchCurves(Document m_familyDoc, CRfaCurve curve, CurveArrArray sktchCvArrArr)
+        public static List<ModelCurve> getRfaSketchCurves(Document familyDoc, CRfaCurve curve, CurveArrArray sktchCvArrArr)
         {
             CurveArray cvArr = null;
             ModelCurve resultCurve = null;
@@ -443,7 +443,7 @@ namespace Welvidor.RevitCommonUtils
                             {
                                 currentCurveInArr = (Curve)iterCurvInArr.Current;
 
-                                crvElement = m_familyDoc.GetElement(currentCurveInArr.Reference);
+                                crvElement = familyDoc.GetElement(currentCurveInArr.Reference);
                                 if (crvElement != null)
                                 {
                                     resultCurve = (ModelCurve)crvElement;
@@ -562,7 +562,7 @@ namespace Welvidor.RevitCommonUtils
         /// The curve is moved to the origin, turned about the profile's x axis by the given angle,
         /// then turned and mirrored according to how the path plane lies.
         /// </summary>
-        public static Curve curveTransform(Curve cuve, double profileAngleTpXY, XYZ origin, XYZ profileNormal, XYZ profileXaxis, XYZ pathPlaneNormal)
+        public static Curve curveTransform(Curve curve, double profileAngleToXY, XYZ origin, XYZ profileNormal, XYZ profileXaxis, XYZ pathPlaneNormal)
         {
             Transform translation = null;
             Transform rotationZ = null;
@@ -579,14 +579,14 @@ namespace Welvidor.RevitCommonUtils
             
             // translation
             translation = Autodesk.Revit.DB.Transform.CreateTranslation(XYZ.Zero.Subtract(origin));
-            cuve = cuve.CreateTransformed(translation);
+            curve = curve.CreateTransformed(translation);
 
             // rotation - profile x axis
             rotationZ = Autodesk.Revit.DB.Transform.CreateRotationAtPoint( profileXaxis, 
-                                                                           profileAngleTpXY, 
+                                                                           profileAngleToXY, 
                                                                            XYZ.Zero);
 
-            cuve = cuve.CreateTransformed(rotationZ);
+            curve = curve.CreateTransformed(rotationZ);
 
             _XAxis = XYZ.BasisX;
             _YAxis = XYZ.BasisY;
@@ -612,11 +612,11 @@ namespace Welvidor.RevitCommonUtils
                                                                        profileAngleToYZ,
                                                                         XYZ.Zero);
 
-                    cuve = cuve.CreateTransformed(rotationZ);
+                    curve = curve.CreateTransformed(rotationZ);
                 }
                 _planeYZ = new Plane(XYZ.BasisX, XYZ.Zero);
                 reflection = Autodesk.Revit.DB.Transform.CreateReflection(_planeYZ);
-                cuve = cuve.CreateTransformed(reflection);
+                curve = curve.CreateTransformed(reflection);
             }
             else if (Math.Abs(pathPlaneNormal.Z) < 0.0000001 
                 && profileNormal.CrossProduct(_ZAxis).GetLength() < 0.0000001)
@@ -637,7 +637,7 @@ namespace Welvidor.RevitCommonUtils
                                                                            profileAngleToYZ,
                                                                             XYZ.Zero);
 
-                        cuve = cuve.CreateTransformed(rotationZ);
+                        curve = curve.CreateTransformed(rotationZ);
                     }
                 }
                 // XZ
@@ -655,11 +655,11 @@ namespace Welvidor.RevitCommonUtils
                                                                            profileAngleToYZ,
                                                                             XYZ.Zero);
 
-                        cuve = cuve.CreateTransformed(rotationZ);
+                        curve = curve.CreateTransformed(rotationZ);
                     }
                     _planeYZ = new Plane(XYZ.BasisX, XYZ.Zero);
                     reflection = Autodesk.Revit.DB.Transform.CreateReflection(_planeYZ);
-                    cuve = cuve.CreateTransformed(reflection);
+                    curve = curve.CreateTransformed(reflection);
                 }
             }
             else if (Math.Abs(pathPlaneNormal.Z) < 0.0000001 && Math.Abs(pathPlaneNormal.Z) < 0.0000001)
@@ -671,14 +671,11 @@ namespace Welvidor.RevitCommonUtils
                                                                        angle,
                                                                         XYZ.Zero);
 
-                    cuve = cuve.CreateTransformed(rotationZ);
+                    curve = curve.CreateTransformed(rotationZ);
                 }
             }
 
-            Curve retCurve = cuve;
-
-
-            return retCurve;
+            return curve;
         }
         /// <summary>
         /// Offsets an open chain of lines and arcs by a distance within the profile plane, joins
