@@ -12,20 +12,20 @@ namespace Welvidor.RevitCommonUtils
     {
         private string m_rfaDimensions;
         private XYZ m_rfaPoint;
-        private int m_cuveType;
+        private int m_curveType;
         private string m_variableName;
 
-        public CRfaProfilePoint(string rfaDimensions, XYZ rfaPoint, int cuveType, string variableName)
+        public CRfaProfilePoint(string rfaDimensions, XYZ rfaPoint, int curveType, string variableName)
         {
             m_rfaDimensions = rfaDimensions;
             m_rfaPoint = rfaPoint;
-            m_cuveType = cuveType;
+            m_curveType = curveType;
             m_variableName = variableName;
         }
 
         public string rfaDimensions { get { return m_rfaDimensions; } }
         public XYZ rfaPoint { get { return m_rfaPoint; } }
-        public int cuveType { get { return m_cuveType; } }
+        public int cuveType { get { return m_curveType; } }
         public string variableName { get { return m_variableName; } }
     }
 
