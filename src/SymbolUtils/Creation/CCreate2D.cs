@@ -22,8 +22,8 @@ namespace Welvidor.SymbolUtils.Creation
     public Document newGeneric2D()
     {
       Document result = null;
-      string templatPath = m_templatePath + @"\Metric Generic Model.rfa";
-      result = m_revitApp.OpenDocumentFile(templatPath);
+      string templatePath = m_templatePath + @"\Metric Generic Model.rfa";
+      result = m_revitApp.OpenDocumentFile(templatePath);
       if (result != null)
         return result;
       return null;
@@ -84,26 +84,26 @@ namespace Welvidor.SymbolUtils.Creation
             FamilySymbol fs = null;
             // Keeps the last non-null symbol; if the family has none, fs stays null and the rename
             // on the next lines throws.
-            foreach (FamilySymbol s2 in fmTempSym.Symbols)
+            foreach (FamilySymbol symbol in fmTempSym.Symbols)
             {
-              if (s2 != null)
-                fs = s2;
+              if (symbol != null)
+                fs = symbol;
             }
             // The family and its symbol both get the "_0" suffix, so a syName of "Pump" gives
             // "Pump_0".
             fmTempSym.Name = (syName + "_0");
             fs.Name = (syName + "_0");
             var origo = new XYZ(0.0, 0.0, 0.0);
-            Element h = null;
+            Element host = null;
             var sup = new Welvidor.SymbolUtils.Utility.CSupport();
             // Without a host element nothing is placed and the whole transaction is rolled back.
-            h = sup.getHostedElement(tempDoc);
-            FamilyInstance fi1 = null;
-            if ((h != null) && (fs != null))
+            host = sup.getHostedElement(tempDoc);
+            FamilyInstance instance = null;
+            if ((host != null) && (fs != null))
             {
-              fi1 = tempDoc.FamilyCreate.NewFamilyInstance(origo, fs, h, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+              instance = tempDoc.FamilyCreate.NewFamilyInstance(origo, fs, host, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
             }
-            if (fi1 != null)
+            if (instance != null)
             {
               th.commit();
               return tempDoc;
@@ -122,8 +122,8 @@ namespace Welvidor.SymbolUtils.Creation
     public Document newAnnotation2D()
     {
       Document result = null;
-      string templatPath = m_templatePath + @"\AnnotTemplate.rfa";
-      result = m_revitApp.OpenDocumentFile(templatPath);
+      string templatePath = m_templatePath + @"\AnnotTemplate.rfa";
+      result = m_revitApp.OpenDocumentFile(templatePath);
       if (result != null)
         return result;
       return null;
@@ -131,8 +131,8 @@ namespace Welvidor.SymbolUtils.Creation
     public Document newAirArrow()
     {
       Document result = null;
-      string templatPath = m_templatePath + @"\Magi_Air_Arrow.rfa";
-      result = m_revitApp.OpenDocumentFile(templatPath);
+      string templatePath = m_templatePath + @"\Magi_Air_Arrow.rfa";
+      result = m_revitApp.OpenDocumentFile(templatePath);
       if (result != null)
         return result;
       return null;
@@ -140,8 +140,8 @@ namespace Welvidor.SymbolUtils.Creation
     public Document newSymbolWithLabels2D()
     {
       Document result = null;
-      string templatPath = m_templatePath + @"\SymbolWithLabels.rfa";
-      result = m_revitApp.OpenDocumentFile(templatPath);
+      string templatePath = m_templatePath + @"\SymbolWithLabels.rfa";
+      result = m_revitApp.OpenDocumentFile(templatePath);
       if (result != null)
         return result;
       return null;
@@ -149,8 +149,8 @@ namespace Welvidor.SymbolUtils.Creation
     public Document newCircuitSymbol2D()
     {
       Document result = null;
-      string templatPath = m_templatePath + @"\SchematicCircuitSymbol.rfa";
-      result = m_revitApp.OpenDocumentFile(templatPath);
+      string templatePath = m_templatePath + @"\SchematicCircuitSymbol.rfa";
+      result = m_revitApp.OpenDocumentFile(templatePath);
       if (result != null)
         return result;
       return null;
