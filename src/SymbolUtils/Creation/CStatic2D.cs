@@ -126,8 +126,8 @@ namespace Welvidor.SymbolUtils.Creation
             CategoryNameMap cNM = extCat.SubCategories;
             // The subcategory "magi2D" must already exist in the family template; the indexer is
             // not checked for a missing entry.
-            Category extSsubCat = cNM["magi2D"];
-            myExtrusion.Subcategory = extSsubCat;
+            Category extSubCat = cNM["magi2D"];
+            myExtrusion.Subcategory = extSubCat;
             // This null check runs after myExtrusion has been used, so a null extrusion throws
             // before this point is reached.
             if (myExtrusion != null)
@@ -144,11 +144,9 @@ namespace Welvidor.SymbolUtils.Creation
         }
         if (!result)
         {
-          a = th.rollBack();
-          return a;
+          return th.rollBack();
         }
-        a = th.commit();
-        return a;
+        return th.commit();
       }
     }
 
@@ -243,8 +241,7 @@ namespace Welvidor.SymbolUtils.Creation
         var vViewList = Welvidor.RevitCommonUtils.CElementIter.findElements(m_familyDocument, BuiltInCategory.OST_Views, "Ref. Level");
         if (vViewList.Count > 0)
         {
-          View retval = vViewList[0] as View;
-          return retval;
+          return vViewList[0] as View;
         }
         return null;
       }
