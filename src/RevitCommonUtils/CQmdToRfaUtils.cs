@@ -155,8 +155,7 @@ namespace Welvidor.RevitCommonUtils
         /// </summary>
         public static unsafe XYZ getXYZ(CGmPoint* p)
         {
-            XYZ xyz = new XYZ(CQmdToRfaUtils.MmToFeet(p->x), CQmdToRfaUtils.MmToFeet(p->y), CQmdToRfaUtils.MmToFeet(p->z));
-            return xyz;
+            return new XYZ(CQmdToRfaUtils.MmToFeet(p->x), CQmdToRfaUtils.MmToFeet(p->y), CQmdToRfaUtils.MmToFeet(p->z));
         }
         /// <summary>
         /// The returned string is built from a native character pointer, so the pointer must refer
@@ -165,14 +164,11 @@ namespace Welvidor.RevitCommonUtils
         public static unsafe string getDesignPlaneOffsetVariable(CQmodelRfa* qmdRfaMdl, int plnId)
         {
             string s = null;
-            string result;
 
             CQmrDsgPlane* dsgPln = Module1.getDesignPlane(qmdRfaMdl, plnId);
             s = new string(Module1.getOffsetVariable(dsgPln));
 
-            result = s;
-
-            return result;
+            return s;
         }
         /// <summary>
         /// Every line, arc and circle of each loop is rebuilt on the sketch's own plane, and the
@@ -466,8 +462,7 @@ namespace Welvidor.RevitCommonUtils
             // π/2 gives the tilt of the plane from horizontal. For example, a normal along Z gives
             // 0 and a vertical plane gives π/2.
             double angZ = Math.Asin(XYZ.BasisZ.DotProduct(plane.Normal));
-            double angle = Math.Abs(angZ - Math.PI / 2);
-            return angle;
+            return Math.Abs(angZ - Math.PI / 2);
         }
         /// <summary>
         /// Builds, in order, a move of origin to zero, then a turn of the profile normal onto Z,
@@ -478,7 +473,6 @@ namespace Welvidor.RevitCommonUtils
             Curve zAxis = null;
             double angle;
 
-            Transform retTransform;
             Transform translation = null;
             Transform rotation = null;
             XYZ newX;
@@ -488,7 +482,6 @@ namespace Welvidor.RevitCommonUtils
             Line _line = null;
 
             newX = null;
-            retTransform = null;
             rotation = null;
             translation = null;
             rotationZ = null;
@@ -553,9 +546,7 @@ namespace Welvidor.RevitCommonUtils
                 totalTransform = rotation.Multiply(translation);
             }
 
-            retTransform = totalTransform;
-
-            return retTransform;
+            return totalTransform;
         }
 
         /// <summary>
