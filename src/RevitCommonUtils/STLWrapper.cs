@@ -49,7 +49,7 @@ namespace Welvidor.RevitCommonUtils
         private Autodesk.Revit.DB.FamilyInstance m_familyInstance;
         private List<Solid> m_allSolids;
         private List<Face> m_planarFaces;
-        private List<Face> m_curverdFaces;
+        private List<Face> m_curvedFaces;
         /// <summary>
         /// Conversion factor from feet, the internal length unit, to millimetres.
         /// </summary>
@@ -62,7 +62,7 @@ namespace Welvidor.RevitCommonUtils
             m_familyInstance = familyInstance;
             m_allSolids = new List<Solid>();
             m_planarFaces = new List<Face>();
-            m_curverdFaces = new List<Face>();
+            m_curvedFaces = new List<Face>();
             m_FT_TO_MM = 304.8;
         }
 
@@ -83,7 +83,7 @@ namespace Welvidor.RevitCommonUtils
                 FacesFromSolid(solid);
             foreach (Face face in m_planarFaces)
                 triangles.AddRange(TrianglesFromFace(face));
-            foreach (Face face in m_curverdFaces)
+            foreach (Face face in m_curvedFaces)
             {
                 foreach (MrvMeshTriangle triangle in TrianglesFromFace(face))
                 {
@@ -148,10 +148,10 @@ namespace Welvidor.RevitCommonUtils
             // if computed reference is not set, we cannot retrieve face center!!
             geomOptions.ComputeReferences = true;
             geomElem = ((Element)m_familyInstance).get_Geometry(geomOptions);
-            PrimtivesFromGeomObject(geomElem); // the geometry element is iterable list of the geometry primitives
+            PrimitivesFromGeomObject(geomElem); // the geometry element is iterable list of the geometry primitives
         }
 
-        private void PrimtivesFromGeomObject(IEnumerable<GeometryObject> geomObjects)
+        private void PrimitivesFromGeomObject(IEnumerable<GeometryObject> geomObjects)
         {
             foreach (GeometryObject obj in geomObjects)  // iterate geometry elements
             {
@@ -184,7 +184,7 @@ namespace Welvidor.RevitCommonUtils
             geomElement = geomInstance.SymbolGeometry;
             // Symbol geometry is in the family's own coordinates; the instance transform is not
             // applied, so the collected solids are not in project coordinates.
-            PrimtivesFromGeomObject(geomElement);
+            PrimitivesFromGeomObject(geomElement);
         }
         private void FacesFromSolid(Solid solid)
         {
@@ -196,7 +196,7 @@ namespace Welvidor.RevitCommonUtils
                 // is, counts as curved; all others, including non-periodic curved surfaces, go to
                 // the planar list.
                 if (face.get_IsCyclic(0) || face.get_IsCyclic(1))
-                    m_curverdFaces.Add(face);
+                    m_curvedFaces.Add(face);
                 else
                     m_planarFaces.Add(face);
             }
@@ -212,8 +212,8 @@ namespace Welvidor.RevitCommonUtils
            XYZ point2 = null;
            XYZ point3 = null;
            XYZ point12 = null;
-           XYZ point13 = null;
            XYZ point23 = null;
+           XYZ point31 = null;
 
             trinagles = new List<MrvMeshTriangle>();
             // Get points of the mesh triangle
@@ -230,18 +230,18 @@ namespace Welvidor.RevitCommonUtils
             point12 = new XYZ();
             point12 = MidPoint(point1, point2);
 
-            point13 = new XYZ();
-            // Despite its name this is the midpoint of vertices 2 and 3, and point23 is that of 3
-            // and 1; the four triangles below depend on that use.
-            point13 = MidPoint(point2, point3);
-
             point23 = new XYZ();
-            point23 = MidPoint(point3, point1);
+            // point23 is the midpoint of vertices 2 and 3, and point31 is that of 3 and 1; the four
+            // triangles below depend on that use.
+            point23 = MidPoint(point2, point3);
+
+            point31 = new XYZ();
+            point31 = MidPoint(point3, point1);
             // Set triangle 1
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point1);
             mrvNewMeshTriangle.SetVertex(1, point12);
-            mrvNewMeshTriangle.SetVertex(2, point23);
+            mrvNewMeshTriangle.SetVertex(2, point31);
 
             trinagles.Add(mrvNewMeshTriangle);
 
@@ -249,21 +249,21 @@ namespace Welvidor.RevitCommonUtils
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point12);
             mrvNewMeshTriangle.SetVertex(1, point2);
-            mrvNewMeshTriangle.SetVertex(2, point13);
+            mrvNewMeshTriangle.SetVertex(2, point23);
             trinagles.Add(mrvNewMeshTriangle);
 
             // Set triangle 3
             mrvNewMeshTriangle = new MrvMeshTriangle();
-            mrvNewMeshTriangle.SetVertex(0, point23);
-            mrvNewMeshTriangle.SetVertex(1, point13);
+            mrvNewMeshTriangle.SetVertex(0, point31);
+            mrvNewMeshTriangle.SetVertex(1, point23);
             mrvNewMeshTriangle.SetVertex(2, point3);
             trinagles.Add(mrvNewMeshTriangle);
 
             // Set triangle 4
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point12);
-            mrvNewMeshTriangle.SetVertex(1, point13);
-            mrvNewMeshTriangle.SetVertex(2, point23);
+            mrvNewMeshTriangle.SetVertex(1, point23);
+            mrvNewMeshTriangle.SetVertex(2, point31);
             trinagles.Add(mrvNewMeshTriangle);
             List<MrvMeshTriangle> result = trinagles;
             return result;
