@@ -209,13 +209,13 @@ namespace Welvidor.RevitCommonUtils {
 					if (c.Domain != Domain.DomainHvac) {
 						continue;
 					}
-					String partCode = "";
-					double width = 0;
-					double height = 0;
+					String soundData = "";
+					double airFlow = 0;
+					double pressureRise = 0;
 					int systemId = 0;
 					// Connectors carrying stored data are sorted by their stored system id; ids
 					// outside the four groups are dropped.
-					if (CAhuFamilyCreator.getConnectorData(c, ref partCode, ref width, ref height, ref systemId)) {
+					if (CAhuFamilyCreator.getConnectorData(c, ref soundData, ref airFlow, ref pressureRise, ref systemId)) {
 						if (systemId == (int)CAhuFamilyCreator.EnSystemType.enSUPPLY) {
 							m_supplyConnectors.Add(c);
 						}
@@ -274,7 +274,7 @@ namespace Welvidor.RevitCommonUtils {
 			}
 			List<MechanicalSystem> allSystems = CElementIter.mechanicalSystems(m_project, dst);
 			foreach (MechanicalSystem sys in allSystems) {
-				bool goodType = false;
+				bool wrongType = false;
 				bool hasDevice = false;
 				// Only systems without base equipment are offered, because the unit is to become
 				// their base equipment.
@@ -291,14 +291,14 @@ namespace Welvidor.RevitCommonUtils {
 									// the requested group, so a system is listed only if every
 									// cast device reports it and at least one terminal or
 									// equipment element is present.
-									goodType = true;
+									wrongType = true;
 								}
 							}
 							catch (InvalidCastException) {
 							}
 						}
 					}
-					if (!goodType && hasDevice) {
+					if (!wrongType && hasDevice) {
 						systems.Add(sys);
 					}
 				}

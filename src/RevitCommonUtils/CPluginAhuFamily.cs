@@ -206,10 +206,10 @@ namespace Welvidor.RevitCommonUtils
       extractConnCounter = 1;
       nextExist = false;
       nextSibling = m_xmlBlock.CreateNavigator();
-      bool isElement = nextSibling.MoveToNext(XPathNodeType.Element);
+      bool hasNextSibling = nextSibling.MoveToNext(XPathNodeType.Element);
       while (nextNodeExists == true)
       {
-        if (isElement)
+        if (hasNextSibling)
         { nextNodeExists = xmlblock.MoveToFollowing(XPathNodeType.Element, nextSibling); }
         else
         { nextNodeExists = xmlblock.MoveToFollowing(XPathNodeType.Element); }
