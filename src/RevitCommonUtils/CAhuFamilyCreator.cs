@@ -391,7 +391,7 @@ namespace Welvidor.RevitCommonUtils
 
             using (xmlParser = new CXmlParser())
             {
-                if (!xmlParser.openXmlForRead((TextReader)xmlReader))
+                if (!xmlParser.openXmlForRead(xmlReader))
                 {
                     MessageBox.Show(xmlParser.errorDesc(), "XML error:", MessageBoxButtons.OK);
                     return false;

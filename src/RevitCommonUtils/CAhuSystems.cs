@@ -186,8 +186,7 @@ namespace Welvidor.RevitCommonUtils {
 				else {
 					ConnectorSet cs = new ConnectorSet();
 					cs.Insert(connector);
-					MEPSystem s = (MEPSystem)system;
-					s.Add(cs);
+					system.Add(cs);
 				}
 			}
 			return true;

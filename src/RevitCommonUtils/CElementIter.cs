@@ -236,7 +236,7 @@ namespace Welvidor.RevitCommonUtils
 			// later duplicates are never reached.
 			foreach( FamilySymbol symbol in family.Symbols )
 			{
-				familySymbol = (FamilySymbol)symbol;
+				familySymbol = symbol;
 				string code = null;
 				if( StaticUtils.getParameter( familySymbol, ref code, "magiProductCode" ) )
 				{

@@ -147,7 +147,7 @@ namespace Welvidor.RevitCommonUtils
             geomOptions.DetailLevel = ViewDetailLevel.Fine;
             // if computed reference is not set, we cannot retrieve face center!!
             geomOptions.ComputeReferences = true;
-            geomElem = ((Element)m_familyInstance).get_Geometry(geomOptions);
+            geomElem = m_familyInstance.get_Geometry(geomOptions);
             PrimitivesFromGeomObject(geomElem); // the geometry element is iterable list of the geometry primitives
         }
 
@@ -156,19 +156,19 @@ namespace Welvidor.RevitCommonUtils
             foreach (GeometryObject obj in geomObjects)  // iterate geometry elements
             {
                 string geomType = null;
-                geomType = ((object)obj).GetType().Name;
+                geomType = obj.GetType().Name;
                 // Type-name checks route GeometryInstance into recursion and collect Solid
                 // objects; curves, edges and other primitives are skipped.
                 if (geomType.IndexOf("Instance") > 0)
                 {
-                    GeometryInstance inst = (GeometryInstance)(object)obj;
+                    GeometryInstance inst = (GeometryInstance)obj;
                     GeomObjectFromGeomInstance(obj);
                 }
                 // for transform to our canonical solid cube iterate Solid and Face object iterator etc...
                 else if (geomType.IndexOf("Solid") == 0)
                 {
                     Solid solid = null;
-                    solid = (Solid)(object)obj;
+                    solid = (Solid)obj;
                     m_allSolids.Add(solid);
 
                 }
@@ -180,7 +180,7 @@ namespace Welvidor.RevitCommonUtils
             GeometryElement geomElement = null;
             geomElement = null;
             GeometryInstance geomInstance = null;
-            geomInstance = (GeometryInstance)(object)geomObject;
+            geomInstance = (GeometryInstance)geomObject;
             geomElement = geomInstance.SymbolGeometry;
             // Symbol geometry is in the family's own coordinates; the instance transform is not
             // applied, so the collected solids are not in project coordinates.
