@@ -61,8 +61,7 @@ namespace Welvidor.RevitCommonUtils
 				// first one seen. Result order follows the dictionary, not the document.
 				if( symbol != null && !result.ContainsKey( symbol.Family.Name ) ) result.Add( symbol.Family.Name, symbol.Family );
 			}
-			List<Family> ret = new List<Family>( result.Values );
-			return ret;
+			return new List<Family>( result.Values );
 		}
 
 		public static List<Family> findFamilies( Document document, string familyName )
@@ -138,8 +137,7 @@ namespace Welvidor.RevitCommonUtils
 			collector.WherePasses( filter );
 			// The cast assumes ToElements returns a List<Element>; any other IList implementation
 			// throws InvalidCastException here.
-			List<Element> elements = (List<Element>)collector.ToElements();
-			return elements;
+			return (List<Element>)collector.ToElements();
 		}
 
 		public static List<ElementType> elementTypes( Document document, BuiltInCategory category, string elementTypeName )

@@ -78,8 +78,7 @@ namespace Welvidor.RevitCommonUtils
     [return: MarshalAs(UnmanagedType.U1)]
     public override unsafe bool init(CQbase *qb)
     {
-      bool returnValue = true;
-      return returnValue;
+      return true;
     }
     public override void setConnectorParams()    //CPluginAhuFamily
     {

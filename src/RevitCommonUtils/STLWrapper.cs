@@ -28,8 +28,7 @@ namespace Welvidor.RevitCommonUtils
 
 			// The stored reference is returned; the XYZ made above is discarded.
 			value = (XYZ)m_MeshTriangle.GetValue(index);
-			var vertex = value;
-			return vertex;
+			return value;
 		}   //  EOF ~GetVertex()
 
 		public void SetVertex(int index, XYZ value)
@@ -265,8 +264,7 @@ namespace Welvidor.RevitCommonUtils
             mrvNewMeshTriangle.SetVertex(1, point23);
             mrvNewMeshTriangle.SetVertex(2, point31);
             trinagles.Add(mrvNewMeshTriangle);
-            List<MrvMeshTriangle> result = trinagles;
-            return result;
+            return trinagles;
         }   // end TriangleOneToFour
 
         // Find mid point between to points
@@ -279,8 +277,7 @@ namespace Welvidor.RevitCommonUtils
             dif = dif.Divide(2.0);
             midPt = new XYZ();
             midPt = pt0.Add(dif);
-            var result = midPt;
-            return result;
+            return midPt;
         }   // End midpoint
 
         // Project point to face if the distance is closer than the accepted distance
