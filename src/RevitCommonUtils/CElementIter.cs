@@ -98,15 +98,15 @@ namespace Welvidor.RevitCommonUtils
 
 		public static List<Element> findElementInstances( Document document, BuiltInCategory category )
 		{
-			List<Element> symbols = new List<Element>();
+			List<Element> instances = new List<Element>();
 			foreach( Element element in new FilteredElementCollector( document ).WherePasses( new ElementCategoryFilter( category ) ).ToElements() )
 			{
 				// Only elements with a valid type id are kept, which leaves out elements that
 				// carry no type.
 				if( element.GetTypeId() != ElementId.InvalidElementId )
-					symbols.Add( element );
+					instances.Add( element );
 			}
-			return symbols;
+			return instances;
 		}
 
 		// Finds connectors in a family document
@@ -324,13 +324,13 @@ namespace Welvidor.RevitCommonUtils
 
 		public static List<Element> findElements( Document document, Type type )
 		{
-			List<Element> symbols = new List<Element>();
+			List<Element> elements = new List<Element>();
 			foreach( Element element in new FilteredElementCollector( document ).WherePasses( new ElementClassFilter( type ) ).ToElements() )
 			{
 				if( element.Id != ElementId.InvalidElementId )
-					symbols.Add( element );
+					elements.Add( element );
 			}
-			return symbols;
+			return elements;
 		}
 
 		public static DimensionType findDimensionType( Document familyDoc, DimensionStyleType dimensionStyleType )

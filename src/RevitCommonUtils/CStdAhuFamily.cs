@@ -200,36 +200,36 @@ namespace Welvidor.RevitCommonUtils
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool setSymbolParameters(FamilySymbol symbol)
 		{
-			int num = 0;
-			StaticUtils.getParameter(symbol, ref num, "magiFlags");
+			int flags = 0;
+			StaticUtils.getParameter(symbol, ref flags, "magiFlags");
 			// The device types are tested in turn and only the first exact match sets its bit (8,
 			// 16, 32 or 64); unknown types leave the flags unchanged.
 			if (this.deviceType.CompareTo("AHU_ANY_2") == 0)
 			{
-				num |= 8;
+				flags |= 8;
 			}
 			else
 			{
 				if (this.deviceType.CompareTo("AHU_SUP") == 0)
 				{
-					num |= 16;
+					flags |= 16;
 				}
 				else
 				{
 					if (this.deviceType.CompareTo("AHU_EXH") == 0)
 					{
-						num |= 32;
+						flags |= 32;
 					}
 					else
 					{
 						if (this.deviceType.CompareTo("AHU_SUP_EXH") == 0)
 						{
-							num |= 64;
+							flags |= 64;
 						}
 					}
 				}
 			}
-			StaticUtils.setParameter(symbol, num, "magiFlags");
+			StaticUtils.setParameter(symbol, flags, "magiFlags");
 			return true;
 		}
 		[HandleProcessCorruptedStateExceptions]
