@@ -206,7 +206,7 @@ namespace Welvidor.RevitCommonUtils
         {
 
             MrvMeshTriangle mrvNewMeshTriangle = null;
-            List<MrvMeshTriangle> trinagles = null;
+            List<MrvMeshTriangle> triangles = null;
             XYZ point1 = null;
            XYZ point2 = null;
            XYZ point3 = null;
@@ -214,7 +214,7 @@ namespace Welvidor.RevitCommonUtils
            XYZ point23 = null;
            XYZ point31 = null;
 
-            trinagles = new List<MrvMeshTriangle>();
+            triangles = new List<MrvMeshTriangle>();
             // Get points of the mesh triangle
             point1 = new XYZ();
             point1 =  mrvMeshTriangle.GetVertex(0);
@@ -242,29 +242,29 @@ namespace Welvidor.RevitCommonUtils
             mrvNewMeshTriangle.SetVertex(1, point12);
             mrvNewMeshTriangle.SetVertex(2, point31);
 
-            trinagles.Add(mrvNewMeshTriangle);
+            triangles.Add(mrvNewMeshTriangle);
 
             // Set triangle 2
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point12);
             mrvNewMeshTriangle.SetVertex(1, point2);
             mrvNewMeshTriangle.SetVertex(2, point23);
-            trinagles.Add(mrvNewMeshTriangle);
+            triangles.Add(mrvNewMeshTriangle);
 
             // Set triangle 3
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point31);
             mrvNewMeshTriangle.SetVertex(1, point23);
             mrvNewMeshTriangle.SetVertex(2, point3);
-            trinagles.Add(mrvNewMeshTriangle);
+            triangles.Add(mrvNewMeshTriangle);
 
             // Set triangle 4
             mrvNewMeshTriangle = new MrvMeshTriangle();
             mrvNewMeshTriangle.SetVertex(0, point12);
             mrvNewMeshTriangle.SetVertex(1, point23);
             mrvNewMeshTriangle.SetVertex(2, point31);
-            trinagles.Add(mrvNewMeshTriangle);
-            return trinagles;
+            triangles.Add(mrvNewMeshTriangle);
+            return triangles;
         }   // end TriangleOneToFour
 
         // Find mid point between to points
