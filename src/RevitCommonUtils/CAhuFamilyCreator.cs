@@ -646,13 +646,13 @@ namespace Welvidor.RevitCommonUtils
         public static int systemTypeStringToInt(string systemTypeString)
         {
             if(systemTypeString.ToLower().Equals("supply")) 
-                return 51;
+                return (int)EnSystemType.enSUPPLY;
             else if(systemTypeString.ToLower().Equals("extract")) 
-                return 52;
+                return (int)EnSystemType.enEXTRACT;
             else if(systemTypeString.ToLower().Equals("outdoor")) 
-                return 53;
+                return (int)EnSystemType.enOUTDOOR;
             else if(systemTypeString.ToLower().Equals("exhaust")) 
-                return 54;
+                return (int)EnSystemType.enEXHAUST;
             return 0;
         }
 
