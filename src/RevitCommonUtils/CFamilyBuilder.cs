@@ -315,20 +315,20 @@ namespace Welvidor.RevitCommonUtils
 			ex1 = null;
 			ex2 = null;
 			FamilyInstance famInstance; // Unplaceable family instance for 2D symbol
-			View view3D;
+			View planView;
 			AutomaticFamilyLoadOptions op = null;
 
-			Line arc;
+			Line axis;
 			Element hostElem;
 			AnnotationSymbolType annoSymbolType;
 			List<Element> viewList;
 			Exception ex;
 			annoSymbolType = null;
 			viewList = null;
-			view3D = null;
+			planView = null;
 			famInstance = null;
 			hostElem = null;
-			arc = null;
+			axis = null;
 			ex = null;
 
 			if( ! addAirFlowArrows() )
@@ -562,14 +562,14 @@ namespace Welvidor.RevitCommonUtils
                                     {
                                         if (viewList[i].GetTypeId() != null)
                                         {
-                                            view3D = (View)(System.Object)viewList[i];
-                                            if (view3D.ViewType == ViewType.FloorPlan)
+                                            planView = (View)viewList[i];
+                                            if (planView.ViewType == ViewType.FloorPlan)
                                             {
                                                 break;
                                             }
                                         }
                                     }
-                                    famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance(xyz, (FamilySymbol)(System.Object)nestedSymbol, view3D);
+                                    famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance(xyz, nestedSymbol, planView);
 
                                     if (famInstance.get_Parameter(BuiltInParameter.SYMBOL_DISPLAY_SCALE) != null)
                                     {
@@ -588,8 +588,8 @@ namespace Welvidor.RevitCommonUtils
                                     CFamilyCreator.changeWorkPlaneParameter( ref nestedEFamily );
                                     hostElem = CFamilyCreator.getHostedElement( m_familyDocument, true );
                                     famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance( xyz, (FamilySymbol)(System.Object)nestedSymbol, hostElem, StructuralType.NonStructural );
-                                    arc = Line.CreateBound( xyz, xyz.Add( new XYZ( 0, 0, 2 ) ) );
-                                    ElementTransformUtils.RotateElement( m_familyDocument, famInstance.Id, arc, Math.PI / 2 ); // 2d to be rotated as a part of the family.
+                                    axis = Line.CreateBound( xyz, xyz.Add( new XYZ( 0, 0, 2 ) ) );
+                                    ElementTransformUtils.RotateElement( m_familyDocument, famInstance.Id, axis, Math.PI / 2 ); // 2d to be rotated as a part of the family.
                                 }
                                 #endregion
                             }
