@@ -126,7 +126,7 @@ namespace Welvidor.RevitCommonUtils
 			// category mismatch, or more than one family with that name, stops the build.
 			if( eFamilies.Count != 0 )
 			{
-				if( eFamilies.Count == 1 && ((Family)eFamilies[0]).FamilyCategory.Id.IntegerValue != (int)m_productFamily.builtInCategory || eFamilies.Count > 1 )
+				if( eFamilies.Count == 1 && eFamilies[0].FamilyCategory.Id.IntegerValue != (int)m_productFamily.builtInCategory || eFamilies.Count > 1 )
 				{
 					MessageBox.Show( "Incompatible family with the same family name already exists in project", "MagiCAD", MessageBoxButtons.OK );
 					return false;
@@ -159,7 +159,7 @@ namespace Welvidor.RevitCommonUtils
 						{
 							if( m_productFamily.rfaConnectors.Count != 0 )
 							{
-								revConnector = (CRevFamilyConnector)m_productFamily.rfaConnectors[ 0 ];
+								revConnector = m_productFamily.rfaConnectors[ 0 ];
 								radiatorProduct = (CRadiatorFamily)m_productFamily;
 								symbol = CElementIter.productFamilySymbol( project, familyInProject, radiatorProduct.productCode, revConnector.pipeSize );
 							}
@@ -441,7 +441,7 @@ namespace Welvidor.RevitCommonUtils
                                         familyType = m_familyDocument.FamilyManager.CurrentType;
                                         if (familyType != null)
                                         {
-                                            if ((double)familyType.AsDouble(prm_family_2DL) < (double)prm_2DL_MIN.AsDouble())
+                                            if ((double)familyType.AsDouble(prm_family_2DL) < prm_2DL_MIN.AsDouble())
                                             {
                                                 m_familyDocument.FamilyManager.Set(prm_family_2DL_USE_MIN, 1);
                                             }
@@ -553,7 +553,7 @@ namespace Welvidor.RevitCommonUtils
                                         }
                                     }
 
-                                    annoSymbolType = (AnnotationSymbolType)(System.Object)nestedSymbol;
+                                    annoSymbolType = (AnnotationSymbolType)nestedSymbol;
                                     viewList = new List<Element>();
                                     viewList = CElementIter.findElementInstances(m_familyDocument, BuiltInCategory.OST_Views);
                                     // Keeps the first floor plan view found. If there is none, the
@@ -587,7 +587,7 @@ namespace Welvidor.RevitCommonUtils
                                     //to allow OST_GenericModel family symbols hosting on the vertical or inclined face.
                                     CFamilyCreator.changeWorkPlaneParameter( ref nestedEFamily );
                                     hostElem = CFamilyCreator.getHostedElement( m_familyDocument, true );
-                                    famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance( xyz, (FamilySymbol)(System.Object)nestedSymbol, hostElem, StructuralType.NonStructural );
+                                    famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance( xyz, nestedSymbol, hostElem, StructuralType.NonStructural );
                                     axis = Line.CreateBound( xyz, xyz.Add( new XYZ( 0, 0, 2 ) ) );
                                     ElementTransformUtils.RotateElement( m_familyDocument, famInstance.Id, axis, Math.PI / 2 ); // 2d to be rotated as a part of the family.
                                 }
