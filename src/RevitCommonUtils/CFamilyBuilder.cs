@@ -79,7 +79,7 @@ namespace Welvidor.RevitCommonUtils
 				{
 					if( StaticUtils.parameterExists( symbol, "magiFamilyGeom" ) )
 					{
-						productFamily.familyGeometryType = 1; //assert that geometry type is magi
+						productFamily.familyGeometryType = (int)CFamilyGeometryType.Static; //assert that geometry type is magi
 						break;
 					}
 				}
@@ -534,9 +534,9 @@ namespace Welvidor.RevitCommonUtils
                                 // -2000150 is the category id the code treats as an annotation
                                 // family. An annotation symbol needs a view to be placed in, not a
                                 // host.
-                                if (nestedSymbol.Category.Id.IntegerValue == -2000150) // annotativa family
+                                if (nestedSymbol.Category.Id.IntegerValue == (int)BuiltInCategory.OST_GenericAnnotation) // annotativa family
                                 {
-                                    if( m_productFamily.hostType == 200 ) //face based
+                                    if( m_productFamily.hostType == (int)HostType.FaceBased ) //face based
                                     {
                                         if (m_productFamily.partClassId == 504 || m_productFamily.partClassId == 506 ||
                                             m_productFamily.partClassId == 505 || m_productFamily.partClassId == 507)
@@ -578,7 +578,7 @@ namespace Welvidor.RevitCommonUtils
                                         famInstance.get_Parameter(BuiltInParameter.SYMBOL_DISPLAY_SCALE).Set(0x00006000);
                                     }
                                 }
-                                else if( m_productFamily.hostType != 200 ) //no host
+                                else if( m_productFamily.hostType != (int)HostType.FaceBased ) //no host
                                 {
                                     famInstance = m_familyDocument.FamilyCreate.NewFamilyInstance( xyz, nestedSymbol, StructuralType.NonStructural );
                                 }

@@ -130,7 +130,7 @@ namespace Welvidor.RevitCommonUtils
                     }
 
                     // Host type 200 means face based, the same value isFacebased tests.
-                    if (hostType != 200)
+                    if (hostType != (int)HostType.FaceBased)
                     {
                         fsmbol = familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, StructuralType.NonStructural);
                     }
