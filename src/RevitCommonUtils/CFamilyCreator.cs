@@ -60,7 +60,7 @@ namespace Welvidor.RevitCommonUtils
         /// <param name="oprAngle_deg"></param>
         /// <param name="hostType"></param>
         /// <returns></returns>
-        public unsafe static Document placeOprTo3DRFA(Document familyDocHost, string rfaFullPath, short m_oprType,  CFloatArray* oprRadius_mm, CFloatArray* oprAngle_deg, short hostType)
+        public unsafe static Document placeOprTo3DRFA(Document familyDocHost, string rfaFullPath, short oprType,  CFloatArray* oprRadius_mm, CFloatArray* oprAngle_deg, short hostType)
         {
             // Loads the 2D opening-area family into the host family document and places one
             // instance of it. Then links the nested symbol's size, angle and direction parameters
@@ -71,7 +71,7 @@ namespace Welvidor.RevitCommonUtils
             IFamilyLoadOptions iLoadOption = null;
             Document retVal = null;
             FamilySymbol familySymbol = null;
-            FamilyInstance fsmbol = null;
+            FamilyInstance oprInstance = null;
             Element hostElem = null;
             Line axis = null;
             XYZ origin = null;
@@ -79,7 +79,7 @@ namespace Welvidor.RevitCommonUtils
             Parameter paramOpRadius = null;
             // oprRadius_mm must hold at least 3 values and oprAngle_deg at least 2, because
             // addOPRParams reads those indexes.
-            List<CFamilyParameter> opParams = addOPRParams(m_oprType, oprRadius_mm, oprAngle_deg);
+            List<CFamilyParameter> opParams = addOPRParams(oprType, oprRadius_mm, oprAngle_deg);
             
             // load dummy 2D OPR to RFA doc
             //
@@ -132,19 +132,19 @@ namespace Welvidor.RevitCommonUtils
                     // Host type 200 means face based, the same value isFacebased tests.
                     if (hostType != (int)HostType.FaceBased)
                     {
-                        fsmbol = familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, StructuralType.NonStructural);
+                        oprInstance = familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, StructuralType.NonStructural);
                     }
                     else
                     {
                         // "* Host *" is at face
                         changeWorkPlaneParameter(ref genericFamily);
                         hostElem = getHostedElement(familyDocHost, false);
-                        fsmbol = familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, hostElem, StructuralType.NonStructural);
+                        oprInstance = familyDocHost.FamilyCreate.NewFamilyInstance(origin, familySymbol, hostElem, StructuralType.NonStructural);
                         //
                         axis = Line.CreateBound(XYZ.Zero, XYZ.Zero.Add(XYZ.BasisZ.Multiply(2)));
                         // Turns the hosted instance 90 degrees about the vertical axis through the
                         // origin.
-                        ElementTransformUtils.RotateElement(familyDocHost, fsmbol.Id, axis, Math.PI / 2);
+                        ElementTransformUtils.RotateElement(familyDocHost, oprInstance.Id, axis, Math.PI / 2);
                     }
 
                     #endregion
@@ -613,7 +613,7 @@ namespace Welvidor.RevitCommonUtils
         /// instance value when byInstance is set and the type value otherwise, and it drives the
         /// nested symbol parameter of the mapped name.
         /// </summary>
-        private unsafe static List<CFamilyParameter> addOPRParams(short m_oprType, CFloatArray* oprRadius_mm, CFloatArray* oprAngle_deg)
+        private unsafe static List<CFamilyParameter> addOPRParams(short oprType, CFloatArray* oprRadius_mm, CFloatArray* oprAngle_deg)
         {
             List<CFamilyParameter> fpList = new List<CFamilyParameter>();
             CFamilyParameter fpR0 = null;
@@ -633,12 +633,12 @@ namespace Welvidor.RevitCommonUtils
 
             fpOpType = new CFamilyParameter("1Circ_2Sect_3Diam_Tp", ParameterType.Integer, true);
             fpOpType.group = BuiltInParameterGroup.PG_DATA;
-            fpOpType.valueInt = m_oprType;  //  default value by type
+            fpOpType.valueInt = oprType;  //  default value by type
             fpList.Add(fpOpType);
 
             fpOpType1 = new CFamilyParameter("1Circ_2Sect_3Diam", ParameterType.Integer, false);
             fpOpType1.group = BuiltInParameterGroup.PG_DATA;
-            fpOpType1.valueInt = m_oprType;    //  specific by instance
+            fpOpType1.valueInt = oprType;    //  specific by instance
             fpList.Add(fpOpType1);
 
             fpOpType1_ = new CFamilyParameter("1Circ_2Sect_3Diam_", ParameterType.Integer, false);  // hidden instance parameter, which uses
