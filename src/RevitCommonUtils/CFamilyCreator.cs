@@ -109,8 +109,7 @@ namespace Welvidor.RevitCommonUtils
                 t1.Dispose();
                 familyDocHost.Application.WriteJournalComment("CFamilyCreator/Load generic to family doc\n" + e.ToString(), false);
                 familyDocHost.Close(false);
-                retVal = null;
-                return retVal;
+                return null;
             }
 
             try
@@ -223,11 +222,7 @@ namespace Welvidor.RevitCommonUtils
         /// <returns></returns>
         public bool setSymbolParameters(FamilySymbol symbol)
         {
-            bool retVal = false;
-
-            retVal =  setSymbolParameters(symbol, (CXmlParser)null);
-
-            return retVal;
+            return setSymbolParameters(symbol, null);
         }
 
         /// <summary>
