@@ -154,8 +154,6 @@ namespace Welvidor.RevitCommonUtils
         /// </summary>
         private unsafe CProductFamily createProductFamily(CQbase* qb)
         {
-            bool flag = true;
-            CProductFamily family;
             string productID = null;
             int partClassId;
             string partClassName;
@@ -178,10 +176,9 @@ namespace Welvidor.RevitCommonUtils
             }
             else
             {
-                family = null;
-                return family;
+                return null;
             }
-            if (this.m_xmlParser.queryStringValue("//ProductID", ref productID) != flag)
+            if (!this.m_xmlParser.queryStringValue("//ProductID", ref productID))
             {
                 return null;
             }
@@ -196,8 +193,7 @@ namespace Welvidor.RevitCommonUtils
             // separately.
             pName = productID;
             StaticUtils.RemoveIllegalRevitCharacters(ref pName);
-            family = CProductFamily.createProductFamily(qb, partClassId, productID, rfaName, pName);
-            return family;
+            return CProductFamily.createProductFamily(qb, partClassId, productID, rfaName, pName);
         }
 
         #endregion
