@@ -1262,9 +1262,9 @@ namespace Welvidor.RevitCommonUtils
 		/// The flag is true only when called through Dispose(); there is no finalizer in this
 		/// class.
 		/// </summary>
-		protected virtual void Dispose( bool flag )
+		protected virtual void Dispose( bool disposing )
 		{
-			if( flag )
+			if( disposing )
 			{
 				closeFamilyDocument();
 			}

@@ -209,7 +209,7 @@ namespace Welvidor.RevitCommonUtils
         {
             if (disposing)
             {
-                this.Dispose2();
+                this.disposeXmlParser();
             }
         }
 
@@ -222,7 +222,7 @@ namespace Welvidor.RevitCommonUtils
         /// <summary>
         ///  dispose called from dispose
         /// </summary>
-        private void Dispose2()
+        private void disposeXmlParser()
         {
             if (this.m_xmlParser != null)
             {
