@@ -918,9 +918,9 @@ namespace Welvidor.RevitCommonUtils
 		protected void setRfaParameters()
 		{
 			Unit mmConv = null;
-			string[] param21, param2Arr;
+			string[] nameValue, param2Arr;
 			short i;
-			param21 = null;
+			nameValue = null;
 			param2Arr = null;
 			Autodesk.Revit.DB.FamilyParameter fprm = null;
 			Autodesk.Revit.DB.FamilyParameter fprm_min = null;
@@ -935,13 +935,13 @@ namespace Welvidor.RevitCommonUtils
 			{
 				if(param2Arr[i].Contains("="))
 				{
-					param21 = param2Arr[i].Split(new char[] {'='});
-					if( param21[0] != "" )
+					nameValue = param2Arr[i].Split(new char[] {'='});
+					if( nameValue[0] != "" )
 					{
-						fprm = m_familyDocument.FamilyManager.get_Parameter( param21[0]);
+						fprm = m_familyDocument.FamilyManager.get_Parameter( nameValue[0]);
 						if( fprm != null && ! fprm.IsReadOnly && ! fprm.IsDeterminedByFormula )
 						{
-							m_familyDocument.FamilyManager.Set( fprm, mmConv.mmTofeet(StaticUtils.StringToDouble( param21[1] ) ) );
+							m_familyDocument.FamilyManager.Set( fprm, mmConv.mmTofeet(StaticUtils.StringToDouble( nameValue[1] ) ) );
 						}
 					}
 				}
@@ -975,9 +975,9 @@ namespace Welvidor.RevitCommonUtils
 		protected void setParamsFamilySymbol( CProductFamily productFamily, ref FamilySymbol familySymbol )
 		{
 			Unit mmConv = null;
-			string[] param21, param2Arr;
+			string[] nameValue, param2Arr;
 			short i;
-			param21 = null;
+			nameValue = null;
 			param2Arr = null;
 			Parameter p = null;
 			Parameter prm_min = null;
@@ -990,13 +990,13 @@ namespace Welvidor.RevitCommonUtils
 			{
 				if(param2Arr[i].Contains("="))
 				{
-					param21 = param2Arr[i].Split(new char[] {'='});
-					if( param21[0] != "" )
+					nameValue = param2Arr[i].Split(new char[] {'='});
+					if( nameValue[0] != "" )
 					{
-						p = familySymbol.get_Parameter( param21[0]);
+						p = familySymbol.get_Parameter( nameValue[0]);
 						if( p != null && ! p.IsReadOnly )
 						{
-							p.Set( mmConv.mmTofeet( StaticUtils.StringToDouble( param21[1] ) ) );
+							p.Set( mmConv.mmTofeet( StaticUtils.StringToDouble( nameValue[1] ) ) );
 						}
 					}
 				}
