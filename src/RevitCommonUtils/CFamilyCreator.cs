@@ -75,8 +75,8 @@ namespace Welvidor.RevitCommonUtils
             Element hostElem = null;
             Line axis = null;
             XYZ origin = null;
-            FamilyParameter fpOpRadius = null;
-            Parameter paramOpRadius = null;
+            FamilyParameter fpOpr = null;
+            Parameter paramOpr = null;
             // oprRadius_mm must hold at least 3 values and oprAngle_deg at least 2, because
             // addOPRParams reads those indexes.
             List<CFamilyParameter> opParams = addOPRParams(oprType, oprRadius_mm, oprAngle_deg);
@@ -158,41 +158,41 @@ namespace Welvidor.RevitCommonUtils
                         {
                             // An existing parameter with the same name is reused, so running this
                             // twice does not add duplicates.
-                            fpOpRadius = familyDocHost.FamilyManager.get_Parameter(fp.name);
-                            if (fpOpRadius == null)
+                            fpOpr = familyDocHost.FamilyManager.get_Parameter(fp.name);
+                            if (fpOpr == null)
                             {
-                                fpOpRadius = familyDocHost.FamilyManager.AddParameter(fp.name, fp.group, fp.type, fp.isInstanceParam);
+                                fpOpr = familyDocHost.FamilyManager.AddParameter(fp.name, fp.group, fp.type, fp.isInstanceParam);
                             }
                             // A parameter gets either a fixed value, chosen by its storage type,
                             // or a formula, never both.
                             if (fp.formula == null)
                             {
-                                if (fpOpRadius.StorageType == StorageType.Integer)
+                                if (fpOpr.StorageType == StorageType.Integer)
                                 {
-                                    familyDocHost.FamilyManager.Set(fpOpRadius, fp.valueInt);
+                                    familyDocHost.FamilyManager.Set(fpOpr, fp.valueInt);
                                 }
-                                if (fpOpRadius.StorageType == StorageType.Double)
+                                if (fpOpr.StorageType == StorageType.Double)
                                 {
-                                    familyDocHost.FamilyManager.Set(fpOpRadius, fp.valueDouble);
+                                    familyDocHost.FamilyManager.Set(fpOpr, fp.valueDouble);
                                 }
-                                if (fpOpRadius.StorageType == StorageType.String)
+                                if (fpOpr.StorageType == StorageType.String)
                                 {
-                                    familyDocHost.FamilyManager.Set(fpOpRadius, fp.valueStr);
+                                    familyDocHost.FamilyManager.Set(fpOpr, fp.valueStr);
                                 }
                             }
                             else
                             {
-                                familyDocHost.FamilyManager.SetFormula(fpOpRadius, fp.formula);
+                                familyDocHost.FamilyManager.SetFormula(fpOpr, fp.formula);
                             }
 
                             // Only the hidden formula parameters carry a mapping, so only those
                             // drive the nested symbol's own parameters.
-                            if (fpOpRadius != null && fp.mappingEelemParam != null)
+                            if (fpOpr != null && fp.mappingEelemParam != null)
                             {
-                                paramOpRadius = familySymbol.get_Parameter(fp.mappingEelemParam.name);
-                                if (paramOpRadius != null)
+                                paramOpr = familySymbol.get_Parameter(fp.mappingEelemParam.name);
+                                if (paramOpr != null)
                                 {
-                                    familyDocHost.FamilyManager.AssociateElementParameterToFamilyParameter(paramOpRadius, fpOpRadius);
+                                    familyDocHost.FamilyManager.AssociateElementParameterToFamilyParameter(paramOpr, fpOpr);
                                 }
                             }
                         }
