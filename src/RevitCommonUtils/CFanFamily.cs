@@ -158,24 +158,24 @@ namespace Welvidor.RevitCommonUtils
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool setSymbolParameters(FamilySymbol symbol)
 		{
-			int num = 0;
-			StaticUtils.getParameter(symbol, ref num, "magiFlags");
+			int flags = 0;
+			StaticUtils.getParameter(symbol, ref flags, "magiFlags");
 			// Exact ordinal-culture comparison here, unlike the substring test in init; a device
 			// type like "XDUCTFAN" gets category 103 but no flag bit.
 			if (this.deviceType.CompareTo("ROOFFAN") == 0)
 			{
 				// Bits are ORed into the existing value, so flags already on the symbol are kept
 				// and a repeated call sets nothing new.
-				num |= 4;
+				flags |= (int)CMagiFlags.roofFan;
 			}
 			else
 			{
 				if (this.deviceType.CompareTo("DUCTFAN") == 0)
 				{
-					num |= 2;
+					flags |= (int)CMagiFlags.ductFan;
 				}
 			}
-			StaticUtils.setParameter(symbol, num, "magiFlags");
+			StaticUtils.setParameter(symbol, flags, "magiFlags");
 			return true;
 		}
 		[HandleProcessCorruptedStateExceptions]
