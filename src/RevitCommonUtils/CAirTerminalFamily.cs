@@ -39,14 +39,9 @@ namespace Welvidor.RevitCommonUtils
 			if (this.m_airArrowSymbol != null)
 			{
 				CMcSymbolModel* airArrowSymbol = this.m_airArrowSymbol;
-				void* deleted;
 				if (airArrowSymbol != null)
 				{
-					deleted = Module1.DestroySymbolModel(airArrowSymbol, 1u);
-				}
-				else
-				{
-					deleted = null;
+					Module1.DestroySymbolModel(airArrowSymbol, 1u);
 				}
 				this.m_airArrowSymbol = null;
 			}
@@ -100,14 +95,14 @@ namespace Welvidor.RevitCommonUtils
 			}
 			// First pass counts the connectors in 201..259 so the second pass can choose between
 			// "Flow" and "Flow_Per_Connector".
-			int num2 = 0;
+			int ductConnectorCount = 0;
 			List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				CRevFamilyConnector current = enumerator.Current;
 				if (current.qmdTypeID >= 201 && current.qmdTypeID <= 259)
 				{
-					num2++;
+					ductConnectorCount++;
 				}
 			}
 			enumerator = this.m_rfaConnectors.GetEnumerator();
@@ -177,11 +172,11 @@ namespace Welvidor.RevitCommonUtils
 					}
 					// A single duct connector binds to "Flow"; with several, each binds to
 					// "Flow_Per_Connector", so the family value is per connector, not total.
-					if (num2 == 1)
+					if (ductConnectorCount == 1)
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "Flow", ParameterType.HVACAirflow, (BuiltInParameterGroup)(-5000127), true);
 					}
-					if (num2 > 1)
+					if (ductConnectorCount > 1)
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "Flow_Per_Connector", ParameterType.HVACAirflow, (BuiltInParameterGroup)(-5000127), true);
 					}
