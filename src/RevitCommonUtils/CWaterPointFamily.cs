@@ -66,8 +66,7 @@ namespace Welvidor.RevitCommonUtils
     {
       get
       {
-        int num = 32830;
-        return(num);
+        return (int)CProductFamilyGeometryVisibility.Plan;
       }
     }
 
@@ -90,8 +89,7 @@ namespace Welvidor.RevitCommonUtils
     {
       // The radius is half the pipe size and is written as text to the MC_R entry of the RFA
       // parameter string.
-      double num = this.m_pipeSize / 2.0;
-      double radius = num;
+      double radius = this.m_pipeSize / 2.0;
       this.m_rfaParams = base
        .addMissingRfaParams(this.m_rfaParams, "MC_R", radius.ToString());
     }
@@ -113,13 +111,11 @@ namespace Welvidor.RevitCommonUtils
       if (m_deviceType == "F" || m_deviceType == "CC" || m_deviceType == "CH")
       {
         firehydrantParam = new CFamilyParameter("Firehydrant", ParameterType.YesNo, false);
-        int num = -5000113;
-        firehydrantParam.group = (BuiltInParameterGroup)num;
+        firehydrantParam.group = BuiltInParameterGroup.PG_MECHANICAL;
         firehydrantParam.valueInt = 0;
         m_familyParams.Add(firehydrantParam);
         constantFlowParam = new CFamilyParameter("ConstantFlow", ParameterType.YesNo, false);
-        int num2 = -5000113;
-        constantFlowParam.group = (BuiltInParameterGroup)num2;
+        constantFlowParam.group = BuiltInParameterGroup.PG_MECHANICAL;
         constantFlowParam.valueInt = 0;
         m_familyParams.Add(constantFlowParam);
       }
