@@ -129,10 +129,8 @@ namespace Welvidor.RevitCommonUtils
             // Both connector radii are half the pipe size. For example, pipeSize 20 gives
             // "MC_R1=10;MC_R2=10".
             string value = (this.m_pipeSize / 2.0).ToString();
-            string text;
-            string text2 = text = value;
             // This replaces any rfaParams given to the constructor rather than appending to them.
-            this.m_rfaParams = "MC_R1=" + text + ";MC_R2=" + text2;
+            this.m_rfaParams = "MC_R1=" + value + ";MC_R2=" + value;
             list = new List<string>();
             // W2 is requested from the base as an extra parameter to fill in if it is missing.
             list.Add("W2");
