@@ -73,8 +73,7 @@ namespace Welvidor.RevitCommonUtils
     {
       get
       {
-        int num = base.geometryVisibility;
-        return(num);
+        return(base.geometryVisibility);
       }
     }
 

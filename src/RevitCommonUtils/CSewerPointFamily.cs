@@ -63,8 +63,7 @@ namespace Welvidor.RevitCommonUtils
     {
       get
       {
-        double num = this.m_pipeSize;
-        return(num);
+        return(this.m_pipeSize);
       }
     }
 
@@ -93,9 +92,9 @@ namespace Welvidor.RevitCommonUtils
     {
       // The pipe size is treated as a diameter, so half is passed as the radius, e.g. 110 gives
       // 55.
-      double num = this.m_pipeSize / 2.0;
+      double radius = this.m_pipeSize / 2.0;
       this.m_rfaParams = base.addMissingRfaParams(
-        qb, base.m_rfaParams, 0x259, 0x26b, num);
+        qb, base.m_rfaParams, 0x259, 0x26b, radius);
     }
 
     public override void setConnectorParams()

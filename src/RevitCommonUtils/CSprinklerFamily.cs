@@ -68,11 +68,11 @@ namespace Welvidor.RevitCommonUtils
       [In] CQbase* qb
       )
     {
-      double num = this.m_pipeSize / 2.0;
+      double radius = this.m_pipeSize / 2.0;
       // The range 0x12d to 0x1e9 (301 to 489) passed here is wider than the two ranges set up as
       // connectors below.
       this.m_rfaParams = base.addMissingRfaParams(
-        qb, base.m_rfaParams, 0x12d, 0x1e9, num);
+        qb, base.m_rfaParams, 0x12d, 0x1e9, radius);
     }
 
     public override void setConnectorParams()
