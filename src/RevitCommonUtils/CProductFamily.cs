@@ -421,10 +421,10 @@ namespace Welvidor.RevitCommonUtils
         /// The product family of the part class for a product of the database, filled from it: its connectors
         /// (those skipConnector keeps, sorted by type id) and its rfa, connector, built-in and family parameters.
         /// The family is named rfaName when one is given, else as the database says; the type as the database
-        /// says, else name2. Null when the database has no such part class or product, or no product family
+        /// says, else defaultSymbolName. Null when the database has no such part class or product, or no product family
         /// class takes the part class.
         /// </summary>
-        public static unsafe CProductFamily createProductFamily(CQbase* qb, int partClassId, string productId, string rfaName, string name2)
+        public static unsafe CProductFamily createProductFamily(CQbase* qb, int partClassId, string productId, string rfaName, string defaultSymbolName)
         {
             if (!QpdUtils.copyFamilyAttributes(qb, partClassId, productId))
             {
@@ -434,7 +434,7 @@ namespace Welvidor.RevitCommonUtils
             int rfaCategory = (int)QpdUtils.number(product, "category");
             string rfaParams = product.GetAttribute("params");
             string familyName = string.IsNullOrEmpty(rfaName) ? product.GetAttribute("family") : rfaName;
-            string symbolName = product.GetAttribute("symbol") != "" ? product.GetAttribute("symbol") : name2;
+            string symbolName = product.GetAttribute("symbol") != "" ? product.GetAttribute("symbol") : defaultSymbolName;
             string twoDFilename = QpdUtils.twoDFilename(qb, product);
             short hostType = (short)QpdUtils.number(product, "host");
             double pipeSize = QpdUtils.number(product, "pipeSize");
