@@ -50,8 +50,7 @@ namespace Welvidor.RevitCommonUtils
 		{
 			get
 			{
-				CQpdDuctSize* ductSize_ = this.m_ductSize;
-				return ductSize_;
+				return this.m_ductSize;
 			}
 		}
 		/// <summary>
@@ -69,8 +68,7 @@ namespace Welvidor.RevitCommonUtils
 		{
 			get
 			{
-				CMcSymbolModel* airArrowSymbol_ = this.m_airArrowSymbol;
-				return airArrowSymbol_;
+				return this.m_airArrowSymbol;
 			}
 		}
 		public unsafe override void setRfaParams(CQbase* qb)

@@ -44,16 +44,14 @@ namespace Welvidor.RevitCommonUtils
 		{
 			get
 			{
-				CQpdDuctSize* ductSize_ = this.m_ductSize;
-				return ductSize_;
+				return this.m_ductSize;
 			}
 		}
 		public unsafe CQpdSize* shapeSize
 		{
 			get
 			{
-				CQpdSize* shapeSize_ = this.m_shapeSize;
-				return shapeSize_;
+				return this.m_shapeSize;
 			}
 		}
 		public unsafe override int geometryVisibility

@@ -62,8 +62,7 @@ namespace Welvidor.RevitCommonUtils
 		{
 			get
 			{
-				CQpdDuctSize* ductSize_ = this.m_ductSize;
-				return ductSize_;
+				return this.m_ductSize;
 			}
 		}
 		public unsafe override void setRfaParams(CQbase* qb)
