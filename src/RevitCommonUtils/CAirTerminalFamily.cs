@@ -31,7 +31,7 @@ namespace Welvidor.RevitCommonUtils
 		{
 			if (this.m_ductSize != null)
 			{
-				Module1.delete((void*)this.m_ductSize);
+				Module1.delete(this.m_ductSize);
 				this.m_ductSize = null;
 			}
 			// The arrow symbol is released through Module1.DestroySymbolModel with flag 1, not Module1.delete as

@@ -43,7 +43,7 @@ namespace Welvidor.RevitCommonUtils
             // nothing.
             if (this.m_ductSize != null)
             {
-                Module1.delete((void*)this.m_ductSize);
+                Module1.delete(this.m_ductSize);
                 this.m_ductSize = null;
             }
             if (this.m_airArrowSymbol != null)

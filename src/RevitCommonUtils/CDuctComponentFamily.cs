@@ -31,12 +31,12 @@ namespace Welvidor.RevitCommonUtils
 		{
 			if (this.m_ductSize != null)
 			{
-				Module1.delete((void*)this.m_ductSize);
+				Module1.delete(this.m_ductSize);
 				this.m_ductSize = null;
 			}
 			if (this.m_shapeSize != null)
 			{
-				Module1.delete((void*)this.m_shapeSize);
+				Module1.delete(this.m_shapeSize);
 				this.m_shapeSize = null;
 			}
 		}

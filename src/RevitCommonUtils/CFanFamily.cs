@@ -54,7 +54,7 @@ namespace Welvidor.RevitCommonUtils
 		{
 			if (this.m_ductSize != null)
 			{
-				Module1.delete((void*)this.m_ductSize);
+				Module1.delete(this.m_ductSize);
 				this.m_ductSize = null;
 			}
 		}

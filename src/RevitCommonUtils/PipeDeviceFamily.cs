@@ -321,7 +321,7 @@ namespace Welvidor.RevitCommonUtils
         {
             if (m_shapeSize != null)
         	{
-                Module1.delete((void*)m_shapeSize);
+                Module1.delete(m_shapeSize);
                 m_shapeSize = null;
         	}
         }
