@@ -103,7 +103,7 @@ namespace Welvidor.RevitCommonUtils
 					cRevFamilyConnector.mepDiscipline = CMepDiscipline.Duct;
 					// Every duct connector gets the same fixed system type and 0 for -1140219 and
 					// -1140221, unlike the directional builders.
-					cRevFamilyConnector.dSystemType = (DuctSystemType)29;
+					cRevFamilyConnector.dSystemType = DuctSystemType.Global;
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(0));
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
 					if (this.m_rfaParams.Contains("MC_R" + text + "="))

@@ -111,7 +111,7 @@ namespace Welvidor.RevitCommonUtils
 					// init, so init must run before this method.
 					if (this.m_rfaCategory == 103)
 					{
-						cRevFamilyConnector.dSystemType = (DuctSystemType)29;
+						cRevFamilyConnector.dSystemType = DuctSystemType.Global;
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(0));
 					}
 					else

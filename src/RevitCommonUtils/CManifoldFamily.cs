@@ -105,7 +105,7 @@ namespace Welvidor.RevitCommonUtils
             // connectors only get the position parameters and holder below.
             if (this.m_subTypeCode == 1)
             {
-              current.pSystemType = (PipeSystemType)29;
+              current.pSystemType = PipeSystemType.Global;
               // Type 301 is always the first main; 302 is the second main only when two supply
               // mains are set, otherwise it counts as a branch.
               if (current.qmdTypeID == 301)

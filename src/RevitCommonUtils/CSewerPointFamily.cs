@@ -111,7 +111,7 @@ namespace Welvidor.RevitCommonUtils
           // 0x259 to 0x26b is 601 to 619, the same range passed to addMissingRfaParams.
           if (current.qmdTypeID >= 0x259 && current.qmdTypeID <= 0x26b)
           {
-            current.pSystemType = (PipeSystemType)16;
+            current.pSystemType = PipeSystemType.Sanitary;
             current.mepDiscipline = CMepDiscipline.Pipe;
             current.creationMethod =
               CConnectorCreationMethod.PositionDirectionParameterized;

@@ -92,7 +92,7 @@ namespace Welvidor.RevitCommonUtils
             || (current.qmdTypeID >= 0x12d && current.qmdTypeID <= 0x13f);
           if (isSprinklerConnector)
           {
-            current.pSystemType = (PipeSystemType)23;
+            current.pSystemType = PipeSystemType.FireProtectWet;
             current.mepDiscipline = CMepDiscipline.Pipe;
             current.creationMethod =
               CConnectorCreationMethod.PositionDirectionParameterized;
