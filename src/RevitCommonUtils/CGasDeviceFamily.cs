@@ -73,11 +73,11 @@ namespace Welvidor.RevitCommonUtils
         // switches to 32830.
         if (string.IsNullOrEmpty(m_twoDFilename) && m_mcs2Dsymbol == null)
         {
-          returnValue = 57406;
+          returnValue = (int)CProductFamilyGeometryVisibility.Symbolic;
         }
         else
         {
-          returnValue = 32830;
+          returnValue = (int)CProductFamilyGeometryVisibility.Plan;
         }
 
         return returnValue;

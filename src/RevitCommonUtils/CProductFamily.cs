@@ -319,7 +319,7 @@ namespace Welvidor.RevitCommonUtils
             {
                 // Visibility flags are passed through as a single bit mask. Subclasses may
                 // override it.
-                return 57406;
+                return (int)CProductFamilyGeometryVisibility.Symbolic;
             }
         }
 

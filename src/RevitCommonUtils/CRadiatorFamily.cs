@@ -119,8 +119,7 @@ namespace Welvidor.RevitCommonUtils
             get
             {
                 // Fixed visibility mask passed to the base unchanged for every radiator.
-                Int32 result = 32830;
-                return result;
+                return (int)CProductFamilyGeometryVisibility.Plan;
             }
         }
         public unsafe override void setRfaParams(CQbase* qb)

@@ -76,11 +76,11 @@ namespace Welvidor.RevitCommonUtils
         // model, is present.
         if (string.IsNullOrEmpty(this.m_twoDFilename) && this.m_mcs2Dsymbol == null)
         {
-          result = 57406;
+          result = (int)CProductFamilyGeometryVisibility.Symbolic;
         }
         else
         {
-          result = 32830;
+          result = (int)CProductFamilyGeometryVisibility.Plan;
         }
         return(result);
       }
