@@ -116,7 +116,7 @@ namespace Welvidor.RevitCommonUtils
                 bool retVal = false;
                 // Geometry type 1 means static and 2 means parametric. Any other value makes both
                 // properties false.
-                if (m_familyGeometryType == 1)
+                if (m_familyGeometryType == (int)CFamilyGeometryType.Static)
                 {
                     retVal = true;
                 }
@@ -130,7 +130,7 @@ namespace Welvidor.RevitCommonUtils
             get
             {
                 bool retVal = false;
-                if (m_familyGeometryType == 2)
+                if (m_familyGeometryType == (int)CFamilyGeometryType.Parametric)
                 {
                     retVal = true;
                 }
@@ -358,7 +358,7 @@ namespace Welvidor.RevitCommonUtils
             {
                 bool retVal = false;
                 // 200 is the face-based host type, the same code placeOprTo3DRFA checks.
-                if (m_hostType == 200)
+                if (m_hostType == (int)HostType.FaceBased)
                 {
                     retVal = true;
                 }

@@ -82,11 +82,11 @@ namespace Welvidor.RevitCommonUtils
                 string result;
                 // Host type 200 selects the _FB template. 100 and every other value, including 0,
                 // fall back to the plain radiator template.
-                if (this.m_hostType == 100)
+                if (this.m_hostType == (int)HostType.LevelBased)
                 {
                     result = "\\Mechanical_Equipment_Heating_Radiator.rfa";
                 }
-                else if (this.m_hostType == 200)
+                else if (this.m_hostType == (int)HostType.FaceBased)
                 {
                     result = "\\Mechanical_Equipment_Heating_Radiator_FB.rfa";
                 }
