@@ -62,16 +62,14 @@ namespace Welvidor.RevitCommonUtils
         {
             get
             {
-                CQpdDuctSize* result = this.m_ductSize;
-                return result;
+                return this.m_ductSize;
             }
         }
         public unsafe CMcSymbolModel* airArrowSymbol
         {
             get
             {
-                CMcSymbolModel* result = this.m_airArrowSymbol;
-                return result;
+                return this.m_airArrowSymbol;
             }
         }
         public unsafe override void setRfaParams(CQbase* qb)
