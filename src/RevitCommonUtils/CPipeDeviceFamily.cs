@@ -53,16 +53,14 @@ namespace Welvidor.RevitCommonUtils
         {
             get
             {
-                double result = this.m_heatingPipeSize;
-                return result;
+                return this.m_heatingPipeSize;
             }
         }
         public double coolingPipeSize
         {
             get
             {
-                double result = this.m_coolingPipeSize;
-                return result;
+                return this.m_coolingPipeSize;
             }
         }
         public override bool hexDataForAllSizes
