@@ -81,28 +81,28 @@ namespace Welvidor.RevitCommonUtils
         public override void setConnectorParams()
         {
             CRevFamilyConnector cRevFamilyConnector = null;
-            string text = null;
-            Int32 num;
+            string suffix = null;
+            Int32 suffixNumber;
             if (this.m_rfaConnectors.Count > 1)
             {
-                num = 1;
+                suffixNumber = 1;
             }
             else
             {
-                num = 0;
+                suffixNumber = 0;
             }
             using (List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     cRevFamilyConnector = enumerator.Current;
-                    if (num == 0)
+                    if (suffixNumber == 0)
                     {
-                        text = "";
+                        suffix = "";
                     }
                     else
                     {
-                        text = Convert.ToString(num);
+                        suffix = Convert.ToString(suffixNumber);
                     }
                     // Ids 201 to 229 become supply air duct connectors. Their size binding depends
                     // on which names already appear in m_rfaParams.
@@ -113,34 +113,34 @@ namespace Welvidor.RevitCommonUtils
                         cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.RBS_DUCT_FLOW_DIRECTION_PARAM, new CRevParamValue(1));
                         // If both MC_R and MC_B names are present, both profile types are written
                         // and the rectangular one is written last.
-                        if (this.m_rfaParams.Contains("MC_R" + text + "="))
+                        if (this.m_rfaParams.Contains("MC_R" + suffix + "="))
                         {
                             cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(0));
                             if (!base.isParametric)
                             {
-                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + text, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
+                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + suffix, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
                             }
                         }
                         // A rectangular profile binds width to MC_B and height to MC_H with the
                         // same suffix. MC_H is assumed to exist whenever MC_B does.
-                        if (this.m_rfaParams.Contains("MC_B" + text + "="))
+                        if (this.m_rfaParams.Contains("MC_B" + suffix + "="))
                         {
                             cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_PROFILE_TYPE, new CRevParamValue(1));
                             if (!base.isParametric)
                             {
-                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_WIDTH, "MC_B" + text, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
-                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_HEIGHT, "MC_H" + text, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
+                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_WIDTH, "MC_B" + suffix, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
+                                cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.CONNECTOR_HEIGHT, "MC_H" + suffix, ParameterType.HVACDuctSize, BuiltInParameterGroup.PG_MECHANICAL, false);
                             }
                         }
                         cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.RBS_DUCT_FLOW_CONFIGURATION_PARAM, new CRevParamValue(1));
                         cRevFamilyConnector.connectorParamsAdd(Autodesk.Revit.DB.BuiltInParameter.RBS_DUCT_FLOW_PARAM, "magi_ducting_qv");
                         // Duct holder parameters pass false where pipe holders pass true for the
                         // last argument.
-                        cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, false);
-                        cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
-                        cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
-                        cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
-                        cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
+                        cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + suffix, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, false);
+                        cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
+                        cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
+                        cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
+                        cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, false);
                     }
                     // Under Exselair no pipe connectors are configured. Only the duct branch above
                     // and the holder setup below apply.
@@ -231,13 +231,13 @@ namespace Welvidor.RevitCommonUtils
                             cRevFamilyConnector.connectorParamsAdd(BuiltInParameter.RBS_PIPE_FLOW_CONFIGURATION_PARAM, new CRevParamValue(1));
                             if (!base.isParametric)
                             {
-                                cRevFamilyConnector.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + text, ParameterType.PipeSize, BuiltInParameterGroup.PG_MECHANICAL, true);
+                                cRevFamilyConnector.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + suffix, ParameterType.PipeSize, BuiltInParameterGroup.PG_MECHANICAL, true);
                             }
-                            cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, true);
-                            cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                            cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                            cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                            cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                            cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + suffix, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, true);
+                            cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                            cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                            cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                            cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
                         }
                     }
                     // Every connector gets the holder, whatever its id or the current application,
@@ -245,7 +245,7 @@ namespace Welvidor.RevitCommonUtils
                     cRevFamilyConnector.creationMethod = CConnectorCreationMethod.PositionDirectionParameterized;
                     cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
                     cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
-                    num++;
+                    suffixNumber++;
                 }
             }
         }

@@ -75,27 +75,27 @@ namespace Welvidor.RevitCommonUtils
 		public override void setConnectorParams()
 		{
 			CRevFamilyConnector cRevFamilyConnector = null;
-			string text = null;
-			int num;
+			string suffix = null;
+			int suffixNumber;
 			if (this.m_rfaConnectors.Count > 1)
 			{
-				num = 1;
+				suffixNumber = 1;
 			}
 			else
 			{
-				num = 0;
+				suffixNumber = 0;
 			}
 			List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				cRevFamilyConnector = enumerator.Current;
-				if (num == 0)
+				if (suffixNumber == 0)
 				{
-					text = "";
+					suffix = "";
 				}
 				else
 				{
-					text = Convert.ToString(num);
+					suffix = Convert.ToString(suffixNumber);
 				}
 				if (cRevFamilyConnector.qmdTypeID >= 201 && cRevFamilyConnector.qmdTypeID <= 259)
 				{
@@ -106,32 +106,32 @@ namespace Welvidor.RevitCommonUtils
 					cRevFamilyConnector.dSystemType = DuctSystemType.Global;
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140219), new CRevParamValue(0));
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
-					if (this.m_rfaParams.Contains("MC_R" + text + "="))
+					if (this.m_rfaParams.Contains("MC_R" + suffix + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(0));
 						if (!this.isParametric)
 						{
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text + "="))
+					if (this.m_rfaParams.Contains("MC_B" + suffix + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)
 						{
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + suffix, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
 					cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
 					cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
 				}
-				num++;
+				suffixNumber++;
 			}
 		}
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -77,31 +77,31 @@ namespace Welvidor.RevitCommonUtils
 		public override void setConnectorParams()
 		{
 			CRevFamilyConnector cRevFamilyConnector = null;
-			string text = null;
-			int num;
+			string suffix = null;
+			int suffixNumber;
 			// Suffix numbering: a single connector uses no suffix ("MC_R"), two or more use 1, 2,
 			// ... ("MC_R1", "MC_R2"), so names match the generated family parameters.
 			if (this.m_rfaConnectors.Count > 1)
 			{
-				num = 1;
+				suffixNumber = 1;
 			}
 			else
 			{
-				num = 0;
+				suffixNumber = 0;
 			}
 			List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				cRevFamilyConnector = enumerator.Current;
-				if (num == 0)
+				if (suffixNumber == 0)
 				{
-					text = "";
+					suffix = "";
 				}
 				else
 				{
-					text = Convert.ToString(num);
+					suffix = Convert.ToString(suffixNumber);
 				}
-				// Connectors outside 201..259 get no duct setup but still advance num, so suffixes
+				// Connectors outside 201..259 get no duct setup but still advance suffixNumber, so suffixes
 				// follow list position rather than the count of duct connectors.
 				if (cRevFamilyConnector.qmdTypeID >= 201 && cRevFamilyConnector.qmdTypeID <= 259)
 				{
@@ -121,7 +121,7 @@ namespace Welvidor.RevitCommonUtils
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1013405), "magi_ducting_qv");
 					}
 					cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1140221), new CRevParamValue(0));
-					if (this.m_rfaParams.Contains("MC_R" + text + "="))
+					if (this.m_rfaParams.Contains("MC_R" + suffix + "="))
 					{
 						// If both "MC_R" and "MC_B" entries are present, -1133400 is added twice
 						// (0, then 1); the later entry follows the earlier one.
@@ -129,29 +129,29 @@ namespace Welvidor.RevitCommonUtils
 						// Size parameters are linked only for non-parametric families.
 						if (!this.isParametric)
 						{
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133401), "MC_R" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
-					if (this.m_rfaParams.Contains("MC_B" + text + "="))
+					if (this.m_rfaParams.Contains("MC_B" + suffix + "="))
 					{
 						cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133400), new CRevParamValue(1));
 						if (!this.isParametric)
 						{
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
-							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + text, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133403), "MC_B" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
+							cRevFamilyConnector.connectorParamsAdd((BuiltInParameter)(-1133404), "MC_H" + suffix, ParameterType.HVACDuctSize, (BuiltInParameterGroup)(-5000113), false);
 						}
 					}
 					// The five holder parameters carry the connector's position and direction in
 					// polar form (radius plus angles), matching PositionDirectionParameterized.
-					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
-					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + suffix, ParameterType.Length, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
+					cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + suffix, ParameterType.Angle, (BuiltInParameterGroup)(-5000101), false);
 					cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
 					cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
 				}
-				num++;
+				suffixNumber++;
 			}
 		}
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -80,18 +80,18 @@ namespace Welvidor.RevitCommonUtils
         public override void setConnectorParams()
         {
             CRevFamilyConnector cRevFamilyConnector = null;
-            string text = null;
-            Int32 num;
+            string suffix = null;
+            Int32 suffixNumber;
             // A single connector gets no suffix, so its names stay plain (MC_R, concLocR). With
             // several, numbering starts at 1. For example, three connectors use MC_R1, MC_R2 and
             // MC_R3.
             if (this.m_rfaConnectors.Count > 1)
             {
-                num = 1;
+                suffixNumber = 1;
             }
             else
             {
-                num = 0;
+                suffixNumber = 0;
             }
             using (List<CRevFamilyConnector>.Enumerator enumerator = this.m_rfaConnectors.GetEnumerator())
             {
@@ -100,13 +100,13 @@ namespace Welvidor.RevitCommonUtils
                     cRevFamilyConnector = enumerator.Current;
                     // The suffix follows list position, so reordering m_rfaConnectors changes
                     // which MC_R/concLoc parameters each connector binds to.
-                    if (num == 0)
+                    if (suffixNumber == 0)
                     {
-                        text = "";
+                        suffix = "";
                     }
                     else
                     {
-                        text = Convert.ToString(num);
+                        suffix = Convert.ToString(suffixNumber);
                     }
                     // Only ids 301 to 619 become pipe connectors. Others keep their discipline but
                     // still get the holder setup after this block.
@@ -203,15 +203,15 @@ namespace Welvidor.RevitCommonUtils
                         // that parameter must exist under that suffix when isParametric is false.
                         if (!base.isParametric)
                         {
-                            cRevFamilyConnector.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + text, ParameterType.PipeSize, BuiltInParameterGroup.PG_MECHANICAL, true);
+                            cRevFamilyConnector.connectorParamsAdd(BuiltInParameter.CONNECTOR_RADIUS, "MC_R" + suffix, ParameterType.PipeSize, BuiltInParameterGroup.PG_MECHANICAL, true);
                         }
                         // Holder location and direction parameters are named per connector with
                         // the same suffix as the radius.
-                        cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + text, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, true);
-                        cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                        cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                        cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
-                        cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + text, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                        cRevFamilyConnector.holderParamsAdd("concLocR", "concLocR" + suffix, ParameterType.Length, BuiltInParameterGroup.PG_GENERAL, true);
+                        cRevFamilyConnector.holderParamsAdd("concLocTheta", "concLocTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                        cRevFamilyConnector.holderParamsAdd("concLocPhi", "concLocPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                        cRevFamilyConnector.holderParamsAdd("concDirTheta", "concDirTheta" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
+                        cRevFamilyConnector.holderParamsAdd("concDirPhi", "concDirPhi" + suffix, ParameterType.Angle, BuiltInParameterGroup.PG_GENERAL, true);
                     }
                     // Every connector gets the parameterized holder, including ids outside the
                     // pipe range. The counter also advances for those, so suffixes stay aligned
@@ -219,7 +219,7 @@ namespace Welvidor.RevitCommonUtils
                     cRevFamilyConnector.creationMethod = CConnectorCreationMethod.PositionDirectionParameterized;
                     cRevFamilyConnector.holderFamilyName = "XYZconnectorHolder";
                     cRevFamilyConnector.holderSymbolName = "XYZconnectorHolder";
-                    num++;
+                    suffixNumber++;
                 }
             }
         }
