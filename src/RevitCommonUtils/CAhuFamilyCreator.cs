@@ -569,27 +569,16 @@ namespace Welvidor.RevitCommonUtils
             Family family = null;
             if (blockIndex > 1)
             {
-                int blockIndex2;
-                int familyIndex2;
-                
-                blockIndex2 = blockIndex;
-                familyIndex2 = familyIndex;
-                
-                familyName = productCode + "_" + familyIndex2.ToString("00");
-                familyName = familyName + "-" + blockIndex2.ToString("00");
+                familyName = productCode + "_" + familyIndex.ToString("00");
+                familyName = familyName + "-" + blockIndex.ToString("00");
                 StaticUtils.RemoveIllegalRfaCharacters(ref familyName);
             }
             else
             {
                 do
                 {
-                    int blockIndex2, familyIndex2;
-                        
-                    blockIndex2 = blockIndex;
-                    familyIndex2 = familyIndex;
-                    
-                    familyName = productCode + "_" + familyIndex2.ToString("00");
-                    familyName = familyName + "-" + blockIndex2.ToString("00");
+                    familyName = productCode + "_" + familyIndex.ToString("00");
+                    familyName = familyName + "-" + blockIndex.ToString("00");
                     StaticUtils.RemoveIllegalRfaCharacters(ref familyName);
 
                     family = CElementIter.findFamily(m_project, familyName);

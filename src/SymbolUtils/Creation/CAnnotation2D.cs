@@ -132,12 +132,10 @@ namespace Welvidor.SymbolUtils.Creation
                     }
                 if (detailArray.Size == 0)
                     {
-                    bool result = trans.rollBack();
-                    return result;
+                    return trans.rollBack();
                     }
 
-                bool result2 = trans.commit();
-                return result2;
+                return trans.commit();
                 }
             }
         /// <summary>
@@ -210,26 +208,22 @@ namespace Welvidor.SymbolUtils.Creation
                             }
                         else
                             {
-                            bool result1 = trans.rollBack();
-                            return result1;
+                            return trans.rollBack();
                             }
                         }
 
                     if (isCreated == true)
                         {
-                        bool result2 = trans.commit();
-                        return result2;
+                        return trans.commit();
                         }
                     else
                         {
-                        bool result2 = trans.rollBack();
-                        return result2;
+                        return trans.rollBack();
                         }
                     }
                 else
                     {
-                    bool result2 = trans.rollBack();
-                    return result2;
+                    return trans.rollBack();
                     }
                 }
             }
@@ -288,26 +282,22 @@ namespace Welvidor.SymbolUtils.Creation
                             }
                         else
                             {
-                            bool result1 = trans.rollBack();
-                            return result1;
+                            return trans.rollBack();
                             }
                         }
 
                     if (isCreated == true)
                         {
-                        bool result2 = trans.commit();
-                        return result2;
+                        return trans.commit();
                         }
                     else
                         {
-                        bool result2 = trans.rollBack();
-                        return result2;
+                        return trans.rollBack();
                         }
                     }
                 else
                     {
-                    bool result2 = trans.rollBack();
-                    return result2;
+                    return trans.rollBack();
                     }
                 }
             }
@@ -389,8 +379,7 @@ namespace Welvidor.SymbolUtils.Creation
 
                     if (isSet == true)
                         {
-                        bool result = trans.commit();
-                        return result;
+                        return trans.commit();
                         }
                     else
                         {
